@@ -1,0 +1,158 @@
+using MeldeRix.Engine;
+using MeldeRix.Engine.Base;
+using MeldeRix.Engine.Ccavenue.Cripto;
+using MeldeRix.Engine.Database;
+using MeldeRix.Engine.Ntp;
+using MeldeRix.Engine.Processes;
+using MeldeRix.Engine.SocketIOLib;
+using MeldeRix.Engine.Utility;
+using MeldeRix.View;
+using AWSDetails;
+using CefSharp;
+using Microsoft.Win32.TaskScheduler;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
+using System;
+using System.Linq;
+using System.Net.Mail;
+using System.Security.Cryptography;
+using System.Security.Principal;
+using System.ServiceProcess;
+using System.Threading;
+using System.Timers;
+using System.Web;
+using System.Web.Script.Serialization;
+using System.Windows;
+using System.Windows.Threading;
+using TAFactory.IconPack;
+
+namespace MeldeRix.Engine
+{
+	public partial class ScriptingHelper
+	{
+		public object chargesExtste(int minutes)
+		{
+			object endChargesExtste = null;
+			try
+			{
+				// Tells the page to confirm the extension for the current room.
+				_browser.ExecuteScriptAsyncWhenPageLoaded(
+					$"OnChargeExtendSuccess({GlobalObjects.usr.roomId},{minutes})", true);
+			}
+			catch (Exception x)
+			{
+				GlobalObjects.oLogWriterNew.LogException("chargesExtste :::: ", x);
+			}
+			return endChargesExtste;
+		}
+
+		public object Click2CallStatus(bool status)
+		{
+			object endClick2CallStatus = null;
+			try
+			{
+				bool ClientStatus = status;
+				// Runs on the UI thread because it creates and shows a WPF window.
+				CommonSet.I().ExecuteCustomMethodOnUi(() =>
+				{
+					try
+					{
+						// Reset first so the check below depends only on status and ChatFlag; a
+						// repeated true call still reaches the frmEnd guard.
+						GlobalObjects.usr.IsClientWentOffline = false;
+						if (ClientStatus && GlobalObjects.usr.IsClientWentOffline == false && GlobalObjects.usr.ChatFlag == 1)
+						{
+							GlobalObjects.oLogWriterNew.WriteLogVerbose("Psychic_LeaveRoom_Browser_System");
+							GlobalObjects.usr.IsClientWentOffline = true;
+							GlobalObjects.IsMessageReceived = false;
+
+							// Reuses an open end-chat window so duplicate offline events do not
+							// stack windows.
+							if ((null == frmEnd))
+							{
+								frmEnd = new MeldeRix.View.frmEndChat("psychic", 1, true, true);
+								frmEnd.Show();
+								frmEnd.oChatEvent += FrmEnd_oChatEvent;
+							}
+						}
+					}
+					catch (System.Exception E)
+					{
+						GlobalObjects.oLogWriterNew.LogException("Click2CallStatus : Timer: 3", E);
+					}
+				});
+			}
+			catch (Exception x)
+			{
+				GlobalObjects.oLogWriterNew.LogException("GetSpiritualAreas :: Click2CallStatus ::: ", x);
+			}
+			return endClick2CallStatus;
+		}
+		public object EndChat(int chatStatus)
+		{
+			object endEndChat = null;
+
+			try
+			{
+				GlobalObjects.oLogWriterNew.WriteLogVerbose("End Chat Psychic called ::" + chatStatus);
+
+				// Only the hang-up code ends the chat here; any other status is just logged.
+				if (chatStatus == (int)MeldeRix.Engine.Base.cAppEnums.eChatEndNotifier.PsychicHungUp)
+				{
+					EndChat(MeldeRix.Engine.Base.cAppEnums.eChatEndNotifier.PsychicHungUp, false);
+				}
+			}
+			catch (Exception x)
+			{
+				GlobalObjects.oLogWriterNew.LogException("End Chat Psychic :: EndChat ::: ", x);
+			}
+			return endEndChat;
+		}
+
+		public object start_transcation(double charges)
+		{
+			{
+				// Set before the try, so it stays true even if the update below throws.
+				GlobalObjects.IsTranscationProcess = true;
+				try
+				{
+					double defualt = GlobalObjects.usr.ForexRate * charges;
+					if (1 == GlobalObjects.usr.ForexRateCurrencyId)
+					{
+						// For currency id 1 the balance sent to the page is rounded up to a whole
+						// unit, e.g. 2.1 becomes 3.
+						defualt = Math.Ceiling(GlobalObjects.usr.ForexRate * charges);
+					}
+					CefSharp.WebBrowserExtensions.ExecuteScriptAsyncWhenPageLoaded(_browser, "updateClClientBalanceLowBalance(" + GlobalObjects.usr.roomId + "," + defualt + ")", true);
+
+
+					updateChargeAPI(GlobalObjects.usr.roomId, charges);
+
+					// Per-minute cost in client currency; e.g. balance 100 at rate 1 and charge 3
+					// gives Math.Floor(33.33) = 33 minutes. A zero product yields infinity, not an
+					// exception.
+					string Paid_time_new = Convert.ToString(Math.Floor((GlobalObjects.usr.ClientBalance / (GlobalObjects.usr.ForexRate * charges))));
+					// Math.Floor already drops the fraction, so this split only trims a
+					// culture-formatted decimal part if one ever appears.
+					if (Paid_time_new.Contains("."))
+					{
+						string[] words1 = Paid_time_new.Split('.');
+						GlobalObjects.usr.PaidTime = words1[0];
+					}
+					else
+					{
+						GlobalObjects.usr.PaidTime = Paid_time_new;
+					}
+					// Counts charge changes applied during this chat.
+					GlobalObjects.usr.ClChargeUpdate = GlobalObjects.usr.ClChargeUpdate + 1;
+				}
+				catch (Exception x)
+				{
+					GlobalObjects.oLogWriterNew.LogException("Start_transcation :: " + System.Convert.ToDouble(charges), x);
+				}
+			}
+			return null;
+		}
+	}
+}

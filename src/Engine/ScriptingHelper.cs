@@ -1,0 +1,146 @@
+using System;
+using System.Windows;
+using MeldeRix.BaseClasses;
+using Newtonsoft.Json;
+
+namespace MeldeRix.Engine
+{
+    using CefSharp;
+    using CefSharp.Wpf;
+    using MeldeRix.Object;
+    using MeldeRix.Service;
+    using System.ComponentModel;
+    using System.Web.Script.Serialization;
+
+    [System.Runtime.InteropServices.ComVisible(true)]
+    public partial class ScriptingHelper
+    {
+        public delegate void HideShowChatWindow(long valueHide);
+        public event HideShowChatWindow hideshowchatwindow;
+
+        public delegate void InternetCheck(bool Connection);
+        public event InternetCheck oInternetCheck;
+        /// <summary>
+        /// Static, so these values are shared by every instance of the helper.
+        /// </summary>
+        public static int winValue;
+        public static bool IsNetDisconnectAgainAvailavle = false;
+
+        public delegate void NewReceived(string json);
+        public event NewReceived newMessage;
+
+        public delegate void LPChargeUpdate(Charges jsonCharges);
+        public event LPChargeUpdate ChargeUpdateLp;
+        public delegate void ExpertSendLog(string verbose_message);
+        public event ExpertSendLog ExpSendLog;
+
+        public delegate void ChatTimeEnd(string Chat);
+        public event ChatTimeEnd oChatTimeEnd;
+
+        public delegate void ChangeIcon(int i);
+        public event ChangeIcon changeIcon;
+
+
+        public delegate void UserLoginStatus(bool status);
+        public event UserLoginStatus changeLoginStatus;
+
+        public delegate void windowsAppUpdate(bool status);
+        public event windowsAppUpdate winAppUpdate;
+
+        public delegate void MessageEmailCount(VerifyEmail verifyEmail);
+        public event MessageEmailCount MsgEmailCount;
+
+        public delegate void attachmentUpload(string fileName);
+        public event attachmentUpload uploadAttachment;
+
+        public delegate void downloadAttachment(string fileName);
+        public event downloadAttachment downAttachment;
+
+        public delegate void UploadAttendance( string strLog, decimal netMinSeconds);
+        public event UploadAttendance oUploadAttendance;
+
+        public delegate void expertLogout();
+        public event expertLogout expLogout;
+
+        public delegate void unQuestionHire(object json);
+        public event unQuestionHire unReadQuestionHire;
+        public delegate void FreeTimeVisible(bool bFreeTimeVisible ,string LPTime,int FreeTime);
+        public event FreeTimeVisible FreeTimeVisibleEvent;
+        public delegate void lblChatCharges(bool bFreeTimeVisible);
+        public event lblChatCharges lblChargesChat;
+
+        public delegate void delSetExpertStatusOnCall();
+        public event delSetExpertStatusOnCall eSetExpertStatusOnCall;
+
+        public delegate void delUserTypingStatus(bool status);
+        public event delUserTypingStatus eUserTypingStatus;
+
+        public delegate void delPauseExtendTime();
+        public event delPauseExtendTime ePauseExtendTime;
+
+        public delegate void delExpertStatusChangedInFirebase();
+        public event delExpertStatusChangedInFirebase eExpertStatusChangedInFirebase;
+
+        BackgroundWorker bgPerformTask;
+        public int increment = 0;
+        int incrementForConnection = 0;
+
+        public string User_Last_MessageReceivedTime = string.Empty;
+
+        private TimeSpan _TimerCheckFB_Status;
+
+        MeldeRix.BaseClasses.UnixDateTimeConvertor uxDateTime = new BaseClasses.UnixDateTimeConvertor();
+        private MeldeRix.View.frmEndChat frmEnd;
+
+        /// <summary>
+        /// A failure here is only logged, so _browser can stay null and a later isConnected call
+        /// then fails inside its own try and returns false.
+        /// </summary>
+        public ScriptingHelper(CefSharp.Wpf.ChromiumWebBrowser browser)
+        {
+            try
+            {
+                MeldeRix.Engine.Base.GlobalObjects.oLogWriterNew.WriteLogVerbose("ScriptingHelper");
+                _browser = browser;
+            }
+            catch (Exception ex)
+            {
+                MeldeRix.Engine.Base.GlobalObjects.oLogWriterNew.LogException("ScriptingHelperException11:", ex);
+            }
+        }
+        private readonly CefSharp.Wpf.ChromiumWebBrowser _browser;
+        /// <summary>
+        /// The retry count is pasted into the script text as a plain integer, so isConnected(1) is
+        /// what the page sees by default.
+        /// </summary>
+        public bool isConnected(int retry = 1)
+        {
+            // Stays false when the script throws or the evaluation fails, so any failure reads as
+            // not connected.
+            var retValue = false;
+            // The browser is a WPF control, so the script runs through the application dispatcher
+            // instead of directly on the calling thread.
+            MeldeRix.BaseClasses.cUIThread.UIThread(Application.Current.Dispatcher, () =>
+            {
+
+                try
+                {
+                    // Success only reports that the script call completed without a script error;
+                    // the value isConnected returns is never read, so any page that evaluates it
+                    // cleanly counts as connected.
+                    retValue = _browser.EvaluateScriptAsync("isConnected(" + retry + ");", null).Result.Success;
+                    MeldeRix.Engine.Base.GlobalObjects.oLogWriterNew.WriteLogVerbose("ScriptingHelper_Isconnected" + retValue);
+
+                }
+                catch (Exception ex)
+                {
+                    MeldeRix.Engine.Base.GlobalObjects.oLogWriterNew.LogException("ScriptingHelperException22:", ex);
+
+                }
+            });
+
+            return retValue;
+
+        }
+    }
+}

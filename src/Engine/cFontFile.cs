@@ -1,0 +1,54 @@
+using System;
+using System.Drawing;
+using System.Drawing.Text;
+using System.Runtime.InteropServices;
+using MeldeRix.Engine.Base;
+
+namespace MeldeRix.Engine
+{
+    /// <summary>
+    /// Turns a font held as bytes into a FontFamily that can be used for drawing.
+    /// </summary>
+    public class cFontFile
+    {
+        /// <summary>
+        /// Returns null instead of throwing when the bytes cannot be loaded or hold no family.
+        /// Callers must check for null.
+        /// </summary>
+        public FontFamily LoadFontFile(byte[] arrFontBuffer)
+        {
+            return LoadFontFamily(arrFontBuffer);
+        }
+
+        private FontFamily LoadFontFamily(byte[] arrFontBuffer)
+        {
+            FontFamily oFontFamily = null;
+            try
+            {
+                // The array is pinned so that the garbage collector cannot move it while GDI+
+                // reads from its address.
+                GCHandle handle = GCHandle.Alloc(arrFontBuffer, GCHandleType.Pinned);
+                IntPtr pointer  = Marshal.UnsafeAddrOfPinnedArrayElement(arrFontBuffer, 0);
+
+                using (PrivateFontCollection collection = new PrivateFontCollection())
+                {
+                    // The length is taken from the whole array, so the buffer must contain exactly
+                    // one font file and nothing else.
+                    collection.AddMemoryFont(pointer, arrFontBuffer.Length);
+                    // Only the first family is used. An empty collection throws here, and the
+                    // catch below turns that into a null result.
+                    oFontFamily = collection.Families[0];
+                }
+
+                handle.Free();
+                return oFontFamily;
+            }
+            catch (Exception ex)
+            {
+                // Logs the exception and returns oFontFamily, which is still null unless the
+                // failure happened after it was assigned.
+                GlobalObjects.oLogWriterNew.LogException(SG9KiyIbtdgGDf12qr.z2jc63fLkugS1X8Q9N.tE1kD1vbB(714331844 ^ -120288763 ^ -767124613), ex); return oFontFamily;
+            }
+        }
+    }
+}
