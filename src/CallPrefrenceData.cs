@@ -1,5 +1,3 @@
-using MeldeRix.OpenNetApp.PsychicLobby.OnLineList;
-using MeldeRix.OpenNetApp.Questions;
 
 namespace MeldeRix
 {

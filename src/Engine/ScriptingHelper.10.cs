@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine.Base;
-using MeldeRix.Engine.Services.Systray;
-using MeldeRix.Utilities;
 using CefSharp;
 
 namespace MeldeRix.Engine

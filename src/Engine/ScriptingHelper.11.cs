@@ -1,10 +1,5 @@
 using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
-using MeldeRix.Engine.Ccavenue.Cripto;
-using MeldeRix.Engine.Database;
-using MeldeRix.Engine.Ntp;
-using MeldeRix.Engine.Processes;
-using MeldeRix.Engine.SocketIOLib;
 using MeldeRix.Engine.Utility;
 using MeldeRix.View;
 using AWSDetails;

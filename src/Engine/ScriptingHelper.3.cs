@@ -9,7 +9,6 @@ using MeldeRix.Engine.Utility;
 using System.Windows;
 using MeldeRix.ViewModel;
 using System.IO.Compression;
-using MeldeRix.Views;
 using System.Windows.Resources;
 
 

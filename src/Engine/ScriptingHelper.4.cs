@@ -1,7 +1,5 @@
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine.Base;
-using MeldeRix.UI;
-using MeldeRix.UI.Chat;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Management;

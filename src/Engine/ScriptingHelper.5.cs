@@ -1,10 +1,7 @@
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine.Base;
 using MeldeRix.Engine.Utility;
-using MeldeRix.Engine.View;
-using MeldeRix.Engine.Window;
 using MeldeRix.View;
-using MeldeRix.View.UIHandler;
 using CefSharp.Wpf;
 using Newtonsoft.Json.Linq;
 using System;

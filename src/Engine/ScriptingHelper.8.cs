@@ -11,7 +11,6 @@ using MeldeRix.Engine.Base;
 using MeldeRix.BaseClasses;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using MeldeRix.Engine.Commands;
 using System.Windows.Forms;
 using CefSharp.Wpf;
 using System.Windows.Threading;

@@ -4,14 +4,10 @@ using System.Windows;
 using System.Web.Script.Serialization;
 using MeldeRix.Engine.Base;
 using MeldeRix.Engine.Utility;
-using MeldeRix.Base;
 using System.Windows.Threading;
-using MeldeRix.Engine.Cloud;
 using Newtonsoft.Json.Linq;
 using MeldeRix.View;
 
-using MeldeRix.Engine.Readability;
-using MeldeRix.Engine.Helper;
 using CefSharp.Wpf;
 using CefSharp;
 

@@ -1,4 +1,3 @@
-using Anytime.Extensions;
 using MeldeRix.Engine.Base;
 using Microsoft.Win32;
 using System;

@@ -579,7 +579,7 @@ namespace MeldeRix.ShellTray
         /// <summary>
         /// If nobody has subscribed, the status choice is silently ignored.
         /// </summary>
-        private void ShellTrayStatusMenu(cAppEnums.eStatus oShellTrayMenuStatusType)
+        internal void ShellTrayStatusMenu(cAppEnums.eStatus oShellTrayMenuStatusType)
         {
             try
             {

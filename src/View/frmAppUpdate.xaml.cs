@@ -1,7 +1,6 @@
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
-using MeldeRix.Utility;
 using System.ServiceProcess;
 using System.Windows;
 

@@ -17,7 +17,6 @@ using System.Windows;
 using System.Windows.Input;
 using static MeldeRix.Engine.cDialogNotifier;
 using static MeldeRix.Engine.Base.cAppEnums;
-using MeldeRix.Model;
 using Newtonsoft.Json;
 
 namespace MeldeRix.ViewModel

@@ -1,6 +1,5 @@
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine.Base;
-using MeldeRix.Utils;
 using log4net;
 using Microsoft.Win32;
 using Newtonsoft.Json;
@@ -12,9 +11,7 @@ using System.Windows;
 using System.Windows.Threading;
 using MeldeRix.Properties;
 using MeldeRix.View;
-using MeldeRix.Views;
 using MessageBox = System.Windows.MessageBox;
-using TimeZone = MeldeRix.Utils.TimeZone;
 using Timer = System.Windows.Forms.Timer;
 using static MeldeRix.Engine.Base.cAppEnums;
 

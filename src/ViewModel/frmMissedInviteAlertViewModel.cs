@@ -1,7 +1,6 @@
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
-using MeldeRix.Views;
 using System;
 using System.Windows;
 using System.Windows.Input;

@@ -510,6 +510,97 @@ namespace MeldeRix.Engine.Base
             Both
         }
 
+        public const string RunFromShellLink = "-RunFromShellLink";
+        public const string RunFromShellLinkThird = "-RunFromShellLinkThird";
+        public const string StopApplicationFromBackgroundProcess = "-StopApplication";
+        public const string LoaderName = "frmLoader";
+
+        public static class DialogIcon
+        {
+            public const int Error = 1;
+            public const int Success = 2;
+        }
+
+        public static class FormMessageType
+        {
+            public const int Internal = 0;
+        }
+
+        public static class ApiHire
+        {
+            public const string hireCount = "psychic/hirecount";
+        }
+
+        public enum ChatTypes
+        {
+            Free = 1,
+            Premium = 2,
+            FreeAndPaid = 3
+        }
+
+        public enum KundaliLanguage
+        {
+            Hindi = 1,
+            English = 2
+        }
+
+        public enum GenderType
+        {
+            Male = 1,
+            Female,
+            Other
+        }
+
+        public enum GendarId
+        {
+            Male = 1,
+            Female,
+            Other
+        }
+
+        public enum MaritalStatusType
+        {
+            Single = 0,
+            Married = 1
+        }
+
+        public enum Login
+        {
+            Offline = 0,
+            Online = 1
+        }
+
+        public enum MessageDialogType
+        {
+            None,
+            Error,
+            Success,
+            YesNo
+        }
+
+        public enum NotificationType
+        {
+            None,
+            Error,
+            Success
+        }
+
+        public enum eWindowNameNotification
+        {
+            frmInvite
+        }
+
+        public enum eWindowNames
+        {
+            Login
+        }
+
+        public enum MessageDisplay
+        {
+            [Title("You have been logged out successfully.")]
+            Logoutsuccess
+        }
+
         public enum operationtype
         {
             None,

@@ -6,6 +6,7 @@ using System.Security;
 using System.Text;
 using MeldeRix.Engine.Base;
 using ICSharpCode.SharpZipLib.Zip;
+using ZipFile = ICSharpCode.SharpZipLib.Zip.ZipFile;
 
 namespace MeldeRix.Engine.Utility
 {

@@ -1,0 +1,70 @@
+// A stand-in for CefSharp.Wpf.ChromiumWebBrowser, the Chromium browser control, which can't be had
+// here. It holds only the members the program calls. There is no renderer: the control shows its
+// address as text; scripts are kept in ExecutedScripts; evaluations answer Success = false with
+// Message "no renderer". ExecuteScriptAsyncWhenPageLoaded and EvaluateScriptAsync are instance
+// methods too, so callers without `using CefSharp;` bind to them.
+
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace CefSharp.Wpf
+{
+    public class ChromiumWebBrowser : ContentControl, IWebBrowser
+    {
+        public static readonly DependencyProperty AddressProperty = DependencyProperty.Register(
+            nameof(Address), typeof(string), typeof(ChromiumWebBrowser),
+            new FrameworkPropertyMetadata(null, OnAddressChanged));
+
+        private readonly ScriptLog _log = new ScriptLog();
+        private readonly JavascriptObjectRepository _repository = new JavascriptObjectRepository();
+
+        public ChromiumWebBrowser()
+        {
+            ShowAddress(null);
+        }
+
+        public ChromiumWebBrowser(string address) : this()
+        {
+            Address = address;
+        }
+
+        public string Address
+        {
+            get { return (string)GetValue(AddressProperty); }
+            set { SetValue(AddressProperty, value); }
+        }
+
+        public JavascriptObjectRepository JavascriptObjectRepository
+        {
+            get { return _repository; }
+        }
+
+        public IReadOnlyList<string> ExecutedScripts
+        {
+            get { return _log.Scripts; }
+        }
+
+        public void ExecuteScriptAsyncWhenPageLoaded(string script, bool oneTime = true)
+        {
+            _log.Add(script);
+        }
+
+        public Task<JavascriptResponse> EvaluateScriptAsync(string script, TimeSpan? timeout = null)
+        {
+            return _log.Evaluate(script);
+        }
+
+        private static void OnAddressChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((ChromiumWebBrowser)d).ShowAddress(e.NewValue as string);
+        }
+
+        private void ShowAddress(string address)
+        {
+            Content = "No browser renderer here" + (string.IsNullOrEmpty(address) ? "." : ": " + address);
+        }
+    }
+}
