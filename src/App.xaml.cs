@@ -64,6 +64,7 @@ namespace MeldeRix
             }
             finally
             {
+                CefSharp.Cef.Shutdown();
                 GlobalObjects.DisposeIcon();
                 oInstanceMutex.ReleaseMutex();
             }

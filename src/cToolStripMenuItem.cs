@@ -177,6 +177,11 @@ public class cToolStripMenuItem : ToolStripMenuItem
                     Font = new Font(FontFamily.GenericSansSerif, cDPIHelper.GetDPIDependentSize(14.0), FontStyle.Regular);
                     graphics.DrawString(Text, Font, Brushes.Black, new Point(ContentRectangle.Left, ContentRectangle.Top + 8));
                 }
+                // Any other header text, such as the signed-in expert's name, is written as it is.
+                else if (!string.IsNullOrEmpty(Text) && Text.ToLower() != "MeldeRix".ToLower() && Text.ToLower() != "Empty".ToLower())
+                {
+                    graphics.DrawString(Text, Font, Brushes.Black, new Point(ContentRectangle.Left + 15, ContentRectangle.Top + 20));
+                }
             }
             else
             {

@@ -75,8 +75,8 @@ namespace MeldeRix
             try
             {
                 int lengthCheck = tbMultiLine.MaxLength;
-                // Trimmed length, so surrounding spaces do not count: with MaxLength 500, "  hi  "
-                // shows 498 left.
+                // Trimmed length, so surrounding spaces do not count: with MaxLength 450, "  hi  "
+                // shows 448 left.
                 int txtLength = tbMultiLine.Text.Trim().Length;
                 lblChar.Content = lengthCheck - txtLength;
                 // Turns red from 19 left downward; 20 stays black.

@@ -1,3 +1,6 @@
+using MeldeRix.Engine.Base;
+using MeldeRix.ViewModel;
+using System;
 using System.Windows;
 using System.Windows.Input;
 
@@ -14,6 +17,7 @@ namespace MeldeRix
         public frmSettings()
         {
             this.InitializeComponent();
+            this.Name = "frmSettings";
             // Set in code after InitializeComponent, so it takes effect before the window is first
             // shown.
             this.WindowStartupLocation = WindowStartupLocation.CenterScreen;
@@ -34,8 +38,19 @@ namespace MeldeRix
         {
         }
 
+        /// <summary>
+        /// Puts the radio buttons back to the saved chat type and chart language.
+        /// </summary>
         private void Btn_RestoreChatSetting_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                ((frmSettingsViewModel)this.DataContext).LoadSettings();
+            }
+            catch (Exception ex)
+            {
+                GlobalObjects.oLogWriterNew.LogException("frmSettings.Btn_RestoreChatSetting_Click", ex);
+            }
         }
     }
 }

@@ -41,6 +41,7 @@ namespace MeldeRix.Engine
         public delegate void FreeTimeVisible(bool IsVisiable);
         public delegate void UploadAttendance();
         public delegate void ExpertSendLog(int UserId);
+        public delegate void UpdateChatButton(int chatStatus);
         #endregion
     }
 

@@ -7,10 +7,17 @@ using CefSharp;
 
 namespace MeldeRix.Engine
 {
-    [System.Runtime.InteropServices.ComVisible(true)]
     public partial class ScriptingHelper
     {
         private static readonly string TAG = $"{nameof(ScriptingHelper)}";
+
+        /// <summary>
+        /// The main window the page switches tabs and theme in: the chat window.
+        /// </summary>
+        private View.frmChat _mainForm
+        {
+            get { return GlobalObjects.frmChatMain; }
+        }
 
         public void OpenBrowserWindow()
         {

@@ -2,7 +2,6 @@ using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
 using MeldeRix.Engine.Utility;
 using MeldeRix.View;
-using AWSDetails;
 using CefSharp;
 using Microsoft.Win32.TaskScheduler;
 using Newtonsoft.Json;

@@ -104,7 +104,7 @@ namespace MeldeRix.Engine
                 // the 18.
                 if ((Int32)_TimerCheckFB_Status.Seconds == 18 && GlobalObjects.usr.InternetGone == 0)
                 {
-                    zm.Invoke();
+                    oChatTimeEnd.Invoke();
                     GlobalObjects.oLogWriterNew.WriteLogVerbose("Ticker: Expert Status Inside = " + GlobalObjects.oExpertStatus + "    Login = " + GlobalObjects.usr.UserLogin);
                     _TimerCheckFB_Status = TimeSpan.FromSeconds(0);
                     MemoryManagement.FlushMemory();
@@ -214,9 +214,9 @@ namespace MeldeRix.Engine
                 {
                     if (GlobalObjects.oExpertStatus == cAppEnums.eIcon_image.Busy)
                     {
-                        // On Busy, the connectivity state is forwarded to zi with 1. The tick
+                        // On Busy, the connectivity state is forwarded to oInternetCheck with 1. The tick
                         // itself ignores Busy.
-                        zi.Invoke(1, true);
+                        oInternetCheck.Invoke(1, true);
                     }
                     GlobalObjects.oLogWriterNew.WriteLogVerbose("Connectivity gone (Online)");
                 }
@@ -224,7 +224,7 @@ namespace MeldeRix.Engine
                 {
                     if (GlobalObjects.oExpertStatus == cAppEnums.eIcon_image.Busy)
                     {
-                        zi.Invoke(1, false);
+                        oInternetCheck.Invoke(1, false);
                     }
                     GlobalObjects.oLogWriterNew.WriteLogVerbose("Connectivity gone (Offline)");
                     // This is only logged. The offline handling is left to the per-second tick.
@@ -244,7 +244,7 @@ namespace MeldeRix.Engine
             try
             {
                 GlobalObjects.oLogWriterNew.WriteLogVerbose("User Success...");
-                zn.Invoke(cAppEnums.eIcon_image.Online);
+                changeIcon.Invoke(cAppEnums.eIcon_image.Online);
                 GlobalObjects.oCallApi.SetExpertStatusIn_DB(cAppEnums.OnlineStatus.Available);
                 GlobalObjects.PlaySound(cAppEnums.SoundFileName.LoginSound, false);
                 // The page is told the expert is active before the login is recorded in its log

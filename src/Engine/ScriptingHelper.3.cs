@@ -33,9 +33,9 @@ namespace MeldeRix.Engine
             try
             {
                 int flgStatus = Convert.ToInt32(status);
-                if (this.aab != null)
+                if (this.eExpertStatusChangedInFirebase != null)
                 {
-                    this.aab(flgStatus);
+                    this.eExpertStatusChangedInFirebase(flgStatus);
                 }
             }
             catch (Exception ex)
@@ -61,7 +61,7 @@ namespace MeldeRix.Engine
         {
             try
             {
-                this.zu(flag);
+                this.expLogout(flag);
             }
             catch (Exception ex)
             {
@@ -97,7 +97,7 @@ namespace MeldeRix.Engine
                     {
                         GlobalObjects.usr.IsClientWentOffline = false;
                     }
-                    this.zj();
+                    this.newMessage();
                     // Stamped with server time rather than local time, so comparisons against
                     // server-side times stay consistent.
                     this.User_Last_MessageReceivedTime = GlobalObjects.GetServerCurrentDate();
@@ -156,7 +156,7 @@ namespace MeldeRix.Engine
                     {
                         // Runs through the dispatcher because this method is called from the
                         // browser's script bridge, not from the UI thread.
-                        cUIThread.UIThread(Application.Current.Dispatcher, new Action(aae));
+                        cUIThread.UIThread(Application.Current.Dispatcher, new Action(StatusOfflineInFB));
                     }
                     else
                     {
@@ -177,7 +177,7 @@ namespace MeldeRix.Engine
                                     GlobalObjects.IsTrayLock = false;
                                     // Set online before notifying, so the message sent to the
                                     // client follows the restored status.
-                                    this.zo(cAppEnums.eStatus.Online);
+                                    this.changeLoginStatus(cAppEnums.eStatus.Online);
                                     NotifyUser();
                                 }
                                 else
@@ -188,7 +188,7 @@ namespace MeldeRix.Engine
                                     GlobalObjects.IsExpertOfflineManualy = true;
                                     GlobalObjects.IsOfflineMarkManualy = true;
                                     GlobalObjects.usr.UserLogin = 0;
-                                    this.zn(cAppEnums.eIcon_image.Offline);
+                                    this.changeIcon(cAppEnums.eIcon_image.Offline);
                                 }
                             }
                             else
@@ -227,7 +227,7 @@ namespace MeldeRix.Engine
                 GlobalObjects.oLogWriterNew.WriteLogVerbose("Requestfor Client=>" + text + "&Psychic =>" + cAppEnums.operationtype.Chat + "&Type RoomId=>" + GlobalObjects.usr.InviteId);
                 // The endpoint template is filled with the operation type first and the room id
                 // second; swapping the arguments would post to the wrong path.
-                JObject jObject = JObject.Parse(GlobalObjects.oCallApi.PostRequest(text, string.Format(cEnumHelper.TitleOf(cAppEnums.ApiMessageFunc.MessageSendWithType), cAppEnums.operationtype.Chat, GlobalObjects.usr.InviteId), cAppEnums.RequestType.POST, true));
+                JObject jObject = JObject.Parse(GlobalObjects.oCallApi.PostRequest(text, string.Format(cEnumHelper.TitleOf(cAppEnums.ApiMessageFunc.MessageSendWithType), (int)cAppEnums.operationtype.Chat, GlobalObjects.usr.InviteId), cAppEnums.RequestType.POST, true));
                 if (jObject != null)
                 {
                     if (Convert.ToInt32(((dynamic)jObject)["code"]) == 200)
@@ -254,7 +254,7 @@ namespace MeldeRix.Engine
         {
             try
             {
-                this.zr(value, fileName);
+                this.uploadAttachment(value, fileName);
             }
             catch (Exception ex)
             {

@@ -165,7 +165,7 @@ namespace MeldeRix.Engine
                     return;
                 }
 
-                nChatTimeEnd();
+                oChatTimeEnd();
                 GlobalObjects.StopSound();
 
                 // Clears the busy flag that makes userOnlineNew return early, so the expert can be
@@ -184,7 +184,7 @@ namespace MeldeRix.Engine
 
                     if (GlobalObjects._oInviteStatus == eInviteNotifierResult.IsCanceledByUser)
                     {
-                        hideShowChatWindow(true);
+                        hideshowchatwindow(true);
                     }
                     
                     return;
@@ -200,8 +200,9 @@ namespace MeldeRix.Engine
                 }
 
                 {
-                    hideShowChatWindow(true);
+                    hideshowchatwindow(true);
                     GlobalObjects.oCallApi.SetExpertStatusIn_DB(OnlineStatus.Available);
+                    IsCallEndSummary = ExpertEndChat(expertCrash, ChatBeginTimeStampServerUTC, endReason, roomId);
                     if (IsCallEndSummary == false && GlobalObjects._oInviteStatus == eInviteNotifierResult.Accept)
                     {
                         changeIcon(eIcon_image.Online);
@@ -228,8 +229,8 @@ namespace MeldeRix.Engine
             {                
                 // Runs on every exit, including the stale-room return and any exception, so the
                 // charges label and the chat timer are always wrapped up.
-                lblChatCharges();
-                nChatTimeEnd();
+                lblChargesChat();
+                oChatTimeEnd();
                 // The room check is repeated here because this block also runs after the early
                 // return for a stale room. Without it, a late callback from an earlier chat would
                 // clear the invite state and close the popup of the chat now running.

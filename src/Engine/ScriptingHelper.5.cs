@@ -103,7 +103,7 @@ namespace MeldeRix.Engine
         {
             try
             {
-                zs(url, fileName, UserId);
+                downAttachment(url, fileName, UserId);
             }
             catch (Exception ex)
             {
@@ -134,12 +134,12 @@ namespace MeldeRix.Engine
                 }
                 else if (oChatEndNotifier == cAppEnums.eChatEndNotifier.InsufficientFund)
                 {
-                    // zm runs first, then the chat window is closed, and only after that is the
+                    // oChatTimeEnd runs first, then the chat window is closed, and only after that is the
                     // page told to end the session. The last argument 0 marks this as an end not
                     // started by the expert.
-                    zm();
+                    oChatTimeEnd();
                     // close chat window
-                    cWindowsUtils.CloseWindow("wPsychicChat");
+                    cWindowsUtils.CloseWindow("frmChat");
                     ExitChatExpert(GlobalObjects.usr.roomId, Convert.ToInt32(cAppEnums.eChatEndNotifier.InsufficientFund), 0);
                 }
                 else if (oChatEndNotifier == cAppEnums.eChatEndNotifier.CustomerException)
@@ -155,13 +155,13 @@ namespace MeldeRix.Engine
 
                     cUIThread.UIThread(Application.Current.Dispatcher, delegate
                     {
-                        FrmEndChat offrmEndChat = new FrmEndChat()
+                        frmEndChat offrmEndChat = new frmEndChat()
                         {
                             Owner = Application.Current.MainWindow,
                             OfflineMessage = "Customer left the chat, ending conversation.",
                             Title = "Customer left the chat"
                         };
-                        offrmEndChat.oChatEvent += new FrmEndChat.ChatEvent(OffrmEndChat_oChatEvent);
+                        offrmEndChat.oChatEvent += new frmEndChat.ChatEvent(OffrmEndChat_oChatEvent);
                         // ShowDialog blocks inside the UI-thread delegate until the expert closes
                         // the dialog, and the handler above runs from within it.
                         offrmEndChat.ShowDialog();
@@ -212,7 +212,7 @@ namespace MeldeRix.Engine
         {
             try
             {
-                zp(Convert.ToString(appVersion));
+                winAppUpdate(Convert.ToString(appVersion));
             }
             catch (Exception ex)
             {
@@ -268,15 +268,27 @@ namespace MeldeRix.Engine
         {
             try
             {
-                // A null aaa means nothing is subscribed, and the pause request is dropped without
+                // A null ePauseExtendTime means nothing is subscribed, and the pause request is dropped without
                 // a log entry. The false argument and the remaining seconds are passed straight to
                 // the handler.
-                if (aaa != null)
-                    aaa(false, Convert.ToInt64(LeftTimeInSecond));
+                if (ePauseExtendTime != null)
+                    ePauseExtendTime(false, (int)Convert.ToInt64(LeftTimeInSecond));
             }
             catch (Exception ex)
             {
                 GlobalObjects.oLogWriterNew.LogException("ScriptingHelper:pauseTimer", ex);
+            }
+        }
+
+        /// <summary>
+        /// The window that shows the bridge's notices: the chat window. Nested here, so it binds
+        /// before System.Windows.WindowState.
+        /// </summary>
+        private static class WindowState
+        {
+            public static frmChat oNotifyWin
+            {
+                get { return cDialogNotifier.ofrmChat; }
             }
         }
     }

@@ -27,11 +27,11 @@ namespace MeldeRix.Engine
         {
             try
             {
-                if (aaa != null)
+                if (ePauseExtendTime != null)
                 {
                     // The true argument goes to the handler together with the remaining seconds. A
                     // value that cannot be converted to double throws and is only logged.
-                    this.aaa(true, Convert.ToDouble(LeftTimeInSecond));
+                    this.ePauseExtendTime(true, (int)Convert.ToDouble(LeftTimeInSecond));
                 }
             }
             catch (Exception ex)
@@ -62,7 +62,7 @@ namespace MeldeRix.Engine
             {
                 string sBeginTimeStamp = Convert.ToString(BeginTimeStamp);
                 GlobalObjects.oLogWriterNew.WriteLogVerbose("showChatForm -> BeginTimeStamp : " + Convert.ToString(sBeginTimeStamp));
-                this.zh.Invoke(false);
+                this.hideshowchatwindow.Invoke(false);
             }
             catch (Exception ex)
             {
@@ -82,9 +82,9 @@ namespace MeldeRix.Engine
                 {
                     eChatTypingStatus = (cAppEnums.eChatTyping)IntChatTypingStatus;
                 }
-                if (this.zz != null)
+                if (this.eUserTypingStatus != null)
                 {
-                    this.zz(eChatTypingStatus);
+                    this.eUserTypingStatus(eChatTypingStatus);
                 }
             }
             catch (Exception ex)
@@ -127,8 +127,8 @@ namespace MeldeRix.Engine
                     UpdateNodeValues(cAppEnums.eActivityStatus.Active, 5);
                     GlobalObjects.usr.UserLogin = 0;
                     GlobalObjects.ocAttendance.InsertAttendance(GlobalObjects.usr.PsychicId, cAppEnums.eAttendance.PhysicOut, cAppEnums.eLoginLogoutReason.Logout);
-                    this.zn(cAppEnums.eIcon_image.Offline);
-                    this.zt();
+                    this.changeIcon(cAppEnums.eIcon_image.Offline);
+                    this.oUploadAttendance();
                     // The timer path uses LogoutInLocal and the page-driven path uses LogoutInFB.
                     if (IsTimerCheck)
                     {
@@ -293,9 +293,9 @@ namespace MeldeRix.Engine
         {
             try
             {
-                // The upload-message flag is cleared before zl is invoked.
+                // The upload-message flag is cleared before ExpSendLog is invoked.
                 GlobalObjects.IsMessageShowWhenLogUpload = false;
-                this.zl(1);
+                this.ExpSendLog(1);
             }
             catch (Exception ex)
             {

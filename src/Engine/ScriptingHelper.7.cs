@@ -39,14 +39,14 @@ namespace MeldeRix.Engine
                 if ((Convert.ToInt32(response["Status"]) == 200))
                 {
                     CallPrefrenceData PreferenceResponseData = JsonConvert.DeserializeObject<CallPrefrenceData>(Convert.ToString(response["Data"]));
-                    cDialogNotifier.callCallerDetailsPopup(Convert.ToInt32(CustomerPhone), Convert.ToInt32(CustomerId), Convert.ToInt32(CallRequestDate),
-                        Convert.ToString((MeldeRix.Engine.Base.cAppEnums.Platform)platformMode), Convert.ToInt32(CallMin), Convert.ToInt32(CallId), PreferenceResponseData);
+                    cDialogNotifier.ShowCallPopup(Convert.ToString(CustomerPhone), Convert.ToString(CustomerId), Convert.ToString(CallRequestDate),
+                        Convert.ToString((MeldeRix.Engine.Base.cAppEnums.Platform)platformMode), Convert.ToString(CallMin), Convert.ToString(CallId), PreferenceResponseData);
                 }
                 else
                 {
-                    // Fallback passes CallMin unconverted and no preference data.
-                    cDialogNotifier.showCallerDetailspopup(Convert.ToInt32(CustomerPhone), Convert.ToInt32(CustomerId), Convert.ToInt32(CallRequestDate),
-                        Convert.ToString((MeldeRix.Engine.Base.cAppEnums.Platform)platformMode), CallMin);
+                    // Fallback passes no call id and no preference data.
+                    cDialogNotifier.ShowCallPopup(Convert.ToString(CustomerPhone), Convert.ToString(CustomerId), Convert.ToString(CallRequestDate),
+                        Convert.ToString((MeldeRix.Engine.Base.cAppEnums.Platform)platformMode), Convert.ToString(CallMin));
                 }
 
             }
@@ -54,6 +54,23 @@ namespace MeldeRix.Engine
             {
                 // Any failure is logged only, so the caller details popup may never appear.
                 GlobalObjects.oLogWriterNew.LogException("On the Call PopUp : ", Ex);
+            }
+        }
+
+        /// <summary>
+        /// An incoming call: the call sound plays and the call is recorded with the expert's
+        /// status as on a call (IsBusy) or not, as callingendpopup does at the call's end.
+        /// </summary>
+        private void showCallPopup(int CallId, string Customer, bool IsBusy)
+        {
+            try
+            {
+                GlobalObjects.PlaySound(cAppEnums.SoundFileName.CallNotify, false);
+                SetExpertStatusAsPerCallStatus(Convert.ToString(CallId), Customer, IsBusy);
+            }
+            catch (Exception ex)
+            {
+                GlobalObjects.oLogWriterNew.LogException("showCallPopup", ex);
             }
         }
     }

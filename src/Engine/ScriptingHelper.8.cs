@@ -87,8 +87,8 @@ namespace MeldeRix.Engine
                 }
 
                 // This runs only when a handler is assigned, and it receives the same busy flag.
-                if (zy != null)
-                    zy(IsBusy);
+                if (eSetExpertStatusOnCall != null)
+                    eSetExpertStatusOnCall(IsBusy);
 
                 #endregion
             }
@@ -112,7 +112,7 @@ namespace MeldeRix.Engine
                 GlobalObjects.ocUserStatus.SaveChatActivity(GlobalObjects.usr.PsychicId, GlobalObjects.ToCustomDate(ocUserStatusCallonChattime), "", 0, cAppEnums.eInviteNotifierResult.ChatInitiated, GlobalObjects.usr.roomId, GlobalObjects.usr.FromClientId);
                 GlobalObjects.oLogWriterNew.WriteLogVerbose("Save ChatInitiated Activity");
 
-                zm();
+                oChatTimeEnd();
                 User_Last_MessageReceivedTime = string.Empty;
                 GlobalObjects.usr.roomId = roomId;
 
@@ -124,7 +124,7 @@ namespace MeldeRix.Engine
                     //Changes start here for new Room
                     GlobalObjects.usr.NewRoomid = roomId;
                     GlobalObjects.PlaySound(cAppEnums.SoundFileName.ChatNotify, true);
-                    zn(cAppEnums.eIcon_image.Busy);
+                    changeIcon(cAppEnums.eIcon_image.Busy);
 
                     GlobalObjects.usr.ClNameInvite = userName;
                     GlobalObjects.usr.roomId = roomId;
@@ -247,8 +247,8 @@ namespace MeldeRix.Engine
         {
             try
             {
-                zn(cAppEnums.eIcon_image.Offline);
-                zi(2, false);
+                changeIcon(cAppEnums.eIcon_image.Offline);
+                oInternetCheck(2, false);
             }
             catch (Exception ex)
             {
@@ -260,13 +260,13 @@ namespace MeldeRix.Engine
         {
             try
             {
-                zi(2, true);
+                oInternetCheck(2, true);
                 // A ChatFlag of 1 means a chat was in progress. In that case the chat state is
                 // checked again and the expert stays Busy both locally and in the database.
                 if (GlobalObjects.usr.ChatFlag == 1)
                 {
                     CheckChatStatus(GlobalObjects.usr.roomId);
-                    zn(cAppEnums.eIcon_image.Busy);
+                    changeIcon(cAppEnums.eIcon_image.Busy);
                     GlobalObjects.oCallApi.SetExpertStatusIn_DB(cAppEnums.OnlineStatus.Busy);
                 }
                 else
@@ -276,7 +276,7 @@ namespace MeldeRix.Engine
                     // the icon stays as the disconnect left it.
                     if (!IsLogoutExpert())
                     {
-                        zn(cAppEnums.eIcon_image.Online);
+                        changeIcon(cAppEnums.eIcon_image.Online);
                         GlobalObjects.oCallApi.SetExpertStatusIn_DB(cAppEnums.OnlineStatus.Available);
                     }
                 }
@@ -299,7 +299,7 @@ namespace MeldeRix.Engine
                 // set to Offline last.
                 GlobalObjects.usr.UserLogin = 0;
                 LogoutInFB();
-                zn(cAppEnums.eIcon_image.Offline);
+                changeIcon(cAppEnums.eIcon_image.Offline);
             }
             catch (Exception ex)
             {

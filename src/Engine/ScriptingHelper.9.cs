@@ -27,7 +27,7 @@ namespace MeldeRix.Engine
                 cDialogNotifier.MessageDialog(cCloudConstants.msgNotAutorized, 1, "", "", 0, false, 20);
                 GlobalObjects.usr.UserLogin = 0;
                 LogoutInFB();
-                zn((cAppEnums.eIcon_image.Offline));
+                changeIcon((cAppEnums.eIcon_image.Offline));
             }
             catch (Exception ee)
             {
@@ -122,7 +122,7 @@ namespace MeldeRix.Engine
         /// <para><b>false</b> for Reject.</para>
         /// </param>
         /// <param name="roomId">Chat room of the invitation.</param>
-        private void ExpertHireResponse(bool result, string roomId)
+        internal void ExpertHireResponse(bool result, string roomId)
         {
             try
             {
@@ -134,11 +134,11 @@ namespace MeldeRix.Engine
                 // The response is then posted to the server for the room in both cases.
                 if (result)
                 {
-                    // zh is only called when no chat summary is pending, meaning the summary code
+                    // hideshowchatwindow is only called when no chat summary is pending, meaning the summary code
                     // is 0.
                     if (GlobalObjects.usr.ChatSummaryCode == 0)
                     {
-                        zh(false);
+                        hideshowchatwindow(false);
                         GlobalObjects.oLogWriterNew.WriteLogVerbose(GetType().Name + Reflection.GetCurrentMethod());
                     }
 
@@ -149,7 +149,7 @@ namespace MeldeRix.Engine
                     // expert is set online through StatusOnlineInFB.
                     if (GlobalObjects.oExpertStatus == cAppEnums.eIcon_image.Busy)
                     {
-                        zn((cAppEnums.eIcon_image.Online));
+                        changeIcon((cAppEnums.eIcon_image.Online));
                         GlobalObjects.oLogWriterNew.WriteLogVerbose(GetType().Name + Reflection.GetCurrentMethod());
                     }
                     else
@@ -237,11 +237,11 @@ namespace MeldeRix.Engine
                         }
                         if (GlobalObjects.usr.UserCurrencyId == 1)
                         {
-                            zk(GlobalObjects.usr.UserCurrencyRate, Convert.ToString(GlobalObjects.oPlatform));
+                            ChargeUpdateLp(GlobalObjects.usr.UserCurrencyRate, Convert.ToString(GlobalObjects.oPlatform));
                         }
                         else
                         {
-                            zk(ChargePerMinute, Convert.ToString(GlobalObjects.oPlatform));
+                            ChargeUpdateLp(ChargePerMinute, Convert.ToString(GlobalObjects.oPlatform));
                         }
                         GlobalObjects.nFreeMinutes = Convert.ToInt32(jObject["$customer_calldetailsname$"]["$freeminutesname$"]);
 
@@ -273,7 +273,7 @@ namespace MeldeRix.Engine
                             {
                                 // When the user currency id is 1, the per-minute price is the user
                                 // currency rate itself, with no forex conversion. The same value
-                                // goes to zk further up for that case.
+                                // goes to ChargeUpdateLp further up for that case.
                                 paidTime = Convert.ToString(Math.Floor(GlobalObjects.usr.ClientBalance / (GlobalObjects.usr.UserCurrencyRate)) + GlobalObjects.nFreeMinutes);
                             }
                             if (string.IsNullOrEmpty(paidTime))
@@ -293,7 +293,7 @@ namespace MeldeRix.Engine
 
                         // The chat flag is set only after the charge, the customer data and the
                         // paid time have all been stored.
-                        zw(false);
+                        FreeTimeVisibleEvent(false);
                         GlobalObjects.usr.ChatFlag = 1;
                     }
                     else
@@ -317,7 +317,7 @@ namespace MeldeRix.Engine
         {
             try
             {
-                zv(hireCount);
+                unReadQuestionHire(hireCount);
 
             }
             catch (Exception ee)
@@ -332,7 +332,7 @@ namespace MeldeRix.Engine
             {
                 GlobalObjects.Message_Email_Type = Convert.ToString(type);
                 GlobalObjects.Message_Email_Count = emailCount;
-                zq();
+                MsgEmailCount();
             }
             catch (Exception ee)
             {
@@ -340,9 +340,9 @@ namespace MeldeRix.Engine
             }
         }
 
-        private void ExpertEndChat(bool expertCrash, dynamic ChatBeginTimeStampServerUTC, int endReason, string roomId)
+        private bool ExpertEndChat(bool expertCrash, dynamic ChatBeginTimeStampServerUTC, int endReason, string roomId)
         {
-            bool IsCallEndSummary;
+            bool IsCallEndSummary = false;
             try
             {
                 // The expert is marked available in the database before the icon changes from busy
@@ -350,17 +350,17 @@ namespace MeldeRix.Engine
                 GlobalObjects.oCallApi.SetExpertStatusIn_DB(cAppEnums.OnlineStatus.Available);
                 if (GlobalObjects.oExpertStatus == cAppEnums.eIcon_image.Busy)
                 {
-                    zn((cAppEnums.eIcon_image.Online));
+                    changeIcon((cAppEnums.eIcon_image.Online));
                 }
                 if (expertCrash)
                 {
                     GlobalObjects.oCallApi.SetExpertStatusIn_DB(cAppEnums.OnlineStatus.Available);
                     // This result is overwritten by the unconditional call below, so a crash leads
                     // to two end-reason summaries.
-                    IsCallEndSummary = IsCallEndReasonSummary(ChatBeginTimeStampServerUTC, endReason, roomId);
+                    IsCallEndSummary = CallEndSummaryFunction(ChatBeginTimeStampServerUTC, endReason, roomId);
                 }
                 // An end reason of 0 is reported as 2.
-                IsCallEndSummary = IsCallEndReasonSummary(ChatBeginTimeStampServerUTC, endReason == 0 ? 2 : endReason, roomId);
+                IsCallEndSummary = CallEndSummaryFunction(ChatBeginTimeStampServerUTC, endReason == 0 ? 2 : endReason, roomId);
 
 
             }
@@ -368,6 +368,7 @@ namespace MeldeRix.Engine
             {
                 GlobalObjects.oLogWriterNew.LogException(GetType().Name + Reflection.GetCurrentMethod(), e);
             }
+            return IsCallEndSummary;
         }
 
 
@@ -389,9 +390,9 @@ namespace MeldeRix.Engine
                     }
                 }
                 GlobalObjects.PlaySound(cAppEnums.SoundFileName.ChatEnd, false);
-                // The end sound plays and zm runs before the room is exited, with the end reason
+                // The end sound plays and oChatTimeEnd runs before the room is exited, with the end reason
                 // set to hung up by the psychic.
-                zm();
+                oChatTimeEnd();
                 ExitChatExpert(GlobalObjects.usr.roomId, Convert.ToInt32(cAppEnums.eChatEndNotifier.PsychicHungUp), 1);
             }
             catch (Exception ee)

@@ -7,18 +7,14 @@ namespace MeldeRix.Engine
 {
     using CefSharp;
     using CefSharp.Wpf;
-    using MeldeRix.Object;
-    using MeldeRix.Service;
     using System.ComponentModel;
     using System.Web.Script.Serialization;
 
     [System.Runtime.InteropServices.ComVisible(true)]
     public partial class ScriptingHelper
     {
-        public delegate void HideShowChatWindow(long valueHide);
         public event HideShowChatWindow hideshowchatwindow;
 
-        public delegate void InternetCheck(bool Connection);
         public event InternetCheck oInternetCheck;
         /// <summary>
         /// Static, so these values are shared by every instance of the helper.
@@ -26,60 +22,43 @@ namespace MeldeRix.Engine
         public static int winValue;
         public static bool IsNetDisconnectAgainAvailavle = false;
 
-        public delegate void NewReceived(string json);
         public event NewReceived newMessage;
 
-        public delegate void LPChargeUpdate(Charges jsonCharges);
         public event LPChargeUpdate ChargeUpdateLp;
-        public delegate void ExpertSendLog(string verbose_message);
         public event ExpertSendLog ExpSendLog;
 
-        public delegate void ChatTimeEnd(string Chat);
         public event ChatTimeEnd oChatTimeEnd;
 
-        public delegate void ChangeIcon(int i);
         public event ChangeIcon changeIcon;
 
 
-        public delegate void UserLoginStatus(bool status);
         public event UserLoginStatus changeLoginStatus;
 
-        public delegate void windowsAppUpdate(bool status);
         public event windowsAppUpdate winAppUpdate;
 
-        public delegate void MessageEmailCount(VerifyEmail verifyEmail);
         public event MessageEmailCount MsgEmailCount;
 
-        public delegate void attachmentUpload(string fileName);
         public event attachmentUpload uploadAttachment;
 
-        public delegate void downloadAttachment(string fileName);
         public event downloadAttachment downAttachment;
 
-        public delegate void UploadAttendance( string strLog, decimal netMinSeconds);
         public event UploadAttendance oUploadAttendance;
 
-        public delegate void expertLogout();
         public event expertLogout expLogout;
 
-        public delegate void unQuestionHire(object json);
         public event unQuestionHire unReadQuestionHire;
-        public delegate void FreeTimeVisible(bool bFreeTimeVisible ,string LPTime,int FreeTime);
         public event FreeTimeVisible FreeTimeVisibleEvent;
-        public delegate void lblChatCharges(bool bFreeTimeVisible);
         public event lblChatCharges lblChargesChat;
 
-        public delegate void delSetExpertStatusOnCall();
         public event delSetExpertStatusOnCall eSetExpertStatusOnCall;
 
-        public delegate void delUserTypingStatus(bool status);
         public event delUserTypingStatus eUserTypingStatus;
 
-        public delegate void delPauseExtendTime();
         public event delPauseExtendTime ePauseExtendTime;
 
-        public delegate void delExpertStatusChangedInFirebase();
         public event delExpertStatusChangedInFirebase eExpertStatusChangedInFirebase;
+
+        public event UpdateChatButton oManualEvent_UpdateChatButton;
 
         BackgroundWorker bgPerformTask;
         public int increment = 0;

@@ -57,7 +57,7 @@ namespace MeldeRix.Engine
 
         /// <summary>
         /// Overload that always shows modelessly and passes through the timer and button-text
-        /// settings; btnTxt is accepted but a blank string is sent instead.
+        /// settings.
         /// </summary>
         internal static void MessageDialog(string errorMessage1, int type, string errorMessage2 = "", string btnTxt = "Ok", int IsDisplayTimer = 0, bool IsBtnTextChanged = false, int TimeInterval = 20)
         {
@@ -66,7 +66,7 @@ namespace MeldeRix.Engine
                 cWindowsUtils.CloseWindow("frmMessageDialog");
                 try
                 {
-                    frmMessageDialog oMessageDialog = new frmMessageDialog(errorMessage1, type, errorMessage2, "", IsDisplayTimer, IsBtnTextChanged, TimeInterval);
+                    frmMessageDialog oMessageDialog = new frmMessageDialog(errorMessage1, type, errorMessage2, btnTxt, IsDisplayTimer, IsBtnTextChanged, TimeInterval);
                     oMessageDialog.Show();
 
                 }
@@ -88,8 +88,46 @@ namespace MeldeRix.Engine
             if (ofrmChatNotification != null)
             {
                 ofrmChatNotification = null;
-                cWindowsUtils.CloseWindow(nameof(frmChatNotification));
+                cWindowsUtils.CloseWindow(cAppEnums.eWindowNameNotification.frmInvite.ToString());
             }
+        }
+
+        /// <summary>
+        /// Shows the chat invite with its details, modal: the worker that calls this waits here
+        /// until the expert answers or the invite is closed, and closes it when this returns.
+        /// </summary>
+        internal static void Show_frmChatPopUp(string sClientName, string sRoomId, string sInviteId, string sFromClientId, decimal dBalance, double dDispCharge, string sPrefId, int nChatTime, double dRate)
+        {
+            cUIThread.UIThread(Application.Current.Dispatcher, new Action(() =>
+            {
+                try
+                {
+                    // The invite counts as not yet proceeded until the expert answers it.
+                    GlobalObjects._oInviteStatus = cAppEnums.eInviteNotifierResult.ChatInitiated;
+                    ofrmChatNotification = new frmChatNotification(sClientName, sRoomId, sInviteId, sFromClientId, dBalance, dDispCharge, sPrefId, nChatTime, dRate);
+                    ofrmChatNotification.ShowDialog();
+                }
+                catch (Exception ex)
+                {
+                    GlobalObjects.oLogWriterNew.LogException("Show_frmChatPopUp", ex);
+                }
+            }));
+        }
+
+        /// <summary>
+        /// The connection is lost: the reconnecting notice is shown.
+        /// </summary>
+        internal static void ShowDialogBoxAsNoInternet()
+        {
+            ShowPopup(cAppEnums.ePopupType.frmReconnecting, false, "Reconnectingfrm");
+        }
+
+        /// <summary>
+        /// The connection is back: the reconnecting notice is closed.
+        /// </summary>
+        internal static void ShowHideDialogBox()
+        {
+            cWindowsUtils.CloseWindow("Reconnectingfrm");
         }
 
         public static void CloseMainForm()
@@ -218,7 +256,7 @@ namespace MeldeRix.Engine
                             ofrmChat.Hide();
                             break;
                         case cAppEnums.ePopupType.FrmLoginWindow:
-                            cWindowsUtils.CloseWindow(nameof(WindowLogin));
+                            cWindowsUtils.CloseWindow("frmLoginView");
                             ofrmLogin = new WindowLogin(0);
                             if (IsShowDialog)
                                 ofrmLogin.ShowDialog();

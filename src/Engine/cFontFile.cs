@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Text;
 using System.Runtime.InteropServices;
@@ -11,6 +12,12 @@ namespace MeldeRix.Engine
     /// </summary>
     public class cFontFile
     {
+        /// <summary>
+        /// The collections the returned families belong to; they are kept for the life of the
+        /// program, since a family can't be used once its collection is disposed.
+        /// </summary>
+        private static readonly List<PrivateFontCollection> lstFontCollections = new List<PrivateFontCollection>();
+
         /// <summary>
         /// Returns null instead of throwing when the bytes cannot be loaded or hold no family.
         /// Callers must check for null.
@@ -30,15 +37,14 @@ namespace MeldeRix.Engine
                 GCHandle handle = GCHandle.Alloc(arrFontBuffer, GCHandleType.Pinned);
                 IntPtr pointer  = Marshal.UnsafeAddrOfPinnedArrayElement(arrFontBuffer, 0);
 
-                using (PrivateFontCollection collection = new PrivateFontCollection())
-                {
-                    // The length is taken from the whole array, so the buffer must contain exactly
-                    // one font file and nothing else.
-                    collection.AddMemoryFont(pointer, arrFontBuffer.Length);
-                    // Only the first family is used. An empty collection throws here, and the
-                    // catch below turns that into a null result.
-                    oFontFamily = collection.Families[0];
-                }
+                PrivateFontCollection collection = new PrivateFontCollection();
+                lstFontCollections.Add(collection);
+                // The length is taken from the whole array, so the buffer must contain exactly
+                // one font file and nothing else.
+                collection.AddMemoryFont(pointer, arrFontBuffer.Length);
+                // Only the first family is used. An empty collection throws here, and the
+                // catch below turns that into a null result.
+                oFontFamily = collection.Families[0];
 
                 handle.Free();
                 return oFontFamily;

@@ -36,6 +36,12 @@ namespace MeldeRix.Engine
                 // checks.
                 if (oDbfConnection.DatabaseConnection.State == ConnectionState.Closed)
                     oDbfConnection.DatabaseConnection.Open();
+                // The schema shipped with the program (Engine\Sql\UserStatus.sql) creates the
+                // tables that are missing, so the checks below find all four.
+                using (StreamReader oSchemaReader = new StreamReader(typeof(cUserStatus).Assembly.GetManifestResourceStream("MeldeRix.Engine.Sql.UserStatus.sql")))
+                {
+                    oDbfConnection.deleteData(oSchemaReader.ReadToEnd());
+                }
                 if (oDbfConnection.DatabaseConnection.GetSchema("Tables").Select("TABLE_NAME = '" + "ChatActivity" + "'").Length == 0)
                 {
                     oDbfConnection.deleteData("Drop table ChatActivity");

@@ -33,7 +33,7 @@ namespace MeldeRix.Models
         private string CompressToZip()
         {
             string zipName = "";
-            string Logspath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), GlobalObjects.GetLogDirPath());
+            string Logspath = GlobalObjects.GetLogDirPath();
             try
             {
 
@@ -49,7 +49,7 @@ namespace MeldeRix.Models
                 // The search covers subfolders too. Each entry keeps its path relative to the log
                 // folder.
                 string[] Logfiles = Directory.GetFiles(Logspath, "*.log", SearchOption.AllDirectories);
-                zipName = String.Format("{0}-{1}.zip", userProfile, DateTime.Now);
+                zipName = String.Format("{0}-{1:yyyyMMdd-HHmmss}.zip", userProfile, DateTime.Now);
 
                 // The archive is built in memory first and written to disk only once it is
                 // complete.
@@ -62,7 +62,7 @@ namespace MeldeRix.Models
                     {
                         foreach (var filepath in Logfiles)
                         {
-                            if (!(new FileInfo(filepath).Extension == ".log") && !filepath.Contains("0_"))
+                            if (!filepath.Contains("0_"))
                             {
                                 byte[] fileByte = File.ReadAllBytes(filepath);
                                 // The log folder prefix is stripped and backslashes become
@@ -219,15 +219,15 @@ namespace MeldeRix.Models
             {
                 string localFileName = Path.Combine(localFolder, fileName);
                 PutObjectResponse response = null;
-                // A new client is created for each call and disposed after the request. The region
-                // is fixed to US East 1.
-                using (AmazonS3Client client = new AmazonS3Client(GlobalObjects.GetAwsAccessKeyId(), GlobalObjects.GetAwsSecretAccessKey(), RegionEndpoint.USEast1))
+                // A new client is created for each call and disposed after the request. The S3
+                // service is the one of the settings, addressed path style.
+                using (AmazonS3Client client = new AmazonS3Client(GlobalObjects.GetAwsAccessKeyId(), GlobalObjects.GetAwsSecretAccessKey(), new AmazonS3Config { ServiceURL = GlobalObjects.GetS3ServiceUrl(), ForcePathStyle = true }))
                 {
                     response = client.PutObject(
                         new PutObjectRequest
                         {
-                            BucketName = string.Join("/", new string[] { GlobalObjects.GetAwsS3Folder(), cdnFolder }),
-                            Key = fileName,
+                            BucketName = GlobalObjects.GetAwsS3Folder(),
+                            Key = string.Join("/", new string[] { cdnFolder, fileName }),
                             FilePath = localFileName,
                             CannedACL = S3CannedACL.PublicRead
                         }

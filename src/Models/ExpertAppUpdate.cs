@@ -179,7 +179,7 @@ namespace MeldeRix.Models
 
             try
             {
-                cWindowsUtils.CloseWindow("Updatingpopup");
+                cWindowsUtils.CloseWindow("Reconnectingfrm");
 
                 if (eDownloadStatus.Success != oeDownloadStatus)
                 {

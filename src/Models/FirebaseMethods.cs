@@ -54,7 +54,7 @@ namespace MeldeRix.Models
                     cDialogNotifier.ShowPopup(ePopupType.FrmLoginWindow, false, "");
 
                     // Close preveous logged window session  
-                    cWindowsUtils.CloseAllWindowsExcept(cAppEnums.eWindowNames.Login.ToString());
+                    cWindowsUtils.CloseAllWindowsExcept("frmLoginView");
                     
                     cDialogNotifier.CloseMainForm();
 

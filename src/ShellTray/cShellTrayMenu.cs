@@ -123,6 +123,10 @@ namespace MeldeRix.ShellTray
                 oMenuItem_App.Text = GlobalObjects.GetProductTitle();
                 oContextMenuShellTray.Items.Add(oMenuItem_App);
                 oMenuItem_UserName = new cToolStripMenuItem(true);
+                if (IsRegistered)
+                {
+                    oMenuItem_UserName.Text = GlobalObjects.usr.DisplayName;
+                }
                 oContextMenuShellTray.Items.Add(oMenuItem_UserName);
 
                 // Records which layout was built, so callers can tell whether the signed-in items
@@ -547,32 +551,62 @@ namespace MeldeRix.ShellTray
                 }
                 else
                 {
-                    if (oShellTrayMenuType == cAppEnums.eShellTrayMenuType.Exit)
-                    {
-                        // Shutdown is run through the WPF application's dispatcher, because the
-                        // tray click may come in on a thread other than the one that owns the
-                        // application.
-                        UIThread(System.Windows.Application.Current.Dispatcher, () => { System.Windows.Application.Current.Shutdown(); });
-                    }
-                    else
-                    {
-                        Boolean connectionStatus = cNativeWin32Calls.IsConnectionAvailable();
-                        if (!connectionStatus)
-                        {
-                            // With no connection, the user sees an error dialog and the choice is
-                            // dropped, not queued.
-                            cDialogNotifier.MessageDialog(AppMessages.InternetNetNotConnected, (int)cAppEnums.MessageDialogType.Error);
-                        }
-                        else
-                        {
-                            GlobalObjects.LoginShellTrayMenuClick(oShellTrayMenuType);
-                        }
-                    }
+                    ShellTrayMenuWithoutSubscriber(oShellTrayMenuType);
                 }
             }
             catch (Exception ex)
             {
                 GlobalObjects.oLogWriterNew.LogException("", ex);
+            }
+        }
+
+        /// <summary>
+        /// The choice when nobody subscribed; kept apart from ShellTrayMenuEvent because it names
+        /// the WPF application, which a subscribed click never needs.
+        /// </summary>
+        private void ShellTrayMenuWithoutSubscriber(cAppEnums.eShellTrayMenuType oShellTrayMenuType)
+        {
+            if (oShellTrayMenuType == cAppEnums.eShellTrayMenuType.Exit)
+            {
+                // Shutdown is run through the WPF application's dispatcher, because the
+                // tray click may come in on a thread other than the one that owns the
+                // application.
+                UIThread(System.Windows.Application.Current.Dispatcher, () => { System.Windows.Application.Current.Shutdown(); });
+            }
+            else
+            {
+                Boolean connectionStatus = cNativeWin32Calls.IsConnectionAvailable();
+                if (!connectionStatus)
+                {
+                    // With no connection, the user sees an error dialog and the choice is
+                    // dropped, not queued.
+                    cDialogNotifier.MessageDialog(AppMessages.InternetNetNotConnected, (int)cAppEnums.MessageDialogType.Error);
+                }
+                else
+                {
+                    GlobalObjects.LoginShellTrayMenuClick(oShellTrayMenuType);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Shows the status on the tray icon and keeps GlobalObjects.oExpertStatus with it.
+        /// </summary>
+        internal void ShellTrayIcon(cAppEnums.eIcon_image oIcon)
+        {
+            try
+            {
+                GlobalObjects.oExpertStatus = oIcon;
+                if (GlobalObjects.oNotifyIconShellTray != null)
+                {
+                    GlobalObjects.oNotifyIconShellTray.Icon = oIcon == cAppEnums.eIcon_image.Online ? Properties.Resources.Online
+                                                            : oIcon == cAppEnums.eIcon_image.Busy ? Properties.Resources.Busy
+                                                            : Properties.Resources.MeldeRixchakra_offline;
+                }
+            }
+            catch (Exception ex)
+            {
+                GlobalObjects.oLogWriterNew.LogException("ShellTrayIcon", ex);
             }
         }
 

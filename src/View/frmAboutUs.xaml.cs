@@ -18,7 +18,9 @@ namespace MeldeRix.View
             try
             {
                 InitializeComponent();
+                Name = "frmAboutUs";
                 this.lblVersionNum.Content = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+                this.lblCopyrightCompany.Content = Assembly.GetExecutingAssembly().GetCustomAttribute<AssemblyCompanyAttribute>()?.Company;
                 GlobalObjects.usr.AppVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
                 GlobalObjects.oLogWriterNew.WriteLogVerbose("Current application version: {0}", GlobalObjects.usr.AppVersion);
 

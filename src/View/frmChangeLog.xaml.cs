@@ -1,5 +1,7 @@
 using MeldeRix.Engine.Base;
 using System;
+using System.IO;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
 
@@ -12,7 +14,17 @@ namespace MeldeRix.View
     {
         public frmChangeLog()
         {
-              InitializeComponent();          
+              InitializeComponent();
+              Name = "frmChangeLog";
+              try
+              {
+                  lblChangeLog.Content = "v" + Assembly.GetExecutingAssembly().GetName().Version.ToString();
+                  lblChangeDate.Content = File.GetLastWriteTime(Assembly.GetExecutingAssembly().Location).ToString("dd MMM yyyy");
+              }
+              catch (Exception ex)
+              {
+                  GlobalObjects.oLogWriterNew.LogException("frmChangeLog", ex);
+              }
         }
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
         {

@@ -1,5 +1,8 @@
+using MeldeRix.Engine.Base;
+using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace MeldeRix.View
 {
@@ -9,6 +12,24 @@ namespace MeldeRix.View
         {
             InitializeComponent();
             Name = "frmChatHistory";
+        }
+
+        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonDown(e);
+            this.DragMove();
+        }
+
+        private void Cross_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                this.Close();
+            }
+            catch (Exception ex)
+            {
+                GlobalObjects.oLogWriterNew.LogException("frmChatHistory.Cross_Click", ex);
+            }
         }
     }
 }

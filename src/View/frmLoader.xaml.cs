@@ -5,10 +5,14 @@ namespace MeldeRix.View
 {
     public partial class frmLoader : Window
     {
+        /// <summary>
+        /// Shown while the sign-in request runs; named ProgressLoader, the name the login view
+        /// model closes it by when the request is done.
+        /// </summary>
         public frmLoader()
         {
             InitializeComponent();
-            Name = "frmLoader";
+            Name = "ProgressLoader";
         }
     }
 }

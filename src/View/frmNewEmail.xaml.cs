@@ -1,5 +1,7 @@
 using MeldeRix.BaseClasses;
+using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
+using System;
 using System.Windows;
 using System.Windows.Input;
 
@@ -27,6 +29,38 @@ namespace MeldeRix.View
             Rect workingArea = SystemParameters.WorkArea;
             this.Left = workingArea.Right - this.Width;
             this.Top = workingArea.Bottom - this.Height;
+        }
+
+        /// <summary>
+        /// Brings up the chat window, whose page holds the mails, and closes the notice.
+        /// </summary>
+        private void BtnReadNow_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (cDialogNotifier.ofrmChat != null)
+                {
+                    cDialogNotifier.ofrmChat.Show();
+                    cDialogNotifier.ofrmChat.Activate();
+                }
+                this.Close();
+            }
+            catch (Exception ex)
+            {
+                GlobalObjects.oLogWriterNew.LogException("frmNewEmail.BtnReadNow_Click", ex);
+            }
+        }
+
+        private void BtnClose_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                this.Close();
+            }
+            catch (Exception ex)
+            {
+                GlobalObjects.oLogWriterNew.LogException("frmNewEmail.BtnClose_Click", ex);
+            }
         }
     }
 }

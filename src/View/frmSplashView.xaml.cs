@@ -14,6 +14,8 @@ namespace MeldeRix.View
         public WindowSplash()
         {
             InitializeComponent();
+            // Named as the loader, so the view model closes the splash once loading is done.
+            Name = cAppEnums.LoaderName;
             this.Loaded += MainWindow_Loaded;
         }
 

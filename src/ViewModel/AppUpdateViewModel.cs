@@ -63,6 +63,14 @@ namespace MeldeRix.ViewModel
 
         private void Close_Click(object obj)
         {
+            try
+            {
+                cWindowsUtils.CloseWindow("AppUpdate");
+            }
+            catch (Exception ex)
+            {
+                GlobalObjects.oLogWriterNew.WriteLogVerbose("AppUpdateViewModel->> Close_Click ", ex);
+            }
         }
 
         public System.Windows.Input.ICommand CancelCommand
@@ -75,6 +83,14 @@ namespace MeldeRix.ViewModel
 
         private void Cancel_Click(object obj)
         {
+            try
+            {
+                cWindowsUtils.CloseWindow("AppUpdate");
+            }
+            catch (Exception ex)
+            {
+                GlobalObjects.oLogWriterNew.WriteLogVerbose("AppUpdateViewModel->> Cancel_Click ", ex);
+            }
         }
 
         public System.Windows.Input.ICommand UpdateMowCommand

@@ -160,9 +160,25 @@ namespace MeldeRix.ViewModel
         }
 
         /// <summary>
+        /// Stops listening to the static reach-out event; the window calls it when it closes, so
+        /// each open window has exactly one handler.
+        /// </summary>
+        public void RemoveReachoutHandler()
+        {
+            try
+            {
+                GlobalObjects.eMissedCallChatReachout -= GlobalObjects_eMissedCallChatReachout;
+            }
+            catch (Exception exp)
+            {
+                GlobalObjects.oLogWriterNew.WriteLogVerbose("Error at RemoveReachoutHandler : ", exp);
+            }
+        }
+
+        /// <summary>
         /// Runs when a customer is reached; it removes that customer's entry from the call list or
-        /// the chat list, chosen by IsCall, so the list shrinks without a reload. Unsubscribing
-        /// from this static event is done nowhere in this class.
+        /// the chat list, chosen by IsCall, so the list shrinks without a reload. The window
+        /// unsubscribes through RemoveReachoutHandler when it closes.
         /// </summary>
         private void GlobalObjects_eMissedCallChatReachout(bool IsCall, int nPrefId)
         {

@@ -41,7 +41,7 @@ namespace MeldeRix.ViewModel
                 {
                     GlobalObjects.oLogWriterNew.WriteLogVerbose("StopApplication");
                     GlobalObjects.oCallApi.SetExpertStatusIn_DB(OnlineStatus.Unavailable);
-                    cWindowsUtils.CloseWindow("Expert");
+                    cWindowsUtils.CloseWindow("frmChat");
 
                     try
                     {
@@ -296,6 +296,13 @@ namespace MeldeRix.ViewModel
                         FirebaseFile();
 
                         cDialogNotifier.ShowPopup(ePopupType.frmChat, false);
+                        // No login window is built on this path, so a login view model takes the
+                        // tray's clicks; the tray shows the signed-in layout.
+                        cUIThread.UIThread(Application.Current.Dispatcher, () =>
+                        {
+                            new frmLoginViewModel();
+                            GlobalObjects.oShellTrayMenu.CreateShellTrayMenuItems(ref GlobalObjects.oNotifyIconShellTray, true);
+                        });
                         GlobalObjects.oLogWriterNew.WriteLogVerbose($"{MethodBase.GetCurrentMethod().Name} - Going to open frmOnlineSettings");
 
                         // check for App Update

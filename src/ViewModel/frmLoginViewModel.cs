@@ -40,6 +40,11 @@ namespace MeldeRix.ViewModel
         private ExpertAppUpdate ddAppUpdates;
         private WindowState _curWindowState;
 
+        /// <summary>
+        /// The view model whose handlers the tray's events call.
+        /// </summary>
+        private static frmLoginViewModel oTrayViewModel;
+
         #endregion
 
         #region Event
@@ -191,11 +196,28 @@ namespace MeldeRix.ViewModel
         {
             try
             {
+                // Only the view model built last takes the tray's clicks; the one before it lets go.
+                if (oTrayViewModel != null)
+                {
+                    GlobalObjects.oShellTrayMenu.eShellTrayMenu -= oTrayViewModel.oShellTrayMenu_eShellTrayMenu;
+                    GlobalObjects.oShellTrayMenu.eShellTrayStatusMenu -= oTrayViewModel.oShellTrayMenu_eShellTrayStatusMenu;
+                    GlobalObjects.oShellTrayMenu.eShellTrayAlertMenu -= oTrayViewModel.oShellTrayMenu_eShellTrayAlertMenu;
+                    GlobalObjects.eShellTrayMenuClick -= oTrayViewModel.GlobalObjects_eShellTrayMenuClick;
+                }
+                oTrayViewModel = this;
+
+                // A login window after a sign-in means a logout: the tray goes back to the
+                // signed-out layout.
+                if (GlobalObjects.oShellTrayMenu.IsExpertLoggedIn || GlobalObjects.oNotifyIconShellTray == null)
+                {
+                    GlobalObjects.oShellTrayMenu.CreateShellTrayMenuItems(ref GlobalObjects.oNotifyIconShellTray, false);
+                }
 
                 GlobalObjects.oShellTrayMenu.eShellTrayMenu += new cShellTrayMenu.delShellTrayMenu(oShellTrayMenu_eShellTrayMenu);
+                GlobalObjects.oShellTrayMenu.eShellTrayStatusMenu += new cShellTrayMenu.delShellTrayStausMenu(oShellTrayMenu_eShellTrayStatusMenu);
+                GlobalObjects.oShellTrayMenu.eShellTrayAlertMenu += new cShellTrayMenu.delShellTrayAlertMenu(oShellTrayMenu_eShellTrayAlertMenu);
                 cNativeWin32Calls.RefreshTaskbarArea();
 
-                GlobalObjects.eShellTrayMenuClick -= GlobalObjects_eShellTrayMenuClick;
                 GlobalObjects.eShellTrayMenuClick += GlobalObjects_eShellTrayMenuClick;
             }
             catch (Exception ex)
@@ -250,6 +272,8 @@ namespace MeldeRix.ViewModel
                     case cAppEnums.eShellTrayMenuType.SendLogs:
                         if (cNativeWin32Calls.IsConnectionAvailable())
                         {
+                            // Logs sent from the tray always tell their result.
+                            GlobalObjects.IsMessageShowWhenLogUpload = true;
                             oSendExpertLogs = new SendExpertLogs();
                             oSendExpertLogs.SendLog();
                         }
@@ -289,6 +313,18 @@ namespace MeldeRix.ViewModel
                             RefillLoginCredential();
                         }
                         break;
+                    case cAppEnums.eShellTrayMenuType.Logout:
+                        // The page bridge's logout: userLogOut raises expLogout, which FirebaseMethods
+                        // handles (status, token, files, login window).
+                        GlobalObjects.usr.UserLogin = 0;
+                        cDialogNotifier.ofrmChat?._scriptingHelper.userLogOut(true);
+                        break;
+                    case cAppEnums.eShellTrayMenuType.ChatHistory:
+                        cDialogNotifier.ShowPopup(cAppEnums.ePopupType.frmChatHistory, false);
+                        break;
+                    case cAppEnums.eShellTrayMenuType.MissedCallChat:
+                        cDialogNotifier.ShowPopup(cAppEnums.ePopupType.frmMissedCallChat, false);
+                        break;
                     case cAppEnums.eShellTrayMenuType.Exit:
                         GlobalObjects.oLogWriterNew.WriteLogVerbose("");
                         GlobalObjects.oCallApi.SetExpertStatusIn_DB(cAppEnums.OnlineStatus.Unavailable);
@@ -308,6 +344,57 @@ namespace MeldeRix.ViewModel
             {
                 oSendExpertLogs = null;
                 ddAppUpdates = null;
+            }
+        }
+
+        /// <summary>
+        /// Online or Offline from the tray: the status is set in the database, the tray icon and
+        /// GlobalObjects.oExpertStatus follow it, and the page is told as the page bridge does.
+        /// Offline chosen here is a manual offline.
+        /// </summary>
+        private void oShellTrayMenu_eShellTrayStatusMenu(cAppEnums.eStatus oShellTrayMenuStatusType)
+        {
+            try
+            {
+                GlobalObjects.oLogWriterNew.WriteLogVerbose("Tray status: " + oShellTrayMenuStatusType);
+                switch (oShellTrayMenuStatusType)
+                {
+                    case cAppEnums.eStatus.Online:
+                        GlobalObjects.IsExpertOfflineManualy = false;
+                        GlobalObjects.IsOfflineMarkManualy = false;
+                        GlobalObjects.usr.UserLogin = 1;
+                        GlobalObjects.oCallApi.SetExpertStatusIn_DB(cAppEnums.OnlineStatus.Available);
+                        GlobalObjects.oShellTrayMenu.ShellTrayIcon(cAppEnums.eIcon_image.Online);
+                        cDialogNotifier.ofrmChat?._scriptingHelper.StatusOnlineInFB();
+                        break;
+                    case cAppEnums.eStatus.Offline:
+                        GlobalObjects.IsExpertOfflineManualy = true;
+                        GlobalObjects.IsOfflineMarkManualy = true;
+                        GlobalObjects.usr.UserLogin = 0;
+                        GlobalObjects.oCallApi.SetExpertStatusIn_DB(cAppEnums.OnlineStatus.Unavailable);
+                        GlobalObjects.oShellTrayMenu.ShellTrayIcon(cAppEnums.eIcon_image.Offline);
+                        cDialogNotifier.ofrmChat?._scriptingHelper.MakeForcefullyOffline();
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                GlobalObjects.oLogWriterNew.LogException("oShellTrayMenu_eShellTrayStatusMenu", ex);
+            }
+        }
+
+        private void oShellTrayMenu_eShellTrayAlertMenu(cAppEnums.eAlertMenuType oShellTrayAlertStatusType)
+        {
+            try
+            {
+                if (oShellTrayAlertStatusType == cAppEnums.eAlertMenuType.Message)
+                {
+                    cDialogNotifier.ShowPopup(cAppEnums.ePopupType.frmMessageEmailPopup, false);
+                }
+            }
+            catch (Exception ex)
+            {
+                GlobalObjects.oLogWriterNew.LogException("oShellTrayMenu_eShellTrayAlertMenu", ex);
             }
         }
 
@@ -587,6 +674,11 @@ namespace MeldeRix.ViewModel
                 FirebaseFile();
 
                 cDialogNotifier.ShowPopup(cAppEnums.ePopupType.frmChat, false);
+                // Signed in: the tray shows the signed-in layout, built on the UI thread.
+                cUIThread.UIThread(Application.Current.Dispatcher, () =>
+                {
+                    GlobalObjects.oShellTrayMenu.CreateShellTrayMenuItems(ref GlobalObjects.oNotifyIconShellTray, true);
+                });
                 cDialogNotifier.MessageDialog(" Welcome !", 2, "Welcome!");
                 cWindowsUtils.CloseWindow("frmLoginView");
                 GlobalObjects.IsExpertOfflineItself = false;

@@ -132,10 +132,12 @@ namespace MeldeRix.ViewModel
                 if (questionReadStatus != null)
                 {
                     // Only a 204 status counts as a successfully reported issue; any other code,
-                    // or a missing status_code read as 0, shows the error dialog.
+                    // or a missing status_code read as 0, shows the error dialog and leaves the
+                    // window open.
                     if (Convert.ToInt32(questionReadStatus["status_code"]) != 204)
                     {
                         cDialogNotifier.MessageDialog("Something went wrong while reporting this technical issue. Please try later.", Convert.ToInt32(eMessageType.Error), "Sorry", "Error", 0, false, 20);
+                        return;
                     }
                 }
 

@@ -110,6 +110,8 @@ namespace ApiServer
         public int UploadsStored { get; private set; }
         public string LastUploadPath { get; private set; }
         public int Logouts { get; private set; }
+        public string LastChargedRoom { get; private set; }
+        public double LastRoomCharge { get; private set; }
         /// <summary>Every request seen, as "METHOD /path?query".</summary>
         public IList<string> Requests { get { lock (oLock) return lstRequests.ToList(); } }
 
@@ -164,11 +166,13 @@ namespace ApiServer
             Add("POST", "accounts/me/appupdate", true, r => Ok(new JObject { ["statuscode"] = 200, ["status"] = 200 }));
             Add("GET", "psychic/GetPsychicDetailsById", true, PsychicDetails);
             Add("PUT", "psychic/me/chatStatus", true, ChatStatus);
+            Add("GET", "allcategories", true, r => Ok(new JObject { ["status"] = 200, ["content"] = oData["categories"].DeepClone() }));
             // History
             Add("GET", "psychic/getcustomershistory", true, History);
             Add("GET", "psychic/getcustomersummary", true, ChatDetail);
             Add("GET", "psychic/getchathist", true, Transcript);
             Add("POST", "chats/{room}/summary", true, RoomSummary);
+            Add("POST", "chats/{room}/charge", true, RoomCharge);
             // Missed calls and chats
             Add("GET", "call/getmissedcall", false, r => Missed(oData["missedCalls"]));
             Add("GET", "missedchatexp/{id}", false,
@@ -318,6 +322,17 @@ namespace ApiServer
             JToken room = oData["rooms"][r.Args["room"]];
             if (room == null) return Fail(404, "No such room");
             return Ok(new JObject { ["statusCode"] = 200, ["data"] = room.DeepClone() });
+        }
+
+        private Reply RoomCharge(Request r)
+        {
+            if (r.Json?["charge"] == null) return Fail(400, "charge is required");
+            lock (oLock)
+            {
+                LastChargedRoom = r.Args["room"];
+                LastRoomCharge = (double)r.Json["charge"];
+            }
+            return Ok(new JObject { ["statusCode"] = 200, ["status"] = 200, ["success"] = true });
         }
 
         private Reply Missed(JToken items)

@@ -1,7 +1,8 @@
 // A stand-in for the CefSharp Chromium library (CefSharp / CefSharp.Wpf), which can't be had here.
 // It holds only the members the program calls. There is no renderer: the browser control shows its
 // address as text, scripts sent to it are kept in ExecutedScripts so the program's calls complete,
-// evaluations answer Success = false with Message "no renderer", and objects handed to
+// evaluations are taken without a script error and give no value (Success = true, Result = null,
+// Message "no renderer"), and objects handed to
 // JavascriptObjectRepository.Register are kept by name.
 //
 // The types of namespace CefSharp name no WPF type; only CefSharp.Wpf.ChromiumWebBrowser does.
@@ -105,7 +106,7 @@ namespace CefSharp
         public Task<JavascriptResponse> Evaluate(string script)
         {
             Add(script);
-            return Task.FromResult(new JavascriptResponse { Success = false, Message = NoRendererMessage, Result = null });
+            return Task.FromResult(new JavascriptResponse { Success = true, Message = NoRendererMessage, Result = null });
         }
     }
 

@@ -1,7 +1,7 @@
 // A stand-in for CefSharp.Wpf.ChromiumWebBrowser, the Chromium browser control, which can't be had
 // here. It holds only the members the program calls. There is no renderer: the control shows its
-// address as text; scripts are kept in ExecutedScripts; evaluations answer Success = false with
-// Message "no renderer". ExecuteScriptAsyncWhenPageLoaded and EvaluateScriptAsync are instance
+// address as text; scripts are kept in ExecutedScripts; evaluations are taken without a script
+// error and give no value (Success = true, Result = null, Message "no renderer"). ExecuteScriptAsyncWhenPageLoaded and EvaluateScriptAsync are instance
 // methods too, so callers without `using CefSharp;` bind to them.
 
 using System;

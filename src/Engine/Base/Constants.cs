@@ -16,6 +16,11 @@ namespace MeldeRix.Engine.Base
         }
     }
 
+    public static class cCloudConstants
+    {
+        public const string msgNotAutorized = "You are not authorized. Please login again.";
+    }
+
     public static class AppMessages
     {
         public const string InternetNetNotConnected = "No internet connection. Please check your network and try again.";

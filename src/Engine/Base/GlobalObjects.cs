@@ -30,6 +30,14 @@ namespace MeldeRix.Engine.Base
         public static NotifyIcon oNotifyIconShellTray;
         public static UserDetails usr = new UserDetails();
 
+        /// <summary>
+        /// The one chat window; cDialogNotifier holds it, so this class keeps no window field.
+        /// </summary>
+        public static MeldeRix.View.frmChat frmChatMain
+        {
+            get { return cDialogNotifier.ofrmChat; }
+        }
+
         #endregion
 
         #region State
@@ -446,11 +454,11 @@ namespace MeldeRix.Engine.Base
         }
 
         /// <summary>
-        /// Balloon tips are shown while the tray icon is there to carry them.
+        /// True while a balloon tip can't be shown: the tray icon that carries it is not there.
         /// </summary>
         public static bool IsShowBallonTip()
         {
-            return oNotifyIconShellTray != null && oNotifyIconShellTray.Visible;
+            return oNotifyIconShellTray == null;
         }
 
         #endregion

@@ -217,6 +217,7 @@ namespace MeldeRix.Engine.Utility
                 }
 
                 FS.Close();
+                Response.Close();
                 System.Threading.Thread.Sleep(2000);
 
                 if (bVerifyHash)
@@ -262,7 +263,7 @@ namespace MeldeRix.Engine.Utility
                 }
                 if (DownloadCompleted != null)
                 {
-                    GlobalObjects.oLogWriterNew.WriteLogVerbose("Starting update {0},{1},{2},{3} by user instruction", cExtensionMethods.GetMD5Hash(oUpdate.LocalSavePath).ToLower(), oUpdate.Md5Hash.ToLower(), oUpdate.LocalSavePath, DownloadStatus);
+                    GlobalObjects.oLogWriterNew.WriteLogVerbose("Starting update {0},{1},{2},{3} by user instruction", cExtensionMethods.GetMD5Hash(oUpdate.LocalSavePath).ToLower(), oUpdate.Md5Hash?.ToLower(), oUpdate.LocalSavePath, DownloadStatus);
                     DownloadCompleted(oUpdate, DownloadStatus);
                 }
 
@@ -342,6 +343,7 @@ namespace MeldeRix.Engine.Utility
                 }
 
                 FS.Close();
+                Response.Close();
                 System.Threading.Thread.Sleep(1000);
 
 
