@@ -134,12 +134,21 @@ namespace MeldeRix
         }
 
         /// <summary>
-        /// A second start brings the running program forward.
+        /// A second start brings the running program forward: the chat window while an expert is
+        /// signed in, else the login window.
         /// </summary>
         public bool SignalExternalCommandLineArgs(IList<string> args)
         {
             GlobalObjects.oLogWriterNew.WriteLogVerbose("Started again with: {0}", string.Join(" ", args));
-            cWindowsUtils.ShowMainWindow();
+            if (cDialogNotifier.ofrmChat != null)
+            {
+                oMainWindowReference = cDialogNotifier.ofrmChat;
+                cWindowsUtils.ShowMainWindow();
+            }
+            else
+            {
+                cDialogNotifier.ShowPopup(cAppEnums.ePopupType.FrmLoginWindow);
+            }
             return true;
         }
 
