@@ -25,14 +25,18 @@ namespace MeldeRix.Engine
             {
                 // try to close any existing open session related windows
                 cWindowsUtils.CloseSpecificWindow("frmEndChat");
-                var endChatForm = new View.frmEndChat("Attention!", 0, true, false);
-                // The flag is cleared before the new window is shown, so it starts fresh for that
-                // window.
-                GlobalObjects.IsMessageReceived = false;
-                // The handler is attached before Show so no chat event raised by the window is
-                // missed.
-                endChatForm.oChatEvent += new View.frmEndChat.ChatEvent(OffrmEndChat_oChatEvent);
-                endChatForm.Show();
+                // The page calls this off the UI thread, so the window is built on the UI thread.
+                cUIThread.UIThread(System.Windows.Application.Current.Dispatcher, delegate
+                {
+                    var endChatForm = new View.frmEndChat("Attention!", 0, true, false);
+                    // The flag is cleared before the new window is shown, so it starts fresh for that
+                    // window.
+                    GlobalObjects.IsMessageReceived = false;
+                    // The handler is attached before Show so no chat event raised by the window is
+                    // missed.
+                    endChatForm.oChatEvent += new View.frmEndChat.ChatEvent(OffrmEndChat_oChatEvent);
+                    endChatForm.Show();
+                });
                 GlobalObjects.oLogWriterNew.WriteLogVerbose($"{TAG} OpenBrowserWindow closed window and then opened new window which has 5 mins timer");
             }
             catch (Exception ex)
@@ -65,26 +69,30 @@ namespace MeldeRix.Engine
         {
             try
             {
-                // The flag arrives from script as an object and is matched case-insensitively
-                // against "false" and "true". A null flag or expert id throws, and the catch below
-                // logs it.
-                if (flag.ToString().ToLower().Equals(false.ToString().ToLower()))
+                // The page calls this off the UI thread; the window's controls change on the UI thread.
+                cUIThread.UIThread(System.Windows.Application.Current.Dispatcher, delegate
                 {
-                    _mainForm.SwitchDarkTheme(false);
-                }
-                else if (flag.ToString().ToLower().Equals(true.ToString().ToLower()))
-                {
-                    _mainForm.SwitchDarkTheme(false);
-                    switchTab(expertId, false);
-                }
-                else
-                {
-                    _mainForm.SwitchDarkTheme(false);
-                    // Exact "true" and "false" are handled above, so bool.Parse only succeeds here
-                    // for a padded value such as " true ". Anything else throws after the theme
-                    // call, so no tab changes.
-                    switchTab(expertId, bool.Parse(String.Empty + flag));
-                }
+                    // The flag arrives from script as an object and is matched case-insensitively
+                    // against "false" and "true". A null flag or expert id throws, and the catch below
+                    // logs it.
+                    if (flag.ToString().ToLower().Equals(false.ToString().ToLower()))
+                    {
+                        _mainForm.SwitchDarkTheme(false);
+                    }
+                    else if (flag.ToString().ToLower().Equals(true.ToString().ToLower()))
+                    {
+                        _mainForm.SwitchDarkTheme(false);
+                        switchTab(expertId, false);
+                    }
+                    else
+                    {
+                        _mainForm.SwitchDarkTheme(false);
+                        // Exact "true" and "false" are handled above, so bool.Parse only succeeds here
+                        // for a padded value such as " true ". Anything else throws after the theme
+                        // call, so no tab changes.
+                        switchTab(expertId, bool.Parse(String.Empty + flag));
+                    }
+                });
             }
             catch (Exception ex)
             {

@@ -68,6 +68,7 @@ namespace MeldeRix.Engine
 								frmEnd = new MeldeRix.View.frmEndChat("psychic", 1, true, true);
 								frmEnd.Show();
 								frmEnd.oChatEvent += FrmEnd_oChatEvent;
+								frmEnd.Closed += (oSender, oArgs) => frmEnd = null;
 							}
 						}
 					}

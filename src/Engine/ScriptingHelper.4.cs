@@ -57,6 +57,7 @@ namespace MeldeRix.Engine
                 if (uiThreadCodeList._frmEntry != null)
                     uiThreadCodeList._frmEntry.refreshList(hireCount);
             });
+            UpdateHireCount(hireCount);
         }
 
         //When user receives email...
@@ -74,6 +75,7 @@ namespace MeldeRix.Engine
                         uiThreadCodeList._frmEntry.RemoveEmailNotification(1); 
                 }
             });
+            FilEmailCount(type, emailCount);
         }
 
         public void userOnlineNew()

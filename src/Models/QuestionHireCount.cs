@@ -128,7 +128,6 @@ namespace MeldeRix.Models
             finally
             {
                 frmNewHire = null;
-                uxDateTime = null;
                 
             }
         }
