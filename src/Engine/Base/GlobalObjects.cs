@@ -368,7 +368,7 @@ namespace MeldeRix.Engine.Base
 
         public static DateTime UnixTimeToDateTime(long lUnixTime)
         {
-            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(lUnixTime).ToLocalTime();
+            return new MeldeRix.BaseClasses.UnixDateTimeConvertor().ReadJson(lUnixTime).ToLocalTime();
         }
 
         public static bool ReadTextFile<T>(ref T oObject, string sFilePath)

@@ -12,13 +12,7 @@ namespace MeldeRix.Engine.Network
     /// </summary>
     public enum ResponseCode
     {
-        Success = 200,
-        NoContent = 204,
-        BadRequest = 400,
-        Unauthorized = 401,
-        NotFound = 404,
-        Conflict = 409,
-        ExpectationFailed = 417
+        Success = 200
     }
 
     /// <summary>
