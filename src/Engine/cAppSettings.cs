@@ -32,7 +32,7 @@ namespace MeldeRix.Engine
         /// <summary>
         /// Starts at version 0, so any real detected version compares greater than it.
         /// </summary>
-        public Version IEVerion = new Version("0");
+        public Version IEVerion = new Version("0.0");
 
         /// <summary>
         /// A fixed minimum of 11. Compare against IEVerion.Major rather than the full Version

@@ -1,7 +1,6 @@
-using System;
-
 // Stand-ins of the program's hidden strings. The strings themselves are not part of this source:
-// each decoder refuses to decode, and each label constant holds its own name.
+// each decoder decodes nothing and gives back an empty string, and each label constant holds its
+// own name.
 
 namespace SG9KiyIbtdgGDf12qr
 {
@@ -9,7 +8,7 @@ namespace SG9KiyIbtdgGDf12qr
     {
         public static string tE1kD1vbB(int nId)
         {
-            throw new NotSupportedException("Hidden string " + nId + " is not available.");
+            return string.Empty;
         }
     }
 }
@@ -20,7 +19,7 @@ namespace Obfuscator
     {
         public static string Decode(int nId)
         {
-            throw new NotSupportedException("Hidden string " + nId + " is not available.");
+            return string.Empty;
         }
     }
 }
@@ -29,7 +28,7 @@ public static class Seed
 {
     public static string LoadRes(int nId)
     {
-        throw new NotSupportedException("Hidden resource " + nId + " is not available.");
+        return string.Empty;
     }
 }
 
