@@ -127,6 +127,7 @@ namespace MeldeRix.Engine
         {
             try
             {
+                cDialogNotifier.ShowRestartAppPopup();
             }
             catch (Exception ss)
             {

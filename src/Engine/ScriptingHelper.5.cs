@@ -124,6 +124,7 @@ namespace MeldeRix.Engine
                 {
                     cUIThread.UIThread(Application.Current.Dispatcher, delegate
                     {
+                        DisplayEndDailog_CallBack(IsShowDialog);
                         var TextMsg = "You have end chat with your customer";
                         WindowState.oNotifyWin.Pop(TextMsg, cAppEnums.NotificationType.Success);
                     });
@@ -139,7 +140,7 @@ namespace MeldeRix.Engine
                     // started by the expert.
                     oChatTimeEnd();
                     // close chat window
-                    cWindowsUtils.CloseWindow("frmChat");
+                    cWindowsUtils.CloseWindow("wPsychicChat");
                     ExitChatExpert(GlobalObjects.usr.roomId, Convert.ToInt32(cAppEnums.eChatEndNotifier.InsufficientFund), 0);
                 }
                 else if (oChatEndNotifier == cAppEnums.eChatEndNotifier.CustomerException)

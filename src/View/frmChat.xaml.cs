@@ -5,6 +5,7 @@ using MeldeRix.Models;
 using MeldeRix.ShellTray;
 using CefSharp;
 using System;
+using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
@@ -109,6 +110,19 @@ namespace MeldeRix.View
             catch (Exception ex)
             {
                 GlobalObjects.oLogWriterNew.LogException("Window_SourceInitialized", ex);
+            }
+        }
+
+        /// <summary>
+        /// Closed from its title bar while the expert is signed in, the window hides as
+        /// hideshowchatwindow(true) does. CloseMainForm clears ofrmChat first, so logout closes it.
+        /// </summary>
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            if (cDialogNotifier.ofrmChat == this)
+            {
+                e.Cancel = true;
+                Hide();
             }
         }
 
@@ -227,32 +241,12 @@ namespace MeldeRix.View
         }
 
         /// <summary>
-        /// Online clears the manual offline marks and tells the page; Offline marks the expert
-        /// offline by hand and takes the page offline.
+        /// The status goes the way of the tray's Status menu: server status, UserLogin, icon and
+        /// page.
         /// </summary>
         private void _scriptingHelper_changeLoginStatus(cAppEnums.eStatus status)
         {
-            try
-            {
-                if (status == cAppEnums.eStatus.Online)
-                {
-                    GlobalObjects.IsExpertOfflineManualy = false;
-                    GlobalObjects.IsOfflineMarkManualy = false;
-                    _scriptingHelper.StatusOnlineInFB();
-                }
-                else
-                {
-                    GlobalObjects.IsExpertOfflineManualy = true;
-                    GlobalObjects.IsOfflineMarkManualy = true;
-                    GlobalObjects.usr.UserLogin = 0;
-                    _scriptingHelper.MakeForcefullyOffline();
-                    _scriptingHelper_changeIcon(cAppEnums.eIcon_image.Offline);
-                }
-            }
-            catch (Exception ex)
-            {
-                GlobalObjects.oLogWriterNew.LogException("changeLoginStatus", ex);
-            }
+            cUIThread.UIThread(Dispatcher, () => GlobalObjects.oShellTrayMenu?.ShellTrayStatusMenu(status));
         }
 
         /// <summary>

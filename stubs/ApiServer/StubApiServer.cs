@@ -6,7 +6,7 @@
 //                     attachments, pages), with HTTP Range support; "{{BaseUrl}}" in .json, .html
 //                     and .xml files is replaced by the server's own address;
 //   PUT /{bucket}/... S3 path-style uploads, kept under S3Folder (GET reads them back).
-// Writes (status, chat type, messages, issues, reach-outs, punches, uploads) are kept in memory.
+// Writes (status, chat type, charges, reach-outs) are kept in memory, uploads under S3Folder.
 // Times are Unix seconds. Nothing here is the service's own code.
 
 using System;
@@ -100,16 +100,6 @@ namespace ApiServer
         public int CurrentStatus { get; private set; }
         public int CurrentChatType { get; private set; }
         public string LastAppVersion { get; private set; }
-        public int MessagesPosted { get; private set; }
-        public string LastMessage { get; private set; }
-        public int IssuesReported { get; private set; }
-        public string LastIssue { get; private set; }
-        public int ReachOuts { get; private set; }
-        public int Punches { get; private set; }
-        public string LastPunch { get; private set; }
-        public int UploadsStored { get; private set; }
-        public string LastUploadPath { get; private set; }
-        public int Logouts { get; private set; }
         public string LastChargedRoom { get; private set; }
         public double LastRoomCharge { get; private set; }
         /// <summary>Every request seen, as "METHOD /path?query".</summary>
@@ -173,17 +163,18 @@ namespace ApiServer
             Add("GET", "psychic/getchathist", true, Transcript);
             Add("POST", "chats/{room}/summary", true, RoomSummary);
             Add("POST", "chats/{room}/charge", true, RoomCharge);
+            Add("POST", "chats/{room}/response", true, InviteResponse);
             // Missed calls and chats
-            Add("GET", "call/getmissedcall", false, r => Missed(oData["missedCalls"]));
+            Add("GET", "call/getmissedcall", false, r => Missed(r, oData["missedCalls"]));
             Add("GET", "missedchatexp/{id}", false,
-                r => Missed(r.Args["id"] == (string)oExpert["psychicId"] ? oData["missedChats"] : new JArray()));
+                r => Missed(r, r.Args["id"] == (string)oExpert["psychicId"] ? oData["missedChats"] : new JArray()));
             Add("GET", "SessionDetails/getbyid/{prefid}", false, CallerDetails);
             Add("GET", "Call/reachoutv1", true, CallReachOut);
             // Messages, issues, calls, records
             Add("POST", "messages", true, PostMessage);
             Add("POST", "chats/{chat}/issue", true, ReportIssue);
             Add("GET", "Call/forceend", true, ForceEndCall);
-            Add("POST", "Attendance/PunchAttendance", true, Punch);
+            Add("POST", "Attendance/PunchAttendance", true, r => Ok(new JObject { ["status"] = 200, ["statusCode"] = 200 }));
             Add("GET", "psychic/hirecount", true, r => Ok(new JObject { ["HttpStatus"] = 200, ["Status"] = 200,
                 ["Result"] = oData["hireOffers"].DeepClone() }));
         }
@@ -239,7 +230,7 @@ namespace ApiServer
 
         private Reply Logout(Request r)
         {
-            lock (oLock) { setTokens.Remove(r.Token); Logouts++; }
+            lock (oLock) setTokens.Remove(r.Token);
             return Ok(new JObject { ["status"] = 200, ["statusCode"] = 200 });
         }
 
@@ -335,9 +326,39 @@ namespace ApiServer
             return Ok(new JObject { ["statusCode"] = 200, ["status"] = 200, ["success"] = true });
         }
 
-        private Reply Missed(JToken items)
+        /// <summary>
+        /// The answer to an invite, under the placeholder keys the program reads it by: the
+        /// posted isAccepted, the room's client, balance, currency, charge and free minutes, and
+        /// the server's time.
+        /// </summary>
+        private Reply InviteResponse(Request r)
         {
-            var list = new JArray(items.Select(i =>
+            JToken room = oData["rooms"][r.Args["room"]];
+            if (room == null) return new Reply(404, new JObject { ["$lowername$"] = 404, ["message"] = "No such room" });
+            JToken currency = room["userCurrency"];
+            return Ok(new JObject
+            {
+                ["$rawname$"] = 200,
+                ["$responsesname$"] = new JObject { ["$isacceptedname$"] = (bool?)r.Json?["isAccepted"] ?? false },
+                ["$customer_calldetailsname$"] = new JObject { ["$onload_revenuename$"] = room["chargePerMinute"],
+                    ["$freeminutesname$"] = room["freeMinutes"] },
+                ["$infoname$"] = new JObject { ["$clientidname$"] = room["userId"] },
+                ["$clientdatadetailsname$"] = new JObject { ["$balancename$"] = new JObject { ["$amountname$"] = room["balance"] },
+                    ["$nickname$"] = room["firstName"], ["$currencyratename$"] = currency["currencyRate"],
+                    ["$currencyid$"] = currency["currencyId"] },
+                ["$datadetailsname$"] = new JObject { ["$platformname$"] = room["platform"], ["$currencyid$"] = currency["currencyId"] },
+                ["$serverutctimename$"] = Now(),
+                ["data"] = new JObject { ["endReason"] = room["endReason"] }
+            });
+        }
+
+        /// <summary>The missed items whose request date lies between the asked from and to.</summary>
+        private Reply Missed(Request r, JToken items)
+        {
+            long nFrom, nTo;
+            long.TryParse(r.Q("from"), out nFrom);
+            if (!long.TryParse(r.Q("to"), out nTo)) nTo = long.MaxValue;
+            var list = new JArray(items.Where(i => (long)i["reqdate"] >= nFrom && (long)i["reqdate"] <= nTo).Select(i =>
             {
                 JToken c = i.DeepClone();
                 lock (oLock) c["reachout"] = setReached.Contains((string)i["id"]) || setReached.Contains((string)i["callId"]) ? 1 : 0;
@@ -367,7 +388,7 @@ namespace ApiServer
         {
             string sId = r.Q("Id");
             if (!oData["missedCalls"].Any(c => (string)c["callId"] == sId)) return Fail(404, "No such missed call");
-            lock (oLock) { ReachOuts++; setReached.Add(sId); }
+            lock (oLock) setReached.Add(sId);
             return Ok(new JObject { ["status"] = 200, ["statusCode"] = 200 });
         }
 
@@ -375,26 +396,15 @@ namespace ApiServer
         {
             string sContent = (string)r.Json?["content"];
             if (string.IsNullOrWhiteSpace(sContent)) return Fail(400, "content is required");
-            int n;
-            lock (oLock)
-            {
-                n = ++MessagesPosted;
-                LastMessage = sContent;
-                if (r.Q("operationType") == "1")
-                {
-                    ReachOuts++;
-                    if (r.Q("refrenceId") != null) setReached.Add(r.Q("refrenceId"));
-                }
-            }
-            return Ok(new JObject { ["statusCode"] = 200, ["code"] = 200, ["status"] = 200, ["success"] = true,
-                ["data"] = new JObject { ["id"] = "msg-" + n } });
+            if (r.Q("operationType") == "1" && r.Q("refrenceId") != null)
+                lock (oLock) setReached.Add(r.Q("refrenceId"));
+            return Ok(new JObject { ["statusCode"] = 200, ["code"] = 200, ["status"] = 200, ["success"] = true });
         }
 
         private Reply ReportIssue(Request r)
         {
             string sIssue = (string)r.Json?["Issue"];
             if (string.IsNullOrWhiteSpace(sIssue)) return Fail(400, "Issue is required");
-            lock (oLock) { IssuesReported++; LastIssue = sIssue; }
             // 204 goes in the body: an HTTP 204 would carry no body to read.
             return Ok(new JObject { ["status_code"] = 204, ["status"] = 204 });
         }
@@ -408,12 +418,6 @@ namespace ApiServer
                     return Fail(409, "The call can't be ended");
             }
             return Ok(new JObject { ["StatusCode"] = 200, ["statusCode"] = 200, ["code"] = 200, ["status"] = 200 });
-        }
-
-        private Reply Punch(Request r)
-        {
-            lock (oLock) { Punches++; LastPunch = r.Body; }
-            return Ok(new JObject { ["status"] = 200, ["statusCode"] = 200 });
         }
 
         #endregion
@@ -575,7 +579,6 @@ namespace ApiServer
                 data = DecodeAwsChunked(data);
             Directory.CreateDirectory(Path.GetDirectoryName(sPath));
             File.WriteAllBytes(sPath, data);
-            lock (oLock) { UploadsStored++; LastUploadPath = sPath; }
             using (MD5 md5 = MD5.Create())
                 ctx.Response.AddHeader("ETag", "\"" + BitConverter.ToString(md5.ComputeHash(data)).Replace("-", "").ToLowerInvariant() + "\"");
             ctx.Response.AddHeader("x-amz-request-id", Guid.NewGuid().ToString("N"));
