@@ -447,9 +447,9 @@ namespace MeldeRix.View
         {
             try
             {
-                // The URL template takes the preference id as its placeholder; Process.Start opens
-                // it with the default handler.
-                string strAdsUrl = string.Format(GlobalObjects.GetKundali_URL(), nPrefId);
+                // The URL template takes the preference id and the chart language saved in the
+                // settings; Process.Start opens it with the default handler.
+                string strAdsUrl = string.Format(GlobalObjects.GetKundali_URL(), nPrefId, GlobalObjects.oKundaliLanguage);
                 System.Diagnostics.Process.Start(strAdsUrl);
             }
             catch (Exception oEx)

@@ -318,9 +318,9 @@ namespace MeldeRix.ViewModel
                        TotalPaidMinute = string.Format("{0:0.00}", oChatDetailRoot.result.pmin);
                        ChatEndStatus = oChatHistoryUtils.GetChatEndReason(oChatDetailRoot.result.endrsn);
                        ChatId = oChatDetailRoot.result.chatid;
-                       // A currency id of 1 gets a dollar sign and any other value gets a rupee
-                       // sign, with two decimals; for example curid 1 with 12.5 shows "$12.50".
-                       YourEarning = string.Format("{0}{1:0.00}", (oChatDetailRoot.result.curid == 1) ? "$" : "₹", oChatDetailRoot.result.expern);
+                       // A currency id of 1 gets a rupee sign and any other value gets a dollar
+                       // sign, with two decimals; for example curid 1 with 12.5 shows "₹12.50".
+                       YourEarning = string.Format("{0}{1:0.00}", (oChatDetailRoot.result.curid == 1) ? "₹" : "$", oChatDetailRoot.result.expern);
                        ChatType = oChatHistoryUtils.GetChatType(oChatDetailRoot.result.ustpe);
                        ChatRating = oChatHistoryUtils.GetChatRating(oChatDetailRoot.result.rate);
                        // A ustpe of 1 gets one colour and every other value gets the other, so a

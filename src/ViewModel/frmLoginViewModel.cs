@@ -285,6 +285,9 @@ namespace MeldeRix.ViewModel
                     case cAppEnums.eShellTrayMenuType.Help:
                         Process.Start(GlobalObjects.GetSupport_URL());
                         break;
+                    case cAppEnums.eShellTrayMenuType.Profile:
+                        Process.Start(string.Format(GlobalObjects.GetProfile_URL(), GlobalObjects.usr.Slug));
+                        break;
                     case cAppEnums.eShellTrayMenuType.Update:
                         if (cNativeWin32Calls.IsConnectionAvailable())
                         {
@@ -350,7 +353,7 @@ namespace MeldeRix.ViewModel
         /// <summary>
         /// Online or Offline from the tray: the status is set in the database, the tray icon and
         /// GlobalObjects.oExpertStatus follow it, and the page is told as the page bridge does.
-        /// Offline chosen here is a manual offline.
+        /// Offline is asked first (frmYesNoMessageDialog) and, on Yes, is a manual offline.
         /// </summary>
         private void oShellTrayMenu_eShellTrayStatusMenu(cAppEnums.eStatus oShellTrayMenuStatusType)
         {
@@ -368,18 +371,32 @@ namespace MeldeRix.ViewModel
                         cDialogNotifier.ofrmChat?._scriptingHelper.StatusOnlineInFB();
                         break;
                     case cAppEnums.eStatus.Offline:
-                        GlobalObjects.IsExpertOfflineManualy = true;
-                        GlobalObjects.IsOfflineMarkManualy = true;
-                        GlobalObjects.usr.UserLogin = 0;
-                        GlobalObjects.oCallApi.SetExpertStatusIn_DB(cAppEnums.OnlineStatus.Unavailable);
-                        GlobalObjects.oShellTrayMenu.ShellTrayIcon(cAppEnums.eIcon_image.Offline);
-                        cDialogNotifier.ofrmChat?._scriptingHelper.MakeForcefullyOffline();
+                        frmYesNoMessageDialog ofrmYesNoMessageDialog = new frmYesNoMessageDialog();
+                        ofrmYesNoMessageDialog.eSetExpertForcefullyOffline += SetExpertForcefullyOffline;
+                        ofrmYesNoMessageDialog.ShowDialog();
                         break;
                 }
             }
             catch (Exception ex)
             {
                 GlobalObjects.oLogWriterNew.LogException("oShellTrayMenu_eShellTrayStatusMenu", ex);
+            }
+        }
+
+        private void SetExpertForcefullyOffline(bool IsSetOffline)
+        {
+            try
+            {
+                GlobalObjects.IsExpertOfflineManualy = true;
+                GlobalObjects.IsOfflineMarkManualy = true;
+                GlobalObjects.usr.UserLogin = 0;
+                GlobalObjects.oCallApi.SetExpertStatusIn_DB(cAppEnums.OnlineStatus.Unavailable);
+                GlobalObjects.oShellTrayMenu.ShellTrayIcon(cAppEnums.eIcon_image.Offline);
+                cDialogNotifier.ofrmChat?._scriptingHelper.MakeForcefullyOffline();
+            }
+            catch (Exception ex)
+            {
+                GlobalObjects.oLogWriterNew.LogException("SetExpertForcefullyOffline", ex);
             }
         }
 

@@ -277,6 +277,7 @@ namespace MeldeRix.Engine.Base
         public static string GetCall_Details_URL() { return GetSetting("CallDetailsUrl"); }
         public static string GetSupport_URL() { return GetSetting("SupportUrl"); }
         public static string GetKundali_URL() { return GetSetting("KundaliUrl"); }
+        public static string GetProfile_URL() { return GetSetting("ProfileUrl"); }
         public static string GetAwsAccessKeyId() { return GetSetting("AwsAccessKeyId"); }
         public static string GetAwsSecretAccessKey() { return GetSetting("AwsSecretAccessKey"); }
         public static string GetAwsS3Folder() { return GetSetting("AwsS3Bucket"); }
