@@ -1,34 +1,28 @@
 // A stand-in for CefSharp.Wpf.ChromiumWebBrowser, the Chromium browser control, which can't be had
 // here. It holds only the members the program calls. There is no renderer: the control shows its
-// address as text; scripts are kept in ExecutedScripts; evaluations are taken without a script
-// error and give no value (Success = true, Result = null, Message "no renderer"). ExecuteScriptAsyncWhenPageLoaded and EvaluateScriptAsync are instance
-// methods too, so callers without `using CefSharp;` bind to them.
+// address as text; scripts sent to it go nowhere; evaluations are taken without a script error and
+// give no value (Success = true, Result = null, Message "no renderer").
+// ExecuteScriptAsyncWhenPageLoaded and EvaluateScriptAsync are instance methods, so callers without
+// `using CefSharp;` bind to them.
 
 using System;
-using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 
 namespace CefSharp.Wpf
 {
-    public class ChromiumWebBrowser : ContentControl, IWebBrowser
+    public class ChromiumWebBrowser : ContentControl
     {
         public static readonly DependencyProperty AddressProperty = DependencyProperty.Register(
             nameof(Address), typeof(string), typeof(ChromiumWebBrowser),
             new FrameworkPropertyMetadata(null, OnAddressChanged));
 
-        private readonly ScriptLog _log = new ScriptLog();
         private readonly JavascriptObjectRepository _repository = new JavascriptObjectRepository();
 
         public ChromiumWebBrowser()
         {
             ShowAddress(null);
-        }
-
-        public ChromiumWebBrowser(string address) : this()
-        {
-            Address = address;
         }
 
         public string Address
@@ -42,19 +36,17 @@ namespace CefSharp.Wpf
             get { return _repository; }
         }
 
-        public IReadOnlyList<string> ExecutedScripts
-        {
-            get { return _log.Scripts; }
-        }
-
         public void ExecuteScriptAsyncWhenPageLoaded(string script, bool oneTime = true)
         {
-            _log.Add(script);
+            if (script == null)
+                throw new ArgumentNullException(nameof(script));
         }
 
         public Task<JavascriptResponse> EvaluateScriptAsync(string script, TimeSpan? timeout = null)
         {
-            return _log.Evaluate(script);
+            if (script == null)
+                throw new ArgumentNullException(nameof(script));
+            return Task.FromResult(new JavascriptResponse { Success = true, Message = "no renderer", Result = null });
         }
 
         private static void OnAddressChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

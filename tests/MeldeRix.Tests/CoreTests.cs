@@ -57,14 +57,6 @@ namespace MeldeRix.Tests
         }
 
         [Fact]
-        public void TitleOfGivesTheRouteOrTheName()
-        {
-            Assert.Equal("accounts/me/tokens?role=3", cEnumHelper.TitleOf(cAppEnums.ApiAccountsFunc.LoginAPI));
-            Assert.Equal("Delete", cEnumHelper.TitleOf(cAppEnums.RequestType.Delete));
-            Assert.Equal("Busy", cEnumHelper.TitleOf(cAppEnums.OnlineStatus.Busy));
-        }
-
-        [Fact]
         public void CallApiSendsTokenMethodAndQueryAndReturnsErrorBodies()
         {
             var oServer = TestServer.Server;

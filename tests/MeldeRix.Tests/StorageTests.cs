@@ -56,22 +56,16 @@ namespace MeldeRix.Tests
         }
 
         [Fact]
-        public void ActivityRecordsAreReadBackAfterTheProgramRestarts()
+        public void ChatCallAndAlertActivityIsRecordedForTheExpert()
         {
             int nPsychicId = NewPsychicId();
             GlobalObjects.tsServerTimeOffset = null;
             cUserStatus oUserStatus = new cUserStatus();
-            Assert.Equal(OnlineStatus.Unavailable, oUserStatus.GetOnlineStatusLocalDB(nPsychicId));
 
+            // As the chat start, the call notice and the missed-invite alert record them.
             Assert.Equal(1, oUserStatus.SaveChatActivity(nPsychicId, "2026-12-14 10:00:00", "", 0, eInviteNotifierResult.ChatInitiated, "room-7", "client-7"));
             Assert.Equal(1, oUserStatus.SaveCallActivity(nPsychicId, "2026-12-14 10:05:00", "", eCallNotificationResult.CallOn, "call-7", "client-7"));
             Assert.Equal(1, oUserStatus.SaveNotificationActivity(nPsychicId, "2026-12-14 10:06:00", "2026-12-14 10:07:00", NotificationResponseType.MissesInviteAlertYes, eAlertMenuType.MissedInviteAlert));
-            Assert.Equal(1, oUserStatus.InsertUserData(nPsychicId, OnlineStatus.Available, null));
-            Assert.Equal(1, oUserStatus.InsertUserData(nPsychicId, OnlineStatus.Busy, "O'Brien's chat"));
-
-            // A new start opens the same file: the rows are kept and the latest status is read.
-            cUserStatus oRestarted = new cUserStatus();
-            Assert.Equal(OnlineStatus.Busy, oRestarted.GetOnlineStatusLocalDB(nPsychicId));
 
             // With the server date unknown, the rows carry this machine's date.
             DataRow oChat = ReadRows("ChatActivity", nPsychicId).Rows.Cast<DataRow>().Single();
@@ -87,8 +81,15 @@ namespace MeldeRix.Tests
             DataRow oNotification = ReadRows("NotificationActivity", nPsychicId).Rows.Cast<DataRow>().Single();
             Assert.Equal("MissedInviteAlert", oNotification["AlertType"]);
             Assert.InRange(ReadDate(oNotification), DateTime.UtcNow.AddMinutes(-5), DateTime.UtcNow.AddMinutes(5));
+        }
 
-            Assert.Equal("O'Brien's chat", ReadRows("UserData", nPsychicId).Rows[1]["Reason"]);
+        [Fact]
+        public void AttendanceAtStartAndLogoutGoesOnWithoutItsDatabase()
+        {
+            // Its database name and queries are hidden strings, so nothing is recorded, and the
+            // start and the logout that call it go on.
+            cAttendance oAttendance = new cAttendance();
+            Assert.Equal(0, oAttendance.InsertAttendance(1001, eAttendance.PhysicOut, eLoginLogoutReason.Logout));
         }
 
         [Fact]

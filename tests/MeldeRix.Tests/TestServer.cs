@@ -19,7 +19,8 @@ namespace MeldeRix.Tests
         });
 
         /// <summary>
-        /// The running server, with the program's services created as App does.
+        /// The running server, with the program's server client (GlobalObjects.oCallApi) and a
+        /// signed-in expert's details.
         /// </summary>
         public static StubApiServer Server
         {

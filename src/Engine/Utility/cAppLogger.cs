@@ -9,8 +9,8 @@ using System.IO;
 namespace MeldeRix.Engine.Utility
 {
     /// <summary>
-    /// The program's log: a rolling .log file a day under GlobalObjects.GetLogDirPath(), written
-    /// through log4net. Firebase traffic goes to a file of its own.
+    /// The program's log: a .log file under GlobalObjects.GetLogDirPath() that rolls over at 5 MB
+    /// (five backups kept), written through log4net. Firebase traffic goes to a file of its own.
     /// </summary>
     public class cAppLogger
     {
