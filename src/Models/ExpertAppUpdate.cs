@@ -2,8 +2,6 @@ using MeldeRix.BaseClasses;
 using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
 using MeldeRix.Engine.Utility;
-using MeldeRix.View;
-using MeldeRix.ViewModel;
 using System;
 using System.ComponentModel;
 using System.Configuration;
@@ -54,21 +52,7 @@ namespace MeldeRix.Models
 
                         if (IsUpdateApp(ocAppUpdtr.UpdateVersion) == true)
                         {
-                            // The update window downloads the installer (resuming a partial file),
-                            // shows its progress and runs it.
-                            frmAppUpdate ofrmAppUpdate = new frmAppUpdate();
-                            ((AppUpdateViewModel)ofrmAppUpdate.DataContext).LoadAppAupdate(new Engine.Upgrader.cUpgrade
-                            {
-                                UpgradeUrl = ocAppUpdtr.UpgradeUrl,
-                                UpdateType = (Engine.Upgrader.eUpgradeType)ocAppUpdtr.UpdateType,
-                                LocalSavePath = GlobalObjects.DownlaodExePath(),
-                                IsMandtory = ocAppUpdtr.IsMandtory,
-                                UpdateVersion = ocAppUpdtr.UpdateVersion,
-                                ExeParams = ocAppUpdtr.ExeParams,
-                                FileLength = ocAppUpdtr.FileLength,
-                                Md5Hash = ocAppUpdtr.Md5Hash
-                            });
-                            ofrmAppUpdate.Show();
+                            bgPerformTaskUpdateList.RunWorkerAsync();
                         }
                         else if (IsMessageShow == true)
                             cDialogNotifier.MessageDialog("No software update avaliable", (int)eMessageType.Success, "", "btn-normal btn-yellow floatL", 0, false, 20);

@@ -62,7 +62,7 @@ namespace MeldeRix.Engine.Base
         public static cAppEnums.eInviteNotifierResult _oInviteStatus = cAppEnums.eInviteNotifierResult.None;
         public static cAppEnums.eChatEndResult oChatEndStatus = cAppEnums.eChatEndResult.None;
         public static cAppEnums.eIcon_image oExpertStatus = cAppEnums.eIcon_image.Offline;
-        public static cAppEnums.eGetKundaliLanguage oKundaliLanguage = cAppEnums.eGetKundaliLanguage.English;
+        public static cAppEnums.eGetKundaliLanguage oKundaliLanguage = cAppEnums.eGetKundaliLanguage.Hindi;
         public static cAppEnums.Platform oPlatform = cAppEnums.Platform.All;
 
         /// <summary>
