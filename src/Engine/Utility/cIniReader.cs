@@ -53,7 +53,7 @@ namespace MeldeRix.Engine.Utility
             {
                 ptr = Marshal.AllocCoTaskMem(MAX_SECTION_SIZE);
 
-                iVal = GetPrivateProfileSectionNames(ptr, cIniReader.MAX_SECTION_SIZE, FileName);
+                iVal = GetPrivateProfileSectionNames(ptr, cIniReader.MAX_SECTION_SIZE / sizeof(char), FileName);
                 retList = ConvertPointerToStringArray(ptr, iVal);
             }
             catch (Exception)
@@ -129,7 +129,7 @@ namespace MeldeRix.Engine.Utility
                 {
                     // Passing a null key makes the API fill the buffer with every key name in the
                     // section, one per null-terminated entry, instead of a single value.
-                    iVal = GetPrivateProfileString(sectionName, null, null, ptr, Convert.ToUInt32(cIniReader.MAX_SECTION_SIZE - 1), FileName);
+                    iVal = GetPrivateProfileString(sectionName, null, null, ptr, Convert.ToUInt32(cIniReader.MAX_SECTION_SIZE / sizeof(char) - 1), FileName);
                     retList = ConvertPointerToStringArray(ptr, iVal);
                 }
                 finally
@@ -189,7 +189,7 @@ namespace MeldeRix.Engine.Utility
                 {
                     // Each returned entry is one whole "key=value" line of the section, and the
                     // entries are separated by nulls.
-                    int sizeReturned = GetPrivateProfileSection(sectionName, keyPointer , MAX_SECTION_SIZE , FileName);
+                    int sizeReturned = GetPrivateProfileSection(sectionName, keyPointer , MAX_SECTION_SIZE / sizeof(char) , FileName);
                     keys = ConvertPointerToStringArray(keyPointer, sizeReturned).ToArray();
                     Marshal.FreeCoTaskMem(keyPointer);                    
                 }
