@@ -29,7 +29,7 @@ namespace MeldeRix.Engine.ZipUtils
                                                                         ".xz",
                                                                         ".zipsfx",
                                                                         ".case",
-                                                                        ".caseEncrypted",
+                                                                        ".caseencrypted",
                                                                         ".car"
         };
 
@@ -121,9 +121,10 @@ namespace MeldeRix.Engine.ZipUtils
             int exitCode = 0;
             if (!string.IsNullOrEmpty(command))
             {
+                // 7-Zip's console archiver: the options and the "Everything is Ok" line are its own.
                 var szr = new ProcessStartInfo()
                 {
-                    FileName = "cmd.exe",
+                    FileName = "7z.exe",
                     Arguments = command,
                     WindowStyle = ProcessWindowStyle.Hidden,
                     RedirectStandardOutput = true,
@@ -133,18 +134,22 @@ namespace MeldeRix.Engine.ZipUtils
                 };
 
 
-                var process = Process.Start(szr);
-                string output = process.StandardOutput.ReadToEnd();
-                output = process.StandardError.ReadToEnd();
-
-
-                process.WaitForExit();
-                if (output.ToLower().Contains("everything is ok"))
+                using (var process = Process.Start(szr))
                 {
-                    exitCode = 8;
+                    // The error output is read alongside, so a full error pipe can't stall the archiver.
+                    var oErrorOutput = process.StandardError.ReadToEndAsync();
+                    string output = process.StandardOutput.ReadToEnd();
+                    output += oErrorOutput.Result;
+
+
+                    process.WaitForExit();
+                    if (output.ToLower().Contains("everything is ok"))
+                    {
+                        exitCode = 8;
+                    }
+                    else
+                        exitCode = process.ExitCode;
                 }
-                else
-                    exitCode = process.ExitCode;
             }
             return exitCode;
         }
