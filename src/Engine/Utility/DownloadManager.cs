@@ -135,6 +135,7 @@ namespace MeldeRix.Engine.Utility
             long localFileSize = 0;
 
             System.IO.FileStream FS = null;
+            System.Net.HttpWebResponse Response = null;
 
             try
             {
@@ -185,7 +186,7 @@ namespace MeldeRix.Engine.Utility
 
                 HttpWebRequest Req = (HttpWebRequest)HttpWebRequest.Create(oUpdate.UpgradeUrl);
                 Req.AddRange((int)localFileSize);
-                System.Net.HttpWebResponse Response = (HttpWebResponse)Req.GetResponse();
+                Response = (HttpWebResponse)Req.GetResponse();
 
                 System.IO.Stream ReadStream = Response.GetResponseStream();
 
@@ -261,6 +262,10 @@ namespace MeldeRix.Engine.Utility
                 {
                     FS.Close();
                 }
+                if (Response != null)
+                {
+                    Response.Close();
+                }
                 if (DownloadCompleted != null)
                 {
                     GlobalObjects.oLogWriterNew.WriteLogVerbose("Starting update {0},{1},{2},{3} by user instruction", cExtensionMethods.GetMD5Hash(oUpdate.LocalSavePath).ToLower(), oUpdate.Md5Hash?.ToLower(), oUpdate.LocalSavePath, DownloadStatus);
@@ -287,6 +292,7 @@ namespace MeldeRix.Engine.Utility
             long localFileSize = 0;
 
             System.IO.FileStream FS = null;
+            System.Net.HttpWebResponse Response = null;
 
             try
             {
@@ -314,7 +320,7 @@ namespace MeldeRix.Engine.Utility
 
                 HttpWebRequest Req = (HttpWebRequest)HttpWebRequest.Create(sDownloadUrl);
                 Req.AddRange((int)localFileSize);
-                System.Net.HttpWebResponse Response = (HttpWebResponse)Req.GetResponse();
+                Response = (HttpWebResponse)Req.GetResponse();
 
                 System.IO.Stream ReadStream = Response.GetResponseStream();
 
@@ -362,6 +368,10 @@ namespace MeldeRix.Engine.Utility
                 if (FS != null)
                 {
                     FS.Close();
+                }
+                if (Response != null)
+                {
+                    Response.Close();
                 }
             }
 
