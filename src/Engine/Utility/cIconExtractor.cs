@@ -126,7 +126,8 @@ namespace MeldeRix.Engine.Utility
             //You can save the converted image into file system
             string randomFilePath = Path.Combine(GlobalObjects.oAppSettings.IconSavePath,Path.GetFileNameWithoutExtension(Path.GetRandomFileName())+".png");
 
-            using (var ms = Bitmap.FromHicon(new Icon(image, new Size(32, 32)).Handle))
+            using (var oIcon = new Icon(image, new Size(32, 32)))
+            using (var ms = Bitmap.FromHicon(oIcon.Handle))
             {
                 ms.Save(randomFilePath, ImageFormat.Png);
             }
