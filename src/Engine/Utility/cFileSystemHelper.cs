@@ -37,7 +37,7 @@ namespace MeldeRix.Engine.Utility
             try
             {
                 //Building the validator
-                this.sPathValidatorExpression = "^" + string.Join("", Array.ConvertAll(Path.GetInvalidPathChars(), (Converter<char, string>)(x => Regex.Escape(x.ToString()))));
+                this.sPathValidatorExpression = "[" + string.Join("", Array.ConvertAll(Path.GetInvalidPathChars(), (Converter<char, string>)(x => Regex.Escape(x.ToString())))) + "]";
                 this.sPathValidator = new Regex(this.sPathValidatorExpression, RegexOptions.Compiled);
                 //Building the FileNameValidator
                 cFileSystemHelper.sFileNameValidatorExpression = "[" + string.Join("", Array.ConvertAll(Path.GetInvalidFileNameChars(), (Converter<char, string>)(x => Regex.Escape(x.ToString())))) + "]";
@@ -66,7 +66,8 @@ namespace MeldeRix.Engine.Utility
         /// <returns></returns>
         internal bool ValidatePath(String sPath)
         {
-            // True means the pattern matched; see the constructor for what that pattern is.
+            // True means the path contains at least one invalid character, so true is the bad
+            // case.
             return sPathValidator.IsMatch(sPath);
         }
 
@@ -136,6 +137,7 @@ namespace MeldeRix.Engine.Utility
                     {
                     }
 
+                    oProcess.Dispose();
                     return true;
                 });
             }
