@@ -77,10 +77,15 @@ namespace MeldeRix.Engine.ZipUtils
                     oInflateZipFile.ExtractAll(sZipFilePath, sDestinationDirectory, bIsOverride);
                     oInflateZipFile.CloseZipFile();
                 }
+                else
+                {
+                    bIsSuccess = false;
+                }
                 return bIsSuccess;
             }
             catch (Exception oEx)
             {
+                bIsSuccess = false;
                 GlobalObjects.oLogWriterNew.LogException("f82c513a-d2c7-4abc-bd09-599c86a52b31 Exception While Extracting Zip", oEx);
                 return bIsSuccess;
             }
@@ -115,16 +120,22 @@ namespace MeldeRix.Engine.ZipUtils
                             }
                             catch (Exception oFileEx)
                             {
+                                bIsSuccess = false;
                                 GlobalObjects.oLogWriterNew.LogException("415eaf5f-0385-423b-aa3d-becfa6c5f269 - Exception While Decompressing File : " + aFileHeader.FileName, oFileEx);
                             }
                         }
                     }
                     oInflateZipFile.CloseZipFile();
                 }
+                else
+                {
+                    bIsSuccess = false;
+                }
                 return bIsSuccess;
             }
             catch (Exception oEx)
             {
+                bIsSuccess = false;
                 GlobalObjects.oLogWriterNew.LogException("261c6c8e-1db6-4b99-8d61-97a5666ae09f Exception While Extracting Zip", oEx);
                 return bIsSuccess;
             }
