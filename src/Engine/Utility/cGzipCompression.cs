@@ -55,11 +55,10 @@ namespace MeldeRix.Engine.Utility
         {
             //Decompress file name
             byte[] bytes = new byte[sizeof(int)];
-            int Readcount = zipStream.Read(bytes, 0, sizeof(int));
 
-            // A short read of the length prefix is taken as the end of the archive; this is how
+            // An archive that ends before a whole value is read ends the extraction; this is how
             // DecompressToDirectory's loop stops.
-            if (Readcount < sizeof(int))
+            if (!ReadFully(zipStream, bytes))
                 return false;/*enf of file*/
 
             int nameLength = BitConverter.ToInt32(bytes, 0);
@@ -68,7 +67,8 @@ namespace MeldeRix.Engine.Utility
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < nameLength; i++)
             {
-                zipStream.Read(bytes, 0, sizeof(char));
+                if (!ReadFully(zipStream, bytes))
+                    return false;
                 char c = BitConverter.ToChar(bytes, 0);
                 sb.Append(c);
             }
@@ -79,7 +79,8 @@ namespace MeldeRix.Engine.Utility
             }
             //Decompress file content
             bytes = new byte[sizeof(int)];
-            zipStream.Read(bytes, 0, sizeof(int));
+            if (!ReadFully(zipStream, bytes))
+                return false;
             int contentLength = BitConverter.ToInt32(bytes, 0);
             bytes = new byte[contentLength];
             int totalRead = 0;
@@ -92,6 +93,9 @@ namespace MeldeRix.Engine.Utility
                     break;
                 totalRead += read;
             }
+            // Content cut short is not written out.
+            if (totalRead < contentLength)
+                return false;
 
             string sFileToWrite = Path.Combine(sDir, sFileName);
 
@@ -107,6 +111,23 @@ namespace MeldeRix.Engine.Utility
             using (FileStream fileStream = new FileStream(sFileToWrite, FileMode.Create, FileAccess.Write, FileShare.None))
             {
                 fileStream.Write(bytes, 0, contentLength);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Fills bytes from the stream, which may hand back fewer bytes than asked; false when the
+        /// stream ends first.
+        /// </summary>
+        private static bool ReadFully(GZipStream zipStream, byte[] bytes)
+        {
+            int totalRead = 0;
+            while (totalRead < bytes.Length)
+            {
+                int read = zipStream.Read(bytes, totalRead, bytes.Length - totalRead);
+                if (read <= 0)
+                    return false;
+                totalRead += read;
             }
             return true;
         }
@@ -289,6 +310,7 @@ namespace MeldeRix.Engine.Utility
                         if (directoryName.Length > 0)
                             Directory.CreateDirectory(directoryName);
 
+                        using (zipStream)
                         using (FileStream streamWriter = File.Create(fullZipToPath))
                             ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(zipStream, streamWriter, oDat);
 
@@ -322,12 +344,13 @@ namespace MeldeRix.Engine.Utility
         public static Boolean AddFileToZip(String sSourceFile, String sZipFolderPath, String sPassword)
         {
             Boolean returnValue = true;
+            ZipFile m_zFile = null;
 
             try
             {
                 // Always updates "data.zip" in the given folder. The entry is named by the full
                 // source path.
-                ZipFile m_zFile = new ZipFile(sZipFolderPath + "\\" + "data.zip") { Password = sPassword };
+                m_zFile = new ZipFile(sZipFolderPath + "\\" + "data.zip") { Password = sPassword };
                 m_zFile.BeginUpdate();
                 m_zFile.UseZip64 = UseZip64.On;
                 m_zFile.Add(sSourceFile, sSourceFile);
@@ -345,6 +368,8 @@ namespace MeldeRix.Engine.Utility
             {
                 returnValue = false;
                 GlobalObjects.oLogWriterNew.LogException("AddFileToZip", ex);
+                if (m_zFile != null)
+                    m_zFile.Close();
                 return returnValue;
             }
 
