@@ -28,8 +28,8 @@ namespace MeldeRix.Engine.Utility
         }
 
         /// <summary>
-        /// Returns every entry lowercased with duplicates dropped. If a step throws, the entries
-        /// added before it are returned after logging.
+        /// Returns every entry lowercased with duplicates dropped; a lookup that finds nothing adds
+        /// none. If a step throws, the entries added before it are returned after logging.
         /// </summary>
         internal List<string> GetOSDirectoryExclusion()
         {
@@ -78,7 +78,7 @@ namespace MeldeRix.Engine.Utility
                         Base.GlobalObjects.oLogWriterNew.LogException("cScanExclusion - GetOSDirectoryExclusion-002 - ", exDrive);
                     }
                 }
-                oRet = oRet.Distinct().Select(x => x.ToLower()).ToList();
+                oRet = oRet.Where(x => x != null).Select(x => x.ToLower()).Distinct().ToList();
                 return oRet;
             }
             catch (Exception ex)
@@ -159,8 +159,8 @@ namespace MeldeRix.Engine.Utility
         }
 
         /// <summary>
-        /// When IsScanHiddenFile is false, hidden files are removed from lstFiles in place. A
-        /// failure while reading attributes is logged and not rethrown.
+        /// When IsScanHiddenFile is false, hidden files are removed from lstFiles in place. A file
+        /// whose attributes can't be read is logged and kept.
         /// </summary>
         internal void ExludeAllHiddenFile(bool IsScanHiddenFile, List<string> lstFiles)
         {
@@ -168,7 +168,18 @@ namespace MeldeRix.Engine.Utility
             {
                 if (!IsScanHiddenFile)
                 {
-                    lstFiles.RemoveAll(sFile => (File.GetAttributes(sFile) & FileAttributes.Hidden) == FileAttributes.Hidden);
+                    lstFiles.RemoveAll(sFile =>
+                    {
+                        try
+                        {
+                            return (File.GetAttributes(sFile) & FileAttributes.Hidden) == FileAttributes.Hidden;
+                        }
+                        catch (Exception exFile)
+                        {
+                            Base.GlobalObjects.oLogWriterNew.LogException("cScanExclusion - ExludeAllHiddenFile-002 - ", exFile);
+                            return false;
+                        }
+                    });
                 }
             }
             catch (Exception ex)
