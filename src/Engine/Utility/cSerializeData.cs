@@ -573,7 +573,11 @@ namespace MeldeRix.Engine.Utility
 
                 if (Append)
                 {
-                    var temp = this.DeserializeObjectFromXMLColl<T>(sFileName);
+                    // A file that is there but can't be read is left as it is, not replaced by
+                    // the new items alone.
+                    var temp = Enumerable.Empty<T>().ToArray();
+                    if (File.Exists(sFileName) && !this.DeserializeObjectFromXML(ref temp, sFileName))
+                        return bStatus;
 
                     oSerialzeObject = oSerialzeObject.Concat(temp).ToArray();
                     temp = null;
