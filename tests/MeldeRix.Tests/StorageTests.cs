@@ -2,13 +2,18 @@ using ApiServer;
 using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
 using MeldeRix.Engine.Utility;
+using MeldeRix.Engine.ZipUtils;
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
+using System.Text;
 using Xunit;
 using static MeldeRix.Engine.Base.cAppEnums;
 
@@ -216,6 +221,116 @@ namespace MeldeRix.Tests
             {
                 oGraphics.DrawString(" ", oFont, Brushes.Black, 0, 0);
             }
+        }
+
+        private static string NewFolder()
+        {
+            string sFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(sFolder);
+            return sFolder;
+        }
+
+        /// <summary>
+        /// Calls one of the program's internal helpers by name and number of arguments.
+        /// </summary>
+        private static object CallInternal(Type oType, object oTarget, string sMethod, params object[] args)
+        {
+            return oType.GetMethods(BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance)
+                .Single(m => m.Name == sMethod && m.GetParameters().Length == args.Length).Invoke(oTarget, args);
+        }
+
+        [Fact]
+        public void ZipExtractionReportsAFailedOrMissingArchive()
+        {
+            string sFolder = NewFolder();
+            string sZip = Path.Combine(sFolder, "logs.zip");
+            using (ZipArchive oArchive = new ZipArchive(File.Create(sZip), ZipArchiveMode.Create))
+            using (StreamWriter oWriter = new StreamWriter(oArchive.CreateEntry("docs/a.txt").Open()))
+                oWriter.Write("text");
+            string sOut = Path.Combine(sFolder, "out");
+            Directory.CreateDirectory(sOut);
+
+            // Without making folders the entry can't be written, and the call says so.
+            Assert.False((bool)CallInternal(typeof(cZipUtils), null, "ExtractSpecificItem", sZip, sOut, "a.txt", false, true));
+            Assert.True((bool)CallInternal(typeof(cZipUtils), null, "ExtractSpecificItem", sZip, sOut, "a.txt", true, true));
+            Assert.Equal("text", File.ReadAllText(Path.Combine(sOut, "docs", "a.txt")));
+
+            // An archive cut short, or none at all, is not reported as extracted.
+            File.WriteAllBytes(sZip, File.ReadAllBytes(sZip).Take(20).ToArray());
+            Assert.False((bool)CallInternal(typeof(cZipUtils), null, "ExtractZipFile", sZip, sOut, true, true));
+            Assert.False((bool)CallInternal(typeof(cZipUtils), null, "ExtractZipFile", sZip + ".none", sOut, true, true));
+            Assert.False((bool)CallInternal(typeof(cZipUtils), null, "ExtractSpecificItem", sZip + ".none", sOut, "a.txt", true, true));
+        }
+
+        [Fact]
+        public void ArchiveWithAMixedCaseExtensionIsTakenForExtraction()
+        {
+            string sFolder = NewFolder();
+            string sSource = Path.Combine(sFolder, "pack.caseEncrypted");
+            File.WriteAllText(sSource, "");
+            Type oExtractor = typeof(cZipUtils).Assembly.GetType("MeldeRix.Engine.ZipUtils.cFileExtractor");
+            Assert.NotNull(Activator.CreateInstance(oExtractor, "setup.inf", sSource, Path.Combine(sFolder, "out")));
+        }
+
+        [Fact]
+        public void GzipArchiveRoundTripsAndOneCutShortInANameWritesNothing()
+        {
+            string sFolder = NewFolder();
+            File.WriteAllText(Path.Combine(sFolder, "a.txt"), "first file");
+            string sArchive = Path.Combine(NewFolder(), "logs.gz");
+            cGzipCompression.CompressDirectory(sFolder, sArchive, null);
+            string sOut = Path.Combine(NewFolder(), "out");
+            cGzipCompression.DecompressToDirectory(sArchive, sOut, null);
+            Assert.Equal("first file", File.ReadAllText(Path.Combine(sOut, "a.txt")));
+
+            // A name of five characters of which the archive holds only "ab".
+            using (GZipStream oZip = new GZipStream(File.Create(sArchive), CompressionMode.Compress))
+            {
+                oZip.Write(BitConverter.GetBytes(5), 0, sizeof(int));
+                oZip.Write(Encoding.Unicode.GetBytes("ab"), 0, 4);
+            }
+            sOut = Path.Combine(NewFolder(), "out");
+            cGzipCompression.DecompressToDirectory(sArchive, sOut, null);
+            Assert.False(Directory.Exists(sOut));
+        }
+
+        [Fact]
+        public void InvalidPathCharacterIsFoundAnywhereInThePath()
+        {
+            cFileSystemHelper oHelper = new cFileSystemHelper();
+            Assert.True((bool)CallInternal(typeof(cFileSystemHelper), oHelper, "ValidatePath", "logs" + Path.GetInvalidPathChars()[0] + "a.txt"));
+            Assert.False((bool)CallInternal(typeof(cFileSystemHelper), oHelper, "ValidatePath", Path.Combine("logs", "a.txt")));
+        }
+
+        [Fact]
+        public void HiddenFilesAreDroppedAndAFileGoneMeanwhileIsKept()
+        {
+            string sFolder = NewFolder();
+            string sHidden = Path.Combine(sFolder, ".hidden"), sShown = Path.Combine(sFolder, "shown.txt"), sGone = Path.Combine(sFolder, "gone.txt");
+            File.WriteAllText(sHidden, "");
+            File.SetAttributes(sHidden, FileAttributes.Hidden);
+            File.WriteAllText(sShown, "");
+            List<string> lstFiles = new List<string> { sHidden, sShown, sGone };
+
+            CallInternal(typeof(cScanExclusion), new cScanExclusion(), "ExludeAllHiddenFile", false, lstFiles);
+            Assert.Equal(new[] { sShown, sGone }, lstFiles);
+        }
+
+        [Fact]
+        public void AppendKeepsStoredItemsAndLeavesAnUnreadableFileAsItIs()
+        {
+            string sXml = Path.Combine(NewFolder(), "items.xml");
+            cSerializeData oSerializer = new cSerializeData();
+            Assert.True(oSerializer.SerializeObjToXML2(new[] { "first" }, sXml));
+            Assert.True(oSerializer.SerializeObjToXML2(new[] { "second" }, sXml, true));
+            Assert.Equal(new[] { "first", "second" }, oSerializer.DeserializeObjectFromXMLColl<string>(sXml).OrderBy(x => x));
+
+            // A file cut short is not replaced by the new items alone.
+            string sCut = File.ReadAllText(sXml);
+            sCut = sCut.Substring(0, sCut.Length / 2);
+            File.WriteAllText(sXml, sCut);
+            Assert.False(oSerializer.SerializeObjToXML2(new[] { "third" }, sXml, true));
+            Assert.Equal(sCut, File.ReadAllText(sXml));
         }
     }
 }
