@@ -123,21 +123,18 @@ namespace MeldeRix.Engine
         //Background Worker - DoWork
         private void BgSendLogs_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            cUIThread.UIThread(Application.Current.Dispatcher, delegate ()
+            try
             {
-                try
-                {
-                    // The upload runs through the UI dispatcher, so the worker thread only waits
-                    // for it while the UI thread does the work.
-                    e.Result = uploadLogs();
-                }
-                catch (Exception ex)
-                {
-                    // A thrown upload is only logged, which leaves e.Result unset for the
-                    // completed handler.
-                    GlobalObjects.oLogWriterNew.LogException("BgSendLogs_DoWork() :", ex);
-                }
-            });
+                // The zip and the upload touch no window, so they run on the worker thread and the
+                // UI stays responsive; only the completed handler's dialogs use the UI thread.
+                e.Result = uploadLogs();
+            }
+            catch (Exception ex)
+            {
+                // A thrown upload is only logged, which leaves e.Result unset for the
+                // completed handler.
+                GlobalObjects.oLogWriterNew.LogException("BgSendLogs_DoWork() :", ex);
+            }
         }
         #endregion
     }
