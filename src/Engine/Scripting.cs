@@ -110,8 +110,8 @@ namespace MeldeRix.Engine
                     }
                     else
                     {
-                        // The failure dialog uses the same message type as the success dialog.
-                        cDialogNotifier.MessageDialog("Failed to create App Log for Expert Module", Convert.ToInt32(cAppEnums.eMessageType.Success), "Issue in Uploading log", "", 0, false, 20);
+                        // A failed upload is shown as an error.
+                        cDialogNotifier.MessageDialog("Failed to create App Log for Expert Module", Convert.ToInt32(cAppEnums.eMessageType.Error), "Issue in Uploading log", "", 0, false, 20);
                     }
                 }
                 catch (Exception ex)
