@@ -178,7 +178,7 @@ namespace MeldeRix.Engine
 
         /// <summary>
         /// Pushes the current status to the database and the page only when all of these hold: the
-        /// flag is true, the expert did not go offline manually, the user is not a logged-in expert
+        /// flag is true, the expert did not go offline manually, the user is a logged-in expert
         /// with a PsychicId, and the status is not Offline.
         /// </summary>
         public void chagestatusexpert(bool obj)
@@ -194,7 +194,7 @@ namespace MeldeRix.Engine
                 return;
             }
 
-            if (GlobalObjects.usr.UserLogin == 1 && GlobalObjects.usr.PsychicId != 0)
+            if (GlobalObjects.usr.UserLogin != 1 || GlobalObjects.usr.PsychicId == 0)
             {
                 return;
             }
