@@ -105,9 +105,10 @@ namespace MeldeRix.Engine
                 try
                 {
                     // Success only reports that the script call completed without a script error;
-                    // the value isConnected returns is never read, so any page that evaluates it
-                    // cleanly counts as connected.
-                    retValue = _browser.EvaluateScriptAsync("isConnected(" + retry + ");", null).Result.Success;
+                    // the page's own answer is read too, so a page that returns false is not
+                    // connected. A page that gives no value counts by Success alone.
+                    var oResponse = _browser.EvaluateScriptAsync("isConnected(" + retry + ");", null).Result;
+                    retValue = oResponse.Success && !false.Equals(oResponse.Result);
                     MeldeRix.Engine.Base.GlobalObjects.oLogWriterNew.WriteLogVerbose("ScriptingHelper_Isconnected" + retValue);
 
                 }
