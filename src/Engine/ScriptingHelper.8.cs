@@ -108,8 +108,8 @@ namespace MeldeRix.Engine
                 GlobalObjects.IsChatCanceledByUser = false;
 
                 // This runs before roomId and FromClientId are overwritten below, so the activity
-                // is saved with the values from the previous invitation.
-                GlobalObjects.ocUserStatus.SaveChatActivity(GlobalObjects.usr.PsychicId, GlobalObjects.ToCustomDate(ocUserStatusCallonChattime), "", 0, cAppEnums.eInviteNotifierResult.ChatInitiated, GlobalObjects.usr.roomId, GlobalObjects.usr.FromClientId);
+                // is saved with this invitation's room and client as passed in.
+                GlobalObjects.ocUserStatus.SaveChatActivity(GlobalObjects.usr.PsychicId, GlobalObjects.ToCustomDate(ocUserStatusCallonChattime), "", 0, cAppEnums.eInviteNotifierResult.ChatInitiated, roomId, fromUserId);
                 GlobalObjects.oLogWriterNew.WriteLogVerbose("Save ChatInitiated Activity");
 
                 oChatTimeEnd();
