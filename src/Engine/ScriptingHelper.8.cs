@@ -142,8 +142,8 @@ namespace MeldeRix.Engine
                     // GlobalObjects.usr rather than from the parameters.
                     bgPerformTask = new BackgroundWorker();
                     bgPerformTask.DoWork += new DoWorkEventHandler(bgPerformTask_DoWork);
-                    bgPerformTask.RunWorkerAsync();
                     bgPerformTask.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bgPerformTask_RunWorkerCompleted);
+                    bgPerformTask.RunWorkerAsync();
                 }
             }
             catch (Exception ex)
