@@ -82,7 +82,7 @@ namespace MeldeRix.Engine
                     else if (flag.ToString().ToLower().Equals(true.ToString().ToLower()))
                     {
                         _mainForm.SwitchDarkTheme(false);
-                        switchTab(expertId, false);
+                        switchTab(expertId, true);
                     }
                     else
                     {
