@@ -119,7 +119,9 @@ namespace MeldeRix.Engine
 						// unit, e.g. 2.1 becomes 3.
 						defualt = Math.Ceiling(GlobalObjects.usr.ForexRate * charges);
 					}
-					CefSharp.WebBrowserExtensions.ExecuteScriptAsyncWhenPageLoaded(_browser, "updateClClientBalanceLowBalance(" + GlobalObjects.usr.roomId + "," + defualt + ")", true);
+					// The balance is written with a point, whatever the machine's culture, so a
+					// fraction stays one script argument.
+					CefSharp.WebBrowserExtensions.ExecuteScriptAsyncWhenPageLoaded(_browser, "updateClClientBalanceLowBalance(" + GlobalObjects.usr.roomId + "," + Convert.ToString(defualt, System.Globalization.CultureInfo.InvariantCulture) + ")", true);
 
 
 					updateChargeAPI(GlobalObjects.usr.roomId, charges);

@@ -230,8 +230,8 @@ namespace MeldeRix.Engine
                 // freezes for that long.
                 System.Threading.Thread.Sleep(5000);
                 // ChargePerMin is not escaped, so its text must never contain a quote or a
-                // backslash.
-                _browser.ExecuteScriptAsyncWhenPageLoaded(string.Format("getExpertId('{0}','{1}','{2}')", EscapeScriptArgument(GlobalObjects.usr.FirebaseToken),
+                // backslash; it is written with a point, whatever the machine's culture.
+                _browser.ExecuteScriptAsyncWhenPageLoaded(string.Format(System.Globalization.CultureInfo.InvariantCulture, "getExpertId('{0}','{1}','{2}')", EscapeScriptArgument(GlobalObjects.usr.FirebaseToken),
                                                                                                             EscapeScriptArgument(GlobalObjects.usr.DisplayName),
                                                                                                             GlobalObjects.usr.ChargePerMin), true);
             }
