@@ -110,8 +110,8 @@ namespace MeldeRix.Engine
                     }
                     else
                     {
-                        // The failure dialog uses the same message type as the success dialog.
-                        cDialogNotifier.MessageDialog("Failed to create App Log for Expert Module", Convert.ToInt32(cAppEnums.eMessageType.Success), "Issue in Uploading log", "", 0, false, 20);
+                        // A failed upload is shown as an error.
+                        cDialogNotifier.MessageDialog("Failed to create App Log for Expert Module", Convert.ToInt32(cAppEnums.eMessageType.Error), "Issue in Uploading log", "", 0, false, 20);
                     }
                 }
                 catch (Exception ex)
@@ -123,21 +123,18 @@ namespace MeldeRix.Engine
         //Background Worker - DoWork
         private void BgSendLogs_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            cUIThread.UIThread(Application.Current.Dispatcher, delegate ()
+            try
             {
-                try
-                {
-                    // The upload runs through the UI dispatcher, so the worker thread only waits
-                    // for it while the UI thread does the work.
-                    e.Result = uploadLogs();
-                }
-                catch (Exception ex)
-                {
-                    // A thrown upload is only logged, which leaves e.Result unset for the
-                    // completed handler.
-                    GlobalObjects.oLogWriterNew.LogException("BgSendLogs_DoWork() :", ex);
-                }
-            });
+                // The zip and the upload touch no window, so they run on the worker thread and the
+                // UI stays responsive; only the completed handler's dialogs use the UI thread.
+                e.Result = uploadLogs();
+            }
+            catch (Exception ex)
+            {
+                // A thrown upload is only logged, which leaves e.Result unset for the
+                // completed handler.
+                GlobalObjects.oLogWriterNew.LogException("BgSendLogs_DoWork() :", ex);
+            }
         }
         #endregion
     }
