@@ -561,7 +561,7 @@ namespace MeldeRix.BaseClasses
 			{
 				// Only IsHitTestVisible changes here, never IsEnabled. Disabling skips the names
 				// listed in IsControlAlwaysEnable. Enabling ignores that list and restores hit
-				// testing only on controls whose IsEnabled is false.
+				// testing on every control that has it turned off.
 				cUIThread.UIThread(Application.Current.Dispatcher,
 				                   () =>
 				                   {
@@ -571,7 +571,7 @@ namespace MeldeRix.BaseClasses
 				                   		{
 				                   			if (bIsEnable)
 				                   			{
-				                   				if (oControl.IsEnabled == false)
+				                   				if (oControl.IsHitTestVisible == false)
 				                   				{
 				                   					oControl.IsHitTestVisible = bIsEnable;
 				                   				}
