@@ -150,7 +150,7 @@ namespace MeldeRix.ViewModel
                 // its Disposed handler sets bgLoadData to null, so the new worker must be created
                 // after that.
                 AsyncLoad();
-                bgLoadData.RunWorkerAsync();
+                bgLoadData.RunWorkerAsync(oHistoryResult);
             }
             catch (Exception ex)
             {
@@ -167,8 +167,10 @@ namespace MeldeRix.ViewModel
             {
                 if (bgLoadData != null)
                 {
-                    // Disposing the old worker raises bgLoadResult_Disposed, which sets bgLoadData
-                    // to null before it is replaced.
+                    // The old worker is cancelled, so a load still under way changes nothing shown;
+                    // disposing it raises bgLoadResult_Disposed, which sets bgLoadData to null
+                    // before it is replaced.
+                    CancelProcessAsync();
                     ResetAsync();
                 }
                 bgLoadData = new BackgroundWorker();
@@ -267,14 +269,18 @@ namespace MeldeRix.ViewModel
             {
                 // The message list loads only after the chat details succeed; when the details
                 // fail, the view is switched to its not-found state and no messages are fetched.
-                if (LoadChatDetails())
-                    LoadChatHistory();
+                // The chat comes with the worker, and a cancelled worker changes nothing shown.
+                BackgroundWorker oWorker = (BackgroundWorker)sender;
+                cChatHistoryResult oHistoryResult = (cChatHistoryResult)e.Argument;
+                if (LoadChatDetails(oWorker, oHistoryResult))
+                    LoadChatHistory(oWorker, oHistoryResult);
                 else
                 {
                     cUIThread.UIThread(
              System.Windows.Application.Current.Dispatcher, () =>
              {
-                 IsChatHistoryFound = false;
+                 if (!oWorker.CancellationPending)
+                     IsChatHistoryFound = false;
              });
                 }
              }
@@ -284,7 +290,7 @@ namespace MeldeRix.ViewModel
             }
 
         }
-        private bool LoadChatDetails()
+        private bool LoadChatDetails(BackgroundWorker oWorker, cChatHistoryResult oHistoryResult)
         {
             bool isHistoryFound = false;
             try
@@ -309,6 +315,8 @@ namespace MeldeRix.ViewModel
                             cUIThread.UIThread(
                    System.Windows.Application.Current.Dispatcher, () =>
                    {
+                       if (oWorker.CancellationPending)
+                           return;
                        ShortName = oChatHistoryUtils.FirstCharacterFromString(oChatDetailRoot.result.name);
                        FullName = oChatDetailRoot.result.name;
                        ChatDate = oChatHistoryUtils.GetUnixDateToDisplayDate(oChatDetailRoot.result.tdt);
@@ -360,7 +368,7 @@ namespace MeldeRix.ViewModel
         /// sets the view to not found. Otherwise the messages are added in time order, with quoted
         /// replies filled in.
         /// </summary>
-        private void LoadChatHistory()
+        private void LoadChatHistory(BackgroundWorker oWorker, cChatHistoryResult oHistoryResult)
         {
             cChatHistoryUtils oChatHistoryUtils = null;
             try
@@ -372,6 +380,8 @@ namespace MeldeRix.ViewModel
                     cUIThread.UIThread(
                 System.Windows.Application.Current.Dispatcher, () =>
                 {
+                    if (oWorker.CancellationPending)
+                        return;
                     IsChatHistoryFound = true;
                     // Clearing on the UI thread is needed because lstResult is bound to the view;
                     // this worker thread never touches the collection directly.
@@ -435,7 +445,8 @@ namespace MeldeRix.ViewModel
                             cUIThread.UIThread(
                 System.Windows.Application.Current.Dispatcher, () =>
                 {
-                    lstResult.Add(oChatHistory);
+                    if (!oWorker.CancellationPending)
+                        lstResult.Add(oChatHistory);
                 });
                         }
                         catch (Exception ex)
@@ -449,7 +460,8 @@ namespace MeldeRix.ViewModel
                     cUIThread.UIThread(
                      System.Windows.Application.Current.Dispatcher, () =>
                      {
-                         IsChatHistoryFound = false;
+                         if (!oWorker.CancellationPending)
+                             IsChatHistoryFound = false;
                      });
                 }
                 return;
@@ -620,8 +632,8 @@ namespace MeldeRix.ViewModel
                 // LoadHistory call.
                 if (bgLoadData.IsBusy)
                 {
-                    // Cancelling only sets the worker's cancellation flag. DoWork never checks it,
-                    // so a load already under way still runs to the end.
+                    // Cancelling sets the worker's cancellation flag. A load already under way still
+                    // runs to the end, but changes nothing shown after that.
                     CancelProcessAsync();
                 }
                 if (eBackToChatHistory != null)
