@@ -47,6 +47,7 @@ namespace MeldeRix.View
             }
             catch (Exception ex)
             {
+                IsResponceOK = false;
                 GlobalObjects.oLogWriterNew.LogException("", ex);
             }
             return IsResponceOK;
