@@ -16,7 +16,7 @@ namespace MeldeRix.View
     public partial class frmUserCallDetails : Window
     {
         private string CallId = string.Empty;
-        private int nDecrementSeconds = 0;
+        private int nDecrementSeconds = 5 * 60;
         private Timer TimerCallEnd;
 
         private int nPrefId = 0;
@@ -98,7 +98,7 @@ namespace MeldeRix.View
 
                 // Two minutes of slack are added to the paid time, so 10 paid minutes gives 600 +
                 // 120 = 720 seconds. Convert.ToInt32 throws on a non-numeric PaidMinute, leaving
-                // the countdown at 0.
+                // the countdown at its 300-second start, as for any failure above.
                 nDecrementSeconds = Convert.ToInt32(PaidMinute) * 60 + 120;
                 // A negative PaidMinute can push the total below 59; it then falls back to 300
                 // seconds. For example, -3 minutes gives -180 + 120 = -60.
@@ -153,8 +153,8 @@ namespace MeldeRix.View
         }
 
         /// <summary>
-        /// Returns false only when the service reports 409 Conflict. A failed request or an
-        /// unparsable reply still returns true, since the exception is only logged.
+        /// Returns false when the service reports 409 Conflict, and when the request fails or the
+        /// reply can't be read.
         /// </summary>
         private bool EndCallForcefully()
         {
@@ -178,6 +178,7 @@ namespace MeldeRix.View
             }
             catch (Exception oEx)
             {
+                bCallEnd = false;
                 GlobalObjects.oLogWriterNew.LogException("EndCallForcefully", oEx);
             }
             return bCallEnd;
@@ -329,8 +330,8 @@ namespace MeldeRix.View
                 nSeconds = nSeconds % 60;
 
                 if (hours > 0) { finalContent = string.Format("{0}h {1}m {2}s", hours, minutes, nSeconds); formatedTime = string.Format("{0}", finalContent); }
-                else if (minutes > 0) { finalContent = string.Format("{0}m {1}s", minutes, nSeconds); formatedTime = string.Format("{0}s remaining", finalContent); }
-                else { finalContent = string.Format("{0}s", nSeconds); formatedTime = string.Format("{0}s remaining", finalContent); }
+                else if (minutes > 0) { finalContent = string.Format("{0}m {1}s", minutes, nSeconds); formatedTime = string.Format("{0} remaining", finalContent); }
+                else { finalContent = string.Format("{0}s", nSeconds); formatedTime = string.Format("{0} remaining", finalContent); }
             }
             catch (Exception oEx)
             {
