@@ -315,6 +315,11 @@ namespace MeldeRix.ViewModel
                         MemoryManagement.FlushMemory();
 
                     }
+                    else
+                    {
+                        cDialogNotifier.MessageDialog("Failed to get Firebase token, Going to Login form ...", Convert.ToInt32(eMessageType.Error), "Sorry", "Got error");
+                        OpenLoginForm();
+                    }
 
                 }
 
