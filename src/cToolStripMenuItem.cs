@@ -196,7 +196,7 @@ public class cToolStripMenuItem : ToolStripMenuItem
                 Graphics graphics2 = e.Graphics;
                 if (Image == null && bIsDrawLine)
                 {
-                    graphics2.DrawLine(new Pen(oLineColor), new Point(ContentRectangle.Left, ContentRectangle.Bottom - 1), new Point(ContentRectangle.Left, ContentRectangle.Bottom - 1));
+                    graphics2.DrawLine(new Pen(oLineColor), new Point(ContentRectangle.Left, ContentRectangle.Bottom - 1), new Point(ContentRectangle.Right, ContentRectangle.Bottom - 1));
                 }
                 // Hover state comes from the mouse handlers rather than the Selected property.
                 if (bMousehover)

@@ -15,7 +15,7 @@ namespace MeldeRix.View
     {
         DispatcherTimer dsTimer = new DispatcherTimer();
         int decrement = 3;
-        public static string AttachmentPath = string.Empty;
+        public string AttachmentPath = string.Empty;
         public frmAttachmentDownload(string path)
         {
             InitializeComponent();

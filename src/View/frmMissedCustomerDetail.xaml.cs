@@ -233,14 +233,14 @@ namespace MeldeRix.View
                     {
                         GlobalObjects.oLogWriterNew.WriteLogVerbose("RealOut Details Error :" + Convert.ToString(sResponse) + "!");
                         // Failure also closes the window, so retrying means reopening it.
-                        ShowShellTrayNotification("Reach out failed, please try again", true);
+                        ShowShellTrayNotification("Reach out failed, please try again");
                         CloseThis();
                     }
                 }
                 else
                 {
                     GlobalObjects.oLogWriterNew.WriteLogVerbose("RealOut Details Error :" + Convert.ToString(sResponse) + "!");
-                    ShowShellTrayNotification("Reach out failed, please try again", true);
+                    ShowShellTrayNotification("Reach out failed, please try again");
                     CloseThis();
                 }
             }

@@ -156,7 +156,7 @@ namespace MeldeRix.ViewModel
         {
             try
             {
-                BaseClasses.cUIThread.UIThread(Application.Current.Dispatcher, () => { isDataLoaded = false; lstResult.Clear(); });
+                BaseClasses.cUIThread.UIThread(Application.Current.Dispatcher, () => { isDataLoaded = false; IsChatHistoryFound = false; lstResult.Clear(); });
                 bgLoadData.RunWorkerAsync();
             }
             catch (Exception ex)

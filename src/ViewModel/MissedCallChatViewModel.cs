@@ -190,11 +190,11 @@ namespace MeldeRix.ViewModel
                     {
                         try
                         {
-                            // Single throws when no entry or more than one entry has this prefid;
-                            // the catch below logs it and the list stays as it was. The removal
-                            // runs on the UI thread because the ObservableCollection is bound to
-                            // the view.
-                            lstResult.Remove(lstResult.Where(X => X.prefid == nPrefId).Single());
+                            // Every entry with this prefid goes, however many the customer has. The
+                            // removal runs on the UI thread because the ObservableCollection is
+                            // bound to the view.
+                            foreach (cMissedResult oReached in lstResult.Where(X => X.prefid == nPrefId).ToList())
+                                lstResult.Remove(oReached);
                             IsMissedCallFound = lstResult.Count > 0;
                         }
                         catch (Exception exp)
@@ -209,7 +209,8 @@ namespace MeldeRix.ViewModel
                     {
                         try
                         {
-                            lstResultChat.Remove(lstResultChat.Where(X => X.prefid == nPrefId).Single());
+                            foreach (cMissedResult oReached in lstResultChat.Where(X => X.prefid == nPrefId).ToList())
+                                lstResultChat.Remove(oReached);
                             IsMissedChatFound = lstResultChat.Count > 0;
                         }
                         catch (Exception exp)

@@ -174,8 +174,8 @@ namespace MeldeRix.ViewModel
                     {
                         result = GlobalObjects.oCallApi.PostRequest(strOuput, string.Format(cEnumHelper.TitleOf(cAppEnums.ApiMessageFunc.SendMessage)), cAppEnums.RequestType.POST, true);
                     }
-                    // Throws if the reply is not a JSON object, and the catch then only logs it; a
-                    // missing statusCode converts to 0, which counts as failure.
+                    // Throws if the reply is not a JSON object, and the catch then logs it and shows
+                    // the failure dialog; a missing statusCode converts to 0, which counts as failure.
                     if (Convert.ToInt32(JObject.Parse(result)["statusCode"]) == 200)
                     {
                         // The window is closed before the success dialog is shown, so that dialog
@@ -197,6 +197,7 @@ namespace MeldeRix.ViewModel
             catch (Exception ex)
             {
                 GlobalObjects.oLogWriterNew.LogException(cLabelsArray.Col218, ex);
+                cDialogNotifier.MessageDialog(cLabelsArray.Col8, cAppEnums.DialogIcon.Error, cLabelsArray.Col180, cLabelsArray.Col229, 0, false, 20);
             }
         }
 

@@ -191,8 +191,8 @@ namespace MeldeRix.ViewModel
 
 
         /// <summary>
-        /// Writes only ChatType and LanguageType; other fields of the settings object stay at their
-        /// defaults. Write failures are logged and swallowed.
+        /// Writes ChatType and LanguageType, and keeps the app version loaded from the file. Write
+        /// failures are logged and swallowed.
         /// </summary>
         public void Settings_Save(int Chat_type, int Lang_Type)
         {
@@ -201,6 +201,7 @@ namespace MeldeRix.ViewModel
             try
             {
 
+                settings.AppVersion = GlobalObjects.usr.AppVersion;
                 settings.ChatType = Chat_type;
                 settings.LanguageType = Lang_Type;
                 GlobalObjects.WriteTextFile(ref settings, GlobalObjects.GetSettingsFilePath());
