@@ -91,11 +91,6 @@ namespace MeldeRix.ShellTray
                     // next to the new one, and its handlers stay attached.
                     oNotifyIconShellTray.Dispose();
                 }
-                // The previous menu and its items go with it; the icon does not dispose them.
-                if (oContextMenuShellTray != null)
-                {
-                    oContextMenuShellTray.Dispose();
-                }
                 oNotifyIconShellTray = new NotifyIcon
                 {
                     Icon = Properties.Resources.MeldeRixchakra_offline,
