@@ -201,7 +201,8 @@ namespace MeldeRix.Models
 
                 ocAppUpdtr.LocalSavePath = GlobalObjects.DownlaodExePath();
 
-                if (File.Exists(ocAppUpdtr.LocalSavePath) == true)
+                // The installer runs only when its MD5 is the one the update descriptor gives.
+                if (File.Exists(ocAppUpdtr.LocalSavePath) == true && string.Equals(cExtensionMethods.GetMD5Hash(ocAppUpdtr.LocalSavePath), ocAppUpdtr.Md5Hash, StringComparison.OrdinalIgnoreCase))
                 {
                     if (string.IsNullOrEmpty(ocAppUpdtr.ExeParams) == true)
                     {
