@@ -238,7 +238,13 @@ namespace MeldeRix.ViewModel
 
         private void BgAppUpdater_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-
+            // A download that failed or never started shows the failure and brings the buttons
+            // back; a successful one has run the installer on its completion event.
+            if (!cAppEnums.eDownloadStatus.Success.Equals(e.Result))
+            {
+                IsShowProgress = false;
+                UpdateHeading = "Update download failed, please try again.";
+            }
         }
 
         private void BgAppUpdater_DoWork(object sender, DoWorkEventArgs e)
@@ -258,7 +264,7 @@ namespace MeldeRix.ViewModel
                 oAppUpdater.FileLength = oUpgrade.FileLength;
                 oAppUpdater.Md5Hash = oUpgrade.Md5Hash;
 
-                oDownloadManager.DownloadResumableFile(oAppUpdater, true, false);
+                e.Result = oDownloadManager.DownloadResumableFile(oAppUpdater, true, true);
             }
             catch (Exception ex)
             {

@@ -2,6 +2,7 @@ using ApiServer;
 using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
 using MeldeRix.Engine.Utility;
+using MeldeRix.ViewModel;
 using System;
 using System.Data;
 using System.Data.SQLite;
@@ -9,6 +10,7 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 using static MeldeRix.Engine.Base.cAppEnums;
 
@@ -191,10 +193,27 @@ namespace MeldeRix.Tests
             eDownloadStatus? oCompleted = null;
             oDownloadManager.DownloadCompleted += (oDone, oStatus) => oCompleted = oStatus;
 
-            // The update window downloads without checking the hash and runs the installer on
-            // the completion event.
+            // Without the hash check (the method's default) the download still ends with its
+            // completion event.
             Assert.Equal(eDownloadStatus.Success, oDownloadManager.DownloadResumableFile(oUpdate, true, false));
             Assert.Equal(eDownloadStatus.Success, oCompleted);
+            File.Delete(oUpdate.LocalSavePath);
+        }
+
+        [Fact]
+        public void UpdateWindowRunsNoInstallerWithAWrongMd5AndShowsTheFailure()
+        {
+            cAppUpdtr oUpdate = DownloadDescriptor(TestServer.Server);
+            AppUpdateViewModel oViewModel = new AppUpdateViewModel();
+            ManualResetEventSlim oFailed = new ManualResetEventSlim();
+            oViewModel.PropertyChanged += (oSender, oArgs) => { if (oArgs.PropertyName == "UpdateHeading" && oViewModel.UpdateHeading.Contains("failed")) oFailed.Set(); };
+
+            // A mandatory update starts its download as the window loads it.
+            oViewModel.LoadAppAupdate(new MeldeRix.Engine.Upgrader.cUpgrade { UpgradeUrl = oUpdate.UpgradeUrl, LocalSavePath = oUpdate.LocalSavePath, FileLength = oUpdate.FileLength, Md5Hash = "00000000000000000000000000000000", IsMandtory = true });
+
+            Assert.True(oFailed.Wait(TimeSpan.FromSeconds(30)));
+            Assert.False(oViewModel.IsShowProgress);
+            Assert.NotEqual("Finishing Update . . ", oViewModel.DownloadHeading);
             File.Delete(oUpdate.LocalSavePath);
         }
 
