@@ -149,20 +149,22 @@ namespace MeldeRix.Models
 
             try
             {
-                Process process = new Process();
-                process.StartInfo.FileName = FileName;
-                process.StartInfo.Arguments = Args;
-                process.StartInfo.UseShellExecute = ShellExecute;
-                process.StartInfo.CreateNoWindow = createNoWindow;
-                if (createNoWindow)
+                using (Process process = new Process())
                 {
-                    process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                }
-                process.Start();
-                if (waitforexit == true)
-                {
-                    process.WaitForExit();
-                    ExitCode = process.ExitCode;
+                    process.StartInfo.FileName = FileName;
+                    process.StartInfo.Arguments = Args;
+                    process.StartInfo.UseShellExecute = ShellExecute;
+                    process.StartInfo.CreateNoWindow = createNoWindow;
+                    if (createNoWindow)
+                    {
+                        process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                    }
+                    process.Start();
+                    if (waitforexit == true)
+                    {
+                        process.WaitForExit();
+                        ExitCode = process.ExitCode;
+                    }
                 }
             }
             catch (Exception ex)

@@ -277,20 +277,22 @@ namespace MeldeRix.ViewModel
             int exitCode = 0;
             try
             {
-                Process p = new Process();
-                p.StartInfo.FileName = FileName;
-                p.StartInfo.Arguments = Args;
-                p.StartInfo.UseShellExecute = ShellExecute;
-                p.StartInfo.CreateNoWindow = createNoWindow;
-                if (createNoWindow)
+                using (Process p = new Process())
                 {
-                    p.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                }
-                p.Start();
-                if (waitforexit)
-                {
-                    p.WaitForExit();
-                    exitCode = p.ExitCode;
+                    p.StartInfo.FileName = FileName;
+                    p.StartInfo.Arguments = Args;
+                    p.StartInfo.UseShellExecute = ShellExecute;
+                    p.StartInfo.CreateNoWindow = createNoWindow;
+                    if (createNoWindow)
+                    {
+                        p.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                    }
+                    p.Start();
+                    if (waitforexit)
+                    {
+                        p.WaitForExit();
+                        exitCode = p.ExitCode;
+                    }
                 }
             }
             catch (Exception ex)
