@@ -229,7 +229,7 @@ namespace MeldeRix.Models
                             BucketName = GlobalObjects.GetAwsS3Folder(),
                             Key = string.Join("/", new string[] { cdnFolder, fileName }),
                             FilePath = localFileName,
-                            CannedACL = S3CannedACL.PublicRead
+                            CannedACL = S3CannedACL.Private
                         }
                     );
                 }
