@@ -257,9 +257,10 @@ namespace MeldeRix.Engine
 
                         GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(unchecked(-(663104545)) ^ -663181331));
                         flag = UploadLog(cAppEnums.UploadingFileName.attendance);
-                        // Rows are deleted whatever the upload result, so a failed upload does not
-                        // leave them to be sent again on the next run.
-                        DeleteRecords(resultAttendace.Tables[0], cAppEnums.UploadingFileName.attendance);
+                        // Rows are deleted only once they are uploaded, so a failed upload keeps
+                        // them in the database.
+                        if (flag)
+                            DeleteRecords(resultAttendace.Tables[0], cAppEnums.UploadingFileName.attendance);
                         Thread.Sleep(1000);
                         GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(unchecked(1514242700 + 1745945518) ^ -1034685884) + flag.ToString());
                     }
@@ -274,8 +275,8 @@ namespace MeldeRix.Engine
                     {
                         //Log Type 1 is Chat
                         Thread.Sleep(1000);
-                        UploadChatSummary(resultChat.Tables[0], Path.Combine(GlobalObjects.GetMainDirectoryPath(), GlobalObjects.GetUploadingFileName(cAppEnums.UploadingFileName.chat)), 1);
-                        DeleteRecords(resultChat.Tables[0], cAppEnums.UploadingFileName.chat);
+                        if (UploadChatSummary(resultChat.Tables[0], Path.Combine(GlobalObjects.GetMainDirectoryPath(), GlobalObjects.GetUploadingFileName(cAppEnums.UploadingFileName.chat)), 1))
+                            DeleteRecords(resultChat.Tables[0], cAppEnums.UploadingFileName.chat);
                         Thread.Sleep(2000);
                     }
                     else
@@ -287,8 +288,8 @@ namespace MeldeRix.Engine
                     {
                         //Log Type 2 is Notification
 
-                        UploadChatSummary(resultNotification.Tables[0], Path.Combine(GlobalObjects.GetMainDirectoryPath(), GlobalObjects.GetUploadingFileName(cAppEnums.UploadingFileName.notification)), 2);
-                        DeleteRecords(resultNotification.Tables[0], cAppEnums.UploadingFileName.notification);
+                        if (UploadChatSummary(resultNotification.Tables[0], Path.Combine(GlobalObjects.GetMainDirectoryPath(), GlobalObjects.GetUploadingFileName(cAppEnums.UploadingFileName.notification)), 2))
+                            DeleteRecords(resultNotification.Tables[0], cAppEnums.UploadingFileName.notification);
                         Thread.Sleep(2000);
                     }
                     else
@@ -300,8 +301,8 @@ namespace MeldeRix.Engine
                     {
                         //Log CallLog
 
-                        UploadCallSummary(resultCall.Tables[0], Path.Combine(GlobalObjects.GetMainDirectoryPath(), GlobalObjects.GetUploadingFileName(cAppEnums.UploadingFileName.CallLog)));
-                        DeleteRecords(resultCall.Tables[0], cAppEnums.UploadingFileName.CallLog);
+                        if (UploadCallSummary(resultCall.Tables[0], Path.Combine(GlobalObjects.GetMainDirectoryPath(), GlobalObjects.GetUploadingFileName(cAppEnums.UploadingFileName.CallLog))))
+                            DeleteRecords(resultCall.Tables[0], cAppEnums.UploadingFileName.CallLog);
                         Thread.Sleep(2000);
                     }
                     else
