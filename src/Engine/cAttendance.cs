@@ -581,6 +581,10 @@ namespace MeldeRix.Engine
                     else
                     {
                         var resultDateChange = ManageDateChange(PsychicId, punchInTime, oeAttendance, Reason);
+                        // A null result means ManageDateChange has already written the check-out
+                        // row, so no second one is inserted below.
+                        if (resultDateChange == null)
+                            return 1;
                         if (resultDateChange != null && resultDateChange.Tables[0].Rows.Count > 0)
                         {
                             var Count = Convert.ToInt32(resultDateChange.Tables[0].Rows[0][Obfuscator.Strings.Decode(591197661 ^ 591236889)]);
