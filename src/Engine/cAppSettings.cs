@@ -56,10 +56,10 @@ namespace MeldeRix.Engine
                 string fullName = string.Empty;
                 try
                 {
-                    hKey = string.Format("HKEY_CURRENT_USER\\SOFTWARE\\{0}", ProductNameWihComputerName);
+                    hKey = string.Format("SOFTWARE\\{0}", ProductNameWihComputerName);
                     // This is the hive-prefixed name handed to Registry.GetValue and SetValue. The
                     // relative hKey is only used for the open and create calls.
-                    fullName = string.Format("{0}\\{1}", RegistryHive.CurrentUser.ToString(), hKey);
+                    fullName = string.Format("{0}\\{1}", Registry.CurrentUser.Name, hKey);
                     var regSubKey = Registry.CurrentUser.OpenSubKey(hKey);
 
                     if (regSubKey == null)
@@ -88,7 +88,7 @@ namespace MeldeRix.Engine
                 try
                 {
                     hKey = string.Format("SOFTWARE\\{0}", CompanyName);
-                    fullName = string.Format("{0}\\{1}", RegistryHive.LocalMachine.ToString(), hKey);
+                    fullName = string.Format("{0}\\{1}", Registry.LocalMachine.Name, hKey);
                     var regSubKey = Registry.LocalMachine.OpenSubKey(hKey);
 
                     if (regSubKey == null)
@@ -113,7 +113,7 @@ namespace MeldeRix.Engine
                 try
                 {
                     hKey = string.Format("SOFTWARE\\{0}", CompanyName);
-                    fullName = string.Format("{0}\\{1}", RegistryHive.LocalMachine.ToString(), hKey);
+                    fullName = string.Format("{0}\\{1}", Registry.LocalMachine.Name, hKey);
                     var regSubKey = Registry.LocalMachine.OpenSubKey(hKey);
 
                     if (regSubKey == null)
@@ -137,8 +137,8 @@ namespace MeldeRix.Engine
                 string fullName = string.Empty;
                 try
                 {
-                    hKey = string.Format("HKEY_LOCAL_MACHINE\\{0}", ProductNameWihComputerName);
-                    fullName = string.Format("{0}\\{1}", RegistryHive.LocalMachine.ToString(), hKey);
+                    hKey = string.Format("SOFTWARE\\{0}", ProductNameWihComputerName);
+                    fullName = string.Format("{0}\\{1}", Registry.LocalMachine.Name, hKey);
                     var regSubKey = Registry.LocalMachine.OpenSubKey(hKey);
 
                     if (regSubKey == null)
@@ -167,7 +167,7 @@ namespace MeldeRix.Engine
                 try
                 {
                     hKey = string.Format("SOFTWARE\\{0}", REG_COMMON_VAR_KEY);
-                    fullName = string.Format("{0}\\{1}", RegistryHive.CurrentUser.ToString(), hKey);
+                    fullName = string.Format("{0}\\{1}", Registry.CurrentUser.Name, hKey);
                     var regSubKey = Registry.CurrentUser.OpenSubKey(hKey);
 
                     if (regSubKey == null)
@@ -191,8 +191,8 @@ namespace MeldeRix.Engine
                 string fullName = string.Empty;
                 try
                 {
-                    hKey = string.Format("HKEY_LOCAL_MACHINE\\{0}", REG_COMMON_VAR_KEY);
-                    fullName = string.Format("{0}\\{1}", RegistryHive.LocalMachine.ToString(), hKey);
+                    hKey = string.Format("SOFTWARE\\{0}", REG_COMMON_VAR_KEY);
+                    fullName = string.Format("{0}\\{1}", Registry.LocalMachine.Name, hKey);
                     var regSubKey = Registry.LocalMachine.OpenSubKey(hKey);
 
                     if (regSubKey == null)
