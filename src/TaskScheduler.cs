@@ -250,8 +250,8 @@ namespace MeldeRix
                 {
                     Microsoft.Win32.Registry.SetValue(@"HKEY_CURRENT_USER\Software\Microsoft\Windows\CurrentVersion\Run", sScheduleName, String.Format("{0} {1}", oSettings.FileName, oSettings.Args));
                 }
-                // Returns IsCreated, which is never set to true, so the result is false even when
-                // the write succeeds.
+                // The Run entries are written, so the startup entry exists.
+                IsCreated = true;
                 return IsCreated;
             }
             catch (Exception e)
