@@ -307,7 +307,7 @@ namespace MeldeRix
 
             try
             {
-                Microsoft.Win32.RegistryKey Key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true);
+                Microsoft.Win32.RegistryKey Key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
                 // Case-insensitive name match in the machine Run key; a match returns at once.
                 if (Key != null && Key.GetValueNames().FirstOrDefault(x => x.ToLower() == sScheduleName.ToLower()) != null)
                 {
