@@ -278,7 +278,7 @@ namespace MeldeRix
                     // Passing false means a missing value is ignored instead of throwing.
                     Key.DeleteValue(sScheduleName, false);
                 }
-                Key.Close();
+                Key?.Close();
 
                 // Repeats the delete for the current user's Run key.
                 Key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true);
@@ -286,7 +286,7 @@ namespace MeldeRix
                 {
                     Key.DeleteValue(sScheduleName, false);
                 }
-                Key.Close();
+                Key?.Close();
                 return IsCreated;
             }
             catch (Exception e)
@@ -313,14 +313,14 @@ namespace MeldeRix
                 {
                     return true;
                 }
-                Key.Close();
+                Key?.Close();
                 Key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true);
                 // Checked only when the machine key has no match.
                 if (Key != null && Key.GetValueNames().FirstOrDefault(x => x.ToLower() == sScheduleName.ToLower()) != null)
                 {
                     return true;
                 }
-                Key.Close();
+                Key?.Close();
             }
             catch (Exception e)
             {

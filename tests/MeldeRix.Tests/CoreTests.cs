@@ -2,6 +2,7 @@ using MeldeRix.Engine.Base;
 using MeldeRix.Engine.Network;
 using MeldeRix.Engine.Utility;
 using MeldeRix.Models;
+using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using System;
 using System.IO;
@@ -84,6 +85,22 @@ namespace MeldeRix.Tests
 
             // With no server to answer, the caller gets an empty reply.
             Assert.Equal("", GlobalObjects.oCallApi.GetRequest("http://127.0.0.1:" + ApiServer.StubApiServer.GetFreePort() + "/api/accounts/me/tokens/firebase"));
+        }
+
+        [Fact]
+        public void StartupEntryOfTheCurrentUserIsFoundWithoutAMachineRunKey()
+        {
+            // The machine Run key is absent here, so the current user's key is the one to find.
+            string sName = "MeldeRix-" + Guid.NewGuid().ToString("N");
+            Registry.SetValue(@"HKEY_CURRENT_USER\Software\Microsoft\Windows\CurrentVersion\Run", sName, "MeldeRix.exe");
+            try
+            {
+                Assert.True(new MeldeRix.TaskScheduler().IsStartupEntryOnXP(sName));
+            }
+            finally
+            {
+                Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true).DeleteValue(sName);
+            }
         }
 
         [Fact]
