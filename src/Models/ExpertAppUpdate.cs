@@ -9,6 +9,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using static MeldeRix.Engine.Base.cAppEnums;
 
 namespace MeldeRix.Models
@@ -30,7 +31,7 @@ namespace MeldeRix.Models
             cAppUpdtr ocAppUpdtr = new cAppUpdtr();
             DownloadManager oDownloadManager = new DownloadManager();
 
-            cUIThread.UIThread(System.Windows.Application.Current.Dispatcher, () =>
+            Task.Run(() =>
             {
                 try
                 {
@@ -100,7 +101,7 @@ namespace MeldeRix.Models
 
         public void windowsAppUpdate(string appVersion)
         {
-            cUIThread.UIThread(System.Windows.Application.Current.Dispatcher, () =>
+            Task.Run(() =>
             {
                 try
                 {
