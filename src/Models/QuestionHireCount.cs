@@ -76,7 +76,7 @@ namespace MeldeRix.Models
                             DateTime Exptime = Qtime.AddHours(Convert.ToInt32(QExpireTime));
 
                             if (deleteflag == true)
-                                return;
+                                continue;
 
                             if (flag == false)
                             {
