@@ -30,11 +30,14 @@ namespace MeldeRix.Engine
         private FontFamily LoadFontFamily(byte[] arrFontBuffer)
         {
             FontFamily oFontFamily = null;
+            GCHandle handle = new GCHandle();
             try
             {
                 // The array is pinned so that the garbage collector cannot move it while GDI+
-                // reads from its address.
-                GCHandle handle = GCHandle.Alloc(arrFontBuffer, GCHandleType.Pinned);
+                // reads from its address. GDI+ reads a memory font there whenever it draws, so a
+                // loaded font's array stays pinned, like its collection, for the life of the
+                // program.
+                handle = GCHandle.Alloc(arrFontBuffer, GCHandleType.Pinned);
                 IntPtr pointer  = Marshal.UnsafeAddrOfPinnedArrayElement(arrFontBuffer, 0);
 
                 PrivateFontCollection collection = new PrivateFontCollection();
@@ -46,11 +49,13 @@ namespace MeldeRix.Engine
                 // catch below turns that into a null result.
                 oFontFamily = collection.Families[0];
 
-                handle.Free();
                 return oFontFamily;
             }
             catch (Exception ex)
             {
+                // A buffer that gave no family is not used again, so it is unpinned here.
+                if (handle.IsAllocated)
+                    handle.Free();
                 // Logs the exception and returns oFontFamily, which is still null unless the
                 // failure happened after it was assigned.
                 GlobalObjects.oLogWriterNew.LogException(SG9KiyIbtdgGDf12qr.z2jc63fLkugS1X8Q9N.tE1kD1vbB(714331844 ^ -120288763 ^ -767124613), ex); return oFontFamily;
