@@ -113,9 +113,10 @@ namespace MeldeRix.Models
                 {
                     try
                     {
-                        // No window is shown for the user's own attachments. _UserId must be
-                        // numeric, or Convert throws and the error is only logged.
-                        if (Convert.ToInt32(_UserId) != GlobalObjects.usr.PsychicId)
+                        // No window is shown for the user's own attachments, nor for a failed
+                        // download. _UserId must be numeric, or Convert throws and the error is
+                        // only logged.
+                        if (cAppEnums.eDownloadStatus.Success.Equals(e.Result) && Convert.ToInt32(_UserId) != GlobalObjects.usr.PsychicId)
                         {
                             frmDownload = new frmAttachmentDownload(GetAttachmentPath(Subpath, _fileName));
                             frmDownload.Show();
@@ -154,9 +155,9 @@ namespace MeldeRix.Models
                     if (!Directory.Exists(Subpath))
                         Directory.CreateDirectory(Subpath);
 
-                    // Download errors are logged and not rethrown. The completed handler therefore
-                    // still runs and opens the window even when the download failed.
-                    oDownloadContent.DownloadFileFromURL(_url, GetAttachmentPath(Subpath, _fileName));
+                    // Download errors are logged and not rethrown; the result tells the completed
+                    // handler whether to open the window.
+                    e.Result = oDownloadContent.DownloadFileFromURL(_url, GetAttachmentPath(Subpath, _fileName));
                 }
                 catch (Exception ex)
                 {
