@@ -250,8 +250,8 @@ namespace MeldeRix
                 {
                     Microsoft.Win32.Registry.SetValue(@"HKEY_CURRENT_USER\Software\Microsoft\Windows\CurrentVersion\Run", sScheduleName, String.Format("{0} {1}", oSettings.FileName, oSettings.Args));
                 }
-                // Returns IsCreated, which is never set to true, so the result is false even when
-                // the write succeeds.
+                // The Run entries are written, so the startup entry exists.
+                IsCreated = true;
                 return IsCreated;
             }
             catch (Exception e)
@@ -278,7 +278,7 @@ namespace MeldeRix
                     // Passing false means a missing value is ignored instead of throwing.
                     Key.DeleteValue(sScheduleName, false);
                 }
-                Key.Close();
+                Key?.Close();
 
                 // Repeats the delete for the current user's Run key.
                 Key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true);
@@ -286,7 +286,7 @@ namespace MeldeRix
                 {
                     Key.DeleteValue(sScheduleName, false);
                 }
-                Key.Close();
+                Key?.Close();
                 return IsCreated;
             }
             catch (Exception e)
@@ -307,20 +307,20 @@ namespace MeldeRix
 
             try
             {
-                Microsoft.Win32.RegistryKey Key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true);
+                Microsoft.Win32.RegistryKey Key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
                 // Case-insensitive name match in the machine Run key; a match returns at once.
                 if (Key != null && Key.GetValueNames().FirstOrDefault(x => x.ToLower() == sScheduleName.ToLower()) != null)
                 {
                     return true;
                 }
-                Key.Close();
+                Key?.Close();
                 Key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true);
                 // Checked only when the machine key has no match.
                 if (Key != null && Key.GetValueNames().FirstOrDefault(x => x.ToLower() == sScheduleName.ToLower()) != null)
                 {
                     return true;
                 }
-                Key.Close();
+                Key?.Close();
             }
             catch (Exception e)
             {

@@ -9,6 +9,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using static MeldeRix.Engine.Base.cAppEnums;
 
 namespace MeldeRix.Models
@@ -30,7 +31,7 @@ namespace MeldeRix.Models
             cAppUpdtr ocAppUpdtr = new cAppUpdtr();
             DownloadManager oDownloadManager = new DownloadManager();
 
-            cUIThread.UIThread(System.Windows.Application.Current.Dispatcher, () =>
+            Task.Run(() =>
             {
                 try
                 {
@@ -100,7 +101,7 @@ namespace MeldeRix.Models
 
         public void windowsAppUpdate(string appVersion)
         {
-            cUIThread.UIThread(System.Windows.Application.Current.Dispatcher, () =>
+            Task.Run(() =>
             {
                 try
                 {
@@ -149,20 +150,22 @@ namespace MeldeRix.Models
 
             try
             {
-                Process process = new Process();
-                process.StartInfo.FileName = FileName;
-                process.StartInfo.Arguments = Args;
-                process.StartInfo.UseShellExecute = ShellExecute;
-                process.StartInfo.CreateNoWindow = createNoWindow;
-                if (createNoWindow)
+                using (Process process = new Process())
                 {
-                    process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                }
-                process.Start();
-                if (waitforexit == true)
-                {
-                    process.WaitForExit();
-                    ExitCode = process.ExitCode;
+                    process.StartInfo.FileName = FileName;
+                    process.StartInfo.Arguments = Args;
+                    process.StartInfo.UseShellExecute = ShellExecute;
+                    process.StartInfo.CreateNoWindow = createNoWindow;
+                    if (createNoWindow)
+                    {
+                        process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                    }
+                    process.Start();
+                    if (waitforexit == true)
+                    {
+                        process.WaitForExit();
+                        ExitCode = process.ExitCode;
+                    }
                 }
             }
             catch (Exception ex)
@@ -201,7 +204,8 @@ namespace MeldeRix.Models
 
                 ocAppUpdtr.LocalSavePath = GlobalObjects.DownlaodExePath();
 
-                if (File.Exists(ocAppUpdtr.LocalSavePath) == true)
+                // The installer runs only when its MD5 is the one the update descriptor gives.
+                if (File.Exists(ocAppUpdtr.LocalSavePath) == true && string.Equals(cExtensionMethods.GetMD5Hash(ocAppUpdtr.LocalSavePath), ocAppUpdtr.Md5Hash, StringComparison.OrdinalIgnoreCase))
                 {
                     if (string.IsNullOrEmpty(ocAppUpdtr.ExeParams) == true)
                     {
