@@ -148,8 +148,8 @@ namespace MeldeRix.Engine.Utility
             // Length of the prefix to strip, counting one separator; for "C:\in" (5 chars) it is
             // 6, so "C:\in\a\b.txt" becomes "a\b.txt".
             int dirLen = sInDir[sInDir.Length - 1] == Path.DirectorySeparatorChar ? sInDir.Length : sInDir.Length + 1;
-            using (FileStream asd = new FileStream(sOutFile, FileMode.Create, FileAccess.Write, FileShare.None))
-            using (GZipStream writer = new GZipStream(asd, CompressionMode.Compress))
+            using (FileStream fileStream = new FileStream(sOutFile, FileMode.Create, FileAccess.Write, FileShare.None))
+            using (GZipStream writer = new GZipStream(fileStream, CompressionMode.Compress))
                 foreach (String file in files)
                 {
                     String sRelativeFile = file.Substring(dirLen);
