@@ -122,7 +122,7 @@ namespace MeldeRix.Engine.ZipUtils
             if (!string.IsNullOrEmpty(command))
             {
                 // 7-Zip's console archiver: the options and the "Everything is Ok" line are its own.
-                var szr = new ProcessStartInfo()
+                var startInfo = new ProcessStartInfo()
                 {
                     FileName = "7z.exe",
                     Arguments = command,
@@ -134,7 +134,7 @@ namespace MeldeRix.Engine.ZipUtils
                 };
 
 
-                using (var process = Process.Start(szr))
+                using (var process = Process.Start(startInfo))
                 {
                     // The error output is read alongside, so a full error pipe can't stall the archiver.
                     var oErrorOutput = process.StandardError.ReadToEndAsync();
