@@ -178,8 +178,8 @@ namespace MeldeRix.Engine.Utility
                     {
                         using (var csEncrypt = new CryptoStream(oStream, des.CreateEncryptor(), CryptoStreamMode.Write))
                         {
-                            var stdSharpFormatter = new BinaryFormatter();
-                            stdSharpFormatter.Serialize(csEncrypt, oInput);
+                            var oBinaryFormatter = new BinaryFormatter();
+                            oBinaryFormatter.Serialize(csEncrypt, oInput);
                             bStatus = true;
                         }
                     }
