@@ -180,7 +180,7 @@ namespace MeldeRix.Engine.Utility
                 if (sectionName == null)
                     throw new ArgumentNullException("sectionName");
 
-                string card;
+                string key;
                 string data;
                 int pos;
 
@@ -207,7 +207,7 @@ namespace MeldeRix.Engine.Utility
                     pos = keys[i].IndexOf('=');
                     if (pos != -1)
                     {
-                        card = keys[i].Substring(0, pos);
+                        key = keys[i].Substring(0, pos);
                         data = keys[i].Substring(pos + 1, keys[i].Length - pos - 1);
                         // A single leading quote and a single trailing quote are removed
                         // independently, so a value with only one of them loses just that one.
@@ -219,14 +219,14 @@ namespace MeldeRix.Engine.Utility
                         {
                             data = data.Substring(0, data.Length - 1);
                         }
-                    valList.Add(new KeyValuePair<string, string>(card, data));
+                    valList.Add(new KeyValuePair<string, string>(key, data));
                     }
                     else
                     {
                         // A line without '=' still becomes a key, with an empty value.
-                        card = keys[i];
+                        key = keys[i];
                         data = "";
-                        valList.Add(new KeyValuePair<string, string>(card, data));
+                        valList.Add(new KeyValuePair<string, string>(key, data));
                     }
                 }
             }
