@@ -127,9 +127,9 @@ namespace MeldeRix.Engine.Utility
             string randomFilePath = Path.Combine(GlobalObjects.oAppSettings.IconSavePath,Path.GetFileNameWithoutExtension(Path.GetRandomFileName())+".png");
 
             using (var oIcon = new Icon(image, new Size(32, 32)))
-            using (var ms = Bitmap.FromHicon(oIcon.Handle))
+            using (var oBitmap = Bitmap.FromHicon(oIcon.Handle))
             {
-                ms.Save(randomFilePath, ImageFormat.Png);
+                oBitmap.Save(randomFilePath, ImageFormat.Png);
             }
 
             // The result is not base64 data: it is the saved PNG's path with forward slashes after
