@@ -55,7 +55,7 @@ namespace MeldeRix.Engine.Utility
         /// <returns></returns>
         public WebResponse GetWebResponseNoCache(Uri uri, int nMilliSecTimeOut)
         {
-            WebRequest oWebRequest = (WebRequest)WebRequest.Create(uri);
+            WebRequest oWebRequest = WebRequest.Create(uri);
             if (nMilliSecTimeOut > 0)
             {
                 oWebRequest.Timeout = nMilliSecTimeOut;
@@ -63,7 +63,7 @@ namespace MeldeRix.Engine.Utility
             HttpRequestCachePolicy oCachePolicy = new HttpRequestCachePolicy(HttpRequestCacheLevel.NoCacheNoStore);
             oWebRequest.CachePolicy = oCachePolicy;
 
-            return (WebResponse)oWebRequest.GetResponse();
+            return oWebRequest.GetResponse();
         }
 
 
