@@ -37,16 +37,16 @@ namespace MeldeRix.Engine.Utility
             try
             {
                 //Building the validator
-                this.sPathValidatorExpression = "[" + string.Join("", Array.ConvertAll(Path.GetInvalidPathChars(), (Converter<char, string>)(x => Regex.Escape(x.ToString())))) + "]";
+                this.sPathValidatorExpression = "[" + string.Join("", Array.ConvertAll(Path.GetInvalidPathChars(), x => Regex.Escape(x.ToString()))) + "]";
                 this.sPathValidator = new Regex(this.sPathValidatorExpression, RegexOptions.Compiled);
                 //Building the FileNameValidator
-                cFileSystemHelper.sFileNameValidatorExpression = "[" + string.Join("", Array.ConvertAll(Path.GetInvalidFileNameChars(), (Converter<char, string>)(x => Regex.Escape(x.ToString())))) + "]";
+                cFileSystemHelper.sFileNameValidatorExpression = "[" + string.Join("", Array.ConvertAll(Path.GetInvalidFileNameChars(), x => Regex.Escape(x.ToString()))) + "]";
                 cFileSystemHelper.sFileNameValidator = new Regex(cFileSystemHelper.sFileNameValidatorExpression, RegexOptions.Compiled);
                 //Building the cleaner
-                this.sPathCleanerExpression = "[" + string.Join("", Array.ConvertAll(Path.GetInvalidPathChars(), (Converter<char, string>)(x => Regex.Escape(x.ToString())))) + "]";
+                this.sPathCleanerExpression = "[" + string.Join("", Array.ConvertAll(Path.GetInvalidPathChars(), x => Regex.Escape(x.ToString()))) + "]";
                 this.sPathCleaner = new Regex(this.sPathCleanerExpression, RegexOptions.Compiled);
                 //Building the Filename cleaner
-                this.sFileNameCleanerExpression = "[" + string.Join("", Array.ConvertAll(Path.GetInvalidFileNameChars(), (Converter<char, string>)(x => Regex.Escape(x.ToString())))) + "]";
+                this.sFileNameCleanerExpression = "[" + string.Join("", Array.ConvertAll(Path.GetInvalidFileNameChars(), x => Regex.Escape(x.ToString()))) + "]";
                 this.sFileNameCleaner = new Regex(this.sFileNameCleanerExpression, RegexOptions.Compiled);
             }
             catch (Exception ex)
