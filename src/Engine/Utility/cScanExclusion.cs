@@ -44,14 +44,10 @@ namespace MeldeRix.Engine.Utility
                 oRet.Add(Path.GetDirectoryName(Base.GlobalObjects.oAppSettings.UserAppDataPath));
                 oRet.Add(Environment.GetEnvironmentVariable("homepath"));
                 oRet.Add(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles));
-                string path2 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Windows\INetCache\Content.IE5");
-                oRet.Add(path2);
-                string path3 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Microsoft\Windows\Cookies");
-                oRet.Add(path3);
-                string path4 = Path.Combine(@Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Windows", @"Cookies\low\");
-                oRet.Add(path4);
-                string path5 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Microsoft\Windows\History");
-                oRet.Add(path5);
+                oRet.Add(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Windows\INetCache\Content.IE5"));
+                oRet.Add(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Microsoft\Windows\Cookies"));
+                oRet.Add(Path.Combine(@Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Windows", @"Cookies\low\"));
+                oRet.Add(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Microsoft\Windows\History"));
                 // specific windows OS’s exclusion will be managed here
                 oRet.Add(cNativeWin32Calls.GetLongPathName(Environment.GetEnvironmentVariable("temp")));
                 oRet.Add(cNativeWin32Calls.GetShFolderPath(cNativeWin32Calls.CSIDL.CSIDL_INTERNET_CACHE));
