@@ -25,8 +25,7 @@ namespace MeldeRix.Engine.ZipUtils.ZipLib
                 s1 %= 65521;
                 s2 %= 65521;
             }
-            uint Sum = ((s2 << 16) | s1);
-            return Sum;
+            return (s2 << 16) | s1;
         }
     }
 }
