@@ -57,7 +57,7 @@ namespace MeldeRix.Models
                 if (Convert.ToInt32(oRoot["HttpStatus"]) != (int)ResponseCode.Success)
                     return;
 
-                if (Convert.ToInt32((oRoot["Status"])) == 200)
+                if (Convert.ToInt32(oRoot["Status"]) == (int)ResponseCode.Success)
                 {
                     JArray RootArray = JArray.Parse(Convert.ToString(oRoot["Result"]));
 
