@@ -79,7 +79,7 @@ namespace MeldeRix.Models
             try
             {
                 Version CurrentVersion = new Version(Assembly.GetExecutingAssembly().GetName().Version.ToString());
-                Version FileVersion = new Version(string.IsNullOrEmpty(Convert.ToString(appVersion)) == true ? "1.0.0.1" : Convert.ToString(appVersion));
+                Version FileVersion = new Version(string.IsNullOrEmpty(appVersion) == true ? "1.0.0.1" : appVersion);
 
                 if (FileVersion > CurrentVersion)
                 {
