@@ -305,8 +305,7 @@ namespace MeldeRix.Engine
         /// </summary>
         public string GetParamSaveFile()
         {
-            string filName = Path.Combine(UserAppDataPath, "Param.log");
-            return filName;
+            return Path.Combine(UserAppDataPath, "Param.log");
         }
 
         public string GetPhoneNo()
@@ -439,16 +438,14 @@ namespace MeldeRix.Engine
         /// </summary>
         public string GetMSCLKID()
         {
-            string msclkId = this.GetCommonRegValue<string>(REG_MSCLKID, string.Empty);
-            return msclkId;
+            return this.GetCommonRegValue<string>(REG_MSCLKID, string.Empty);
         }
         /// <summary>
         /// Machine-wide only, like GetMSCLKID.
         /// </summary>
         public string GetGCLID()
         {
-            string REG_AW_GCLID = this.GetCommonRegValue<string>(REG_GCLID, string.Empty);
-            return REG_AW_GCLID;
+            return this.GetCommonRegValue<string>(REG_GCLID, string.Empty);
         }
 
         #endregion
