@@ -229,7 +229,7 @@ namespace MeldeRix.Engine
                         oAttendance = GetRowDataList(resultAttendace.Tables[0]);
                         long loginTimestamp = GlobalObjects.ToUnixTime(Convert.ToDateTime(oAttendance.Summary.PunchIn));
                         long logoutTimestamp = GlobalObjects.ToUnixTime(Convert.ToDateTime(oAttendance.Summary.PunchOut));
-                        var obj = new AttendanceAlert()
+                        var oAttendanceAlert = new AttendanceAlert()
                         {
                             psychicId = oAttendance.Expertid,
                             seconds = Convert.ToInt32(oAttendance.Summary.TimeinSec),
@@ -247,7 +247,7 @@ namespace MeldeRix.Engine
 
                         // The server report needs unix timestamps and the total seconds. Hours and
                         // minutes are sent as 0, leaving the seconds value as the only duration.
-                        var json = new JavaScriptSerializer().Serialize(obj);
+                        var json = new JavaScriptSerializer().Serialize(oAttendanceAlert);
                         GlobalObjects.oCallApi.PostRequest(json, cEnumHelper.TitleOf(cAppEnums.ApiAccountsFunc.UploadAttendanceAPI), cAppEnums.RequestType.POST, true);
 
 
