@@ -81,7 +81,7 @@ namespace MeldeRix.Engine
         public bool UploadChatSummary(DataTable oDataTable, string path, int Type)
         {
             var JSON = string.Empty;
-            var flag = false;
+            var bIsUploaded = false;
             try
             {
                 if (Type == 1)
@@ -109,8 +109,8 @@ namespace MeldeRix.Engine
                     JSON = JsonConvert.SerializeObject(listObj, Formatting.Indented);
                     File.WriteAllText(path, JSON);
                     GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(-423353996 << 2 ^ -1693324470));
-                    flag = UploadLog(cAppEnums.UploadingFileName.chat);
-                    GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(~820503033 ^ -820416276) + flag.ToString());
+                    bIsUploaded = UploadLog(cAppEnums.UploadingFileName.chat);
+                    GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(~820503033 ^ -820416276) + bIsUploaded.ToString());
                 }
                 else
                 {
@@ -136,15 +136,15 @@ namespace MeldeRix.Engine
                     JSON = JsonConvert.SerializeObject(listObj, Formatting.Indented);
                     File.WriteAllText(path, JSON);
                     GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(347282683 ^ 347239283));
-                    flag = UploadLog(cAppEnums.UploadingFileName.notification);
-                    GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(-1451102735 ^ -1451195861) + flag.ToString());
+                    bIsUploaded = UploadLog(cAppEnums.UploadingFileName.notification);
+                    GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(-1451102735 ^ -1451195861) + bIsUploaded.ToString());
                 }
             }
             catch (Exception e)
             {
                 GlobalObjects.oLogWriterNew.LogException(Obfuscator.Strings.Decode(-2108311051 ^ -2108372545), e);
             }
-            return flag;
+            return bIsUploaded;
         }
 
         /// <summary>
@@ -154,7 +154,7 @@ namespace MeldeRix.Engine
         public bool UploadCallSummary(DataTable oDataTable, string path)
         {
             var JSON = string.Empty;
-            var flag = false;
+            var bIsUploaded = false;
             try
             {
                 var listObj = new List<CallActivityModel>();
@@ -176,7 +176,7 @@ namespace MeldeRix.Engine
                 JSON = JsonConvert.SerializeObject(listObj, Formatting.Indented);
                 File.WriteAllText(path, JSON);
                 GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(-69043983 ^ -69007323));
-                flag = UploadLog(cAppEnums.UploadingFileName.CallLog);
+                bIsUploaded = UploadLog(cAppEnums.UploadingFileName.CallLog);
                 GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(293896091 ^ 293932735));
             }
             catch (Exception e)
@@ -184,7 +184,7 @@ namespace MeldeRix.Engine
                 GlobalObjects.oLogWriterNew.LogException(Obfuscator.Strings.Decode(1588178707 ^ 1588125301), e);
             }
 
-            return flag;
+            return bIsUploaded;
         }
 
         /// <summary>
@@ -196,7 +196,7 @@ namespace MeldeRix.Engine
         public bool UploadAttendaceDataOnServer()
         {
             Thread.Sleep(1000);
-            var flag = false;
+            var bIsUploaded = false;
 
             var psychicID = GlobalObjects.usr.PsychicId;
             var JSON = string.Empty;
@@ -207,7 +207,7 @@ namespace MeldeRix.Engine
                 {
                     GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(~-1755764186 ^ 1755817079));
 
-                    return flag;
+                    return bIsUploaded;
                 }
                 var UTCTime = GlobalObjects.GetServerCurrentDate();
                 if (!string.IsNullOrEmpty(UTCTime))
@@ -256,13 +256,13 @@ namespace MeldeRix.Engine
 
 
                         GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(unchecked(-(663104545)) ^ -663181331));
-                        flag = UploadLog(cAppEnums.UploadingFileName.attendance);
+                        bIsUploaded = UploadLog(cAppEnums.UploadingFileName.attendance);
                         // Rows are deleted only once they are uploaded, so a failed upload keeps
                         // them in the database.
-                        if (flag)
+                        if (bIsUploaded)
                             DeleteRecords(resultAttendace.Tables[0], cAppEnums.UploadingFileName.attendance);
                         Thread.Sleep(1000);
-                        GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(unchecked(1514242700 + 1745945518) ^ -1034685884) + flag.ToString());
+                        GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(unchecked(1514242700 + 1745945518) ^ -1034685884) + bIsUploaded.ToString());
                     }
                     else
                     {
@@ -320,7 +320,7 @@ namespace MeldeRix.Engine
                 GlobalObjects.oLogWriterNew.LogException(Obfuscator.Strings.Decode(205127823 ^ 205223883), e);
             }
 
-            return flag;
+            return bIsUploaded;
         }
 
         /// <summary>
