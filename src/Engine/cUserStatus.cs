@@ -92,7 +92,7 @@ namespace MeldeRix.Engine
 
         public int InsertUserData(int PsychicId, cAppEnums.OnlineStatus oOnlineStatus, String Reason)
         {
-            var Index = 0;
+            var nRowsInserted = 0;
             try
             {
                 string sDateNow = GlobalObjects.ToCustomDate(DateTime.UtcNow);
@@ -100,11 +100,11 @@ namespace MeldeRix.Engine
 
                 // OnlineStatus is written as an int, which GetOnlineStatusLocalDB casts back.
                 // proxyIP is always written as the fixed text 0.0.0.0.
-                Index = oDbfConnection.InsertData("Insert Into UserData(PsychicId,creationTime,OnlineStatus,Reason,proxyIP) values(" + PsychicId + ", '" + sDateNow + "'," + ((int)oOnlineStatus) + ",'" + EscapeSql(Reason) + "','0.0.0.0')");
+                nRowsInserted = oDbfConnection.InsertData("Insert Into UserData(PsychicId,creationTime,OnlineStatus,Reason,proxyIP) values(" + PsychicId + ", '" + sDateNow + "'," + ((int)oOnlineStatus) + ",'" + EscapeSql(Reason) + "','0.0.0.0')");
 
                 // Only a return value of 1 is logged as success. Any other value is logged as a
                 // failed insert and still returned to the caller.
-                if (Index == 1)
+                if (nRowsInserted == 1)
                 {
                     GlobalObjects.oLogWriterNew.WriteLogVerbose(String.Format("cUserStatus.InsertUserData >> User Set Online Status Off App " + oOnlineStatus, new object[0]));
                 }
@@ -117,8 +117,8 @@ namespace MeldeRix.Engine
             {
                 GlobalObjects.oLogWriterNew.LogException("cUserStatus.InsertUserData", ex);
             }
-            // Returns 0 when InsertData throws, because Index keeps its initial value.
-            return Index;
+            // Returns 0 when InsertData throws, because nRowsInserted keeps its initial value.
+            return nRowsInserted;
         }
 
         public cAppEnums.OnlineStatus GetOnlineStatusLocalDB(int PsychicId)
@@ -148,7 +148,7 @@ namespace MeldeRix.Engine
 
         public int SaveChatActivity(int PsychicId, String RequestTime, String ResponseTime, int ChatAcceptInSeconds, cAppEnums.eInviteNotifierResult ResponceType, string RoomId, string UserId)
         {
-            var Index = 0;
+            var nRowsInserted = 0;
             try
             {
                 // Stamps the row with the server's current date. If that formats to an empty
@@ -162,7 +162,7 @@ namespace MeldeRix.Engine
 
                 // The response type is stored by its enum name, not its number, so renaming an
                 // eInviteNotifierResult member changes the text in new rows.
-                Index = oDbfConnection.InsertData("Insert Into ChatActivity(PsychicId,Datetime,RequestTime,ResponseTime,ResponceType,RoomId,UserId,ChatAcceptInSeconds) values("
+                nRowsInserted = oDbfConnection.InsertData("Insert Into ChatActivity(PsychicId,Datetime,RequestTime,ResponseTime,ResponceType,RoomId,UserId,ChatAcceptInSeconds) values("
                     + PsychicId + ",'" + sDateNow + "','" + EscapeSql(RequestTime) + "','" + EscapeSql(ResponseTime) + "','" + ResponceType.ToString() + "','"
                     + EscapeSql(RoomId) + "','" + EscapeSql(UserId) + "'," + ChatAcceptInSeconds + ")");
 
@@ -172,11 +172,11 @@ namespace MeldeRix.Engine
                 // Only the exception message is logged here, and 0 is returned.
                 GlobalObjects.oLogWriterNew.WriteLogVerbose("Error: " + Convert.ToString(e.Message) + " >> cUserStatus_SaveChatActivity");
             }
-            return Index;
+            return nRowsInserted;
         }
         public int SaveNotificationActivity(int PsychicId, String RequestTime, String ResponseTime, cAppEnums.NotificationResponseType ResponseType, cAppEnums.eAlertMenuType AlertType)
         {
-            var Index = 0;
+            var nRowsInserted = 0;
             try
             {
                 // The fallback here is DateTime.UtcNow, unlike the chat and call methods, which
@@ -188,7 +188,7 @@ namespace MeldeRix.Engine
                 }
 
                 // Both enums are stored by name, so renaming a member changes the stored text.
-                Index = oDbfConnection.InsertData("Insert Into NotificationActivity(PsychicId,Datetime,RequestTime,ResponseTime,ResponseType,AlertType) values("
+                nRowsInserted = oDbfConnection.InsertData("Insert Into NotificationActivity(PsychicId,Datetime,RequestTime,ResponseTime,ResponseType,AlertType) values("
                     + PsychicId + ",'" + sDateNow + "','" + EscapeSql(RequestTime) + "','" + EscapeSql(ResponseTime) + "','" + ResponseType.ToString() + "','"
                     + AlertType.ToString() + "')");
 
@@ -197,11 +197,11 @@ namespace MeldeRix.Engine
             {
                 GlobalObjects.oLogWriterNew.LogException("cUserStatus.SaveNotificationActivity", ex);
             }
-            return Index;
+            return nRowsInserted;
         }
         public int SaveCallActivity(int PsychicId, String CallOnTime, String CallEndTime, cAppEnums.eCallNotificationResult ResponceType, string CallId, string UserId)
         {
-            var Index = 0;
+            var nRowsInserted = 0;
             try
             {
                 // Falls back to local DateTime.Now when the server date formats to empty.
@@ -213,7 +213,7 @@ namespace MeldeRix.Engine
 
                 // The column order differs from the parameter order. Datetime is last, so keep the
                 // value list matched to the column list.
-                Index = oDbfConnection.InsertData("Insert Into CallActivity(PsychicId,CallOnTime,CallEndTime,ResponceType,CallId,UserId,Datetime) values("
+                nRowsInserted = oDbfConnection.InsertData("Insert Into CallActivity(PsychicId,CallOnTime,CallEndTime,ResponceType,CallId,UserId,Datetime) values("
                     + PsychicId + ",'" + EscapeSql(CallOnTime) + "','" + EscapeSql(CallEndTime) + "','" + ResponceType.ToString() + "','" + EscapeSql(CallId) + "','" + EscapeSql(UserId) + "','" + sDateNow + "')");
 
             }
@@ -221,7 +221,7 @@ namespace MeldeRix.Engine
             {
                 GlobalObjects.oLogWriterNew.WriteLogVerbose("Error: " + Convert.ToString(e.Message) + ">> cUserStatus_SaveCallActivity");
             }
-            return Index;
+            return nRowsInserted;
         }
         #endregion
     }
