@@ -82,7 +82,7 @@ namespace MeldeRix
         /// <returns></returns>
         public bool IsScheduleExists(string ScheduleName, bool isLogon = false)
         {
-            bool flag = false;
+            bool bExists = false;
 
             try
             {
@@ -100,7 +100,7 @@ namespace MeldeRix
                 GlobalObjects.oLogWriterNew.LogException("TaskScheduler.IsScheduleExists()", e);
             }
 
-            return flag;
+            return bExists;
         }
         /// <summary>
         /// Sets the schedule.
