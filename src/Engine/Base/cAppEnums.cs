@@ -638,7 +638,7 @@ namespace MeldeRix.Engine.Base
     class DescriptionAttribute : Attribute
     {
         private readonly string _value;
-        private string agr;
+        private string _description;
 
         public DescriptionAttribute(string value)
         {
@@ -650,8 +650,8 @@ namespace MeldeRix.Engine.Base
         }
         public string Description
         {
-            get { return agr; }
-            set { agr = value; }
+            get { return _description; }
+            set { _description = value; }
         }
     }
     class URLAttribute : Attribute
