@@ -11,7 +11,7 @@ namespace MeldeRix.Tests
     }
 
     /// <summary>
-    /// What of the chat window's jobs runs below the windows: the charge update of a running
+    /// What of the chat window's work runs below the windows: the charge update of a running
     /// chat.
     /// </summary>
     [Collection("ChatBridge")]
