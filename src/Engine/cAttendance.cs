@@ -81,7 +81,7 @@ namespace MeldeRix.Engine
         public bool UploadChatSummary(DataTable oDataTable, string path, int Type)
         {
             var JSON = string.Empty;
-            var flag = false;
+            var bIsUploaded = false;
             try
             {
                 if (Type == 1)
@@ -109,8 +109,8 @@ namespace MeldeRix.Engine
                     JSON = JsonConvert.SerializeObject(listObj, Formatting.Indented);
                     File.WriteAllText(path, JSON);
                     GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(-423353996 << 2 ^ -1693324470));
-                    flag = UploadLog(cAppEnums.UploadingFileName.chat);
-                    GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(~820503033 ^ -820416276) + flag.ToString());
+                    bIsUploaded = UploadLog(cAppEnums.UploadingFileName.chat);
+                    GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(~820503033 ^ -820416276) + bIsUploaded.ToString());
                 }
                 else
                 {
@@ -136,15 +136,15 @@ namespace MeldeRix.Engine
                     JSON = JsonConvert.SerializeObject(listObj, Formatting.Indented);
                     File.WriteAllText(path, JSON);
                     GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(347282683 ^ 347239283));
-                    flag = UploadLog(cAppEnums.UploadingFileName.notification);
-                    GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(-1451102735 ^ -1451195861) + flag.ToString());
+                    bIsUploaded = UploadLog(cAppEnums.UploadingFileName.notification);
+                    GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(-1451102735 ^ -1451195861) + bIsUploaded.ToString());
                 }
             }
             catch (Exception e)
             {
                 GlobalObjects.oLogWriterNew.LogException(Obfuscator.Strings.Decode(-2108311051 ^ -2108372545), e);
             }
-            return flag;
+            return bIsUploaded;
         }
 
         /// <summary>
@@ -154,7 +154,7 @@ namespace MeldeRix.Engine
         public bool UploadCallSummary(DataTable oDataTable, string path)
         {
             var JSON = string.Empty;
-            var flag = false;
+            var bIsUploaded = false;
             try
             {
                 var listObj = new List<CallActivityModel>();
@@ -176,7 +176,7 @@ namespace MeldeRix.Engine
                 JSON = JsonConvert.SerializeObject(listObj, Formatting.Indented);
                 File.WriteAllText(path, JSON);
                 GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(-69043983 ^ -69007323));
-                flag = UploadLog(cAppEnums.UploadingFileName.CallLog);
+                bIsUploaded = UploadLog(cAppEnums.UploadingFileName.CallLog);
                 GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(293896091 ^ 293932735));
             }
             catch (Exception e)
@@ -184,7 +184,7 @@ namespace MeldeRix.Engine
                 GlobalObjects.oLogWriterNew.LogException(Obfuscator.Strings.Decode(1588178707 ^ 1588125301), e);
             }
 
-            return flag;
+            return bIsUploaded;
         }
 
         /// <summary>
@@ -196,7 +196,7 @@ namespace MeldeRix.Engine
         public bool UploadAttendaceDataOnServer()
         {
             Thread.Sleep(1000);
-            var flag = false;
+            var bIsUploaded = false;
 
             var psychicID = GlobalObjects.usr.PsychicId;
             var JSON = string.Empty;
@@ -207,7 +207,7 @@ namespace MeldeRix.Engine
                 {
                     GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(~-1755764186 ^ 1755817079));
 
-                    return flag;
+                    return bIsUploaded;
                 }
                 var UTCTime = GlobalObjects.GetServerCurrentDate();
                 if (!string.IsNullOrEmpty(UTCTime))
@@ -229,7 +229,7 @@ namespace MeldeRix.Engine
                         oAttendance = GetRowDataList(resultAttendace.Tables[0]);
                         long loginTimestamp = GlobalObjects.ToUnixTime(Convert.ToDateTime(oAttendance.Summary.PunchIn));
                         long logoutTimestamp = GlobalObjects.ToUnixTime(Convert.ToDateTime(oAttendance.Summary.PunchOut));
-                        var obj = new AttendanceAlert()
+                        var oAttendanceAlert = new AttendanceAlert()
                         {
                             psychicId = oAttendance.Expertid,
                             seconds = Convert.ToInt32(oAttendance.Summary.TimeinSec),
@@ -247,7 +247,7 @@ namespace MeldeRix.Engine
 
                         // The server report needs unix timestamps and the total seconds. Hours and
                         // minutes are sent as 0, leaving the seconds value as the only duration.
-                        var json = new JavaScriptSerializer().Serialize(obj);
+                        var json = new JavaScriptSerializer().Serialize(oAttendanceAlert);
                         GlobalObjects.oCallApi.PostRequest(json, cEnumHelper.TitleOf(cAppEnums.ApiAccountsFunc.UploadAttendanceAPI), cAppEnums.RequestType.POST, true);
 
 
@@ -256,13 +256,13 @@ namespace MeldeRix.Engine
 
 
                         GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(unchecked(-(663104545)) ^ -663181331));
-                        flag = UploadLog(cAppEnums.UploadingFileName.attendance);
+                        bIsUploaded = UploadLog(cAppEnums.UploadingFileName.attendance);
                         // Rows are deleted only once they are uploaded, so a failed upload keeps
                         // them in the database.
-                        if (flag)
+                        if (bIsUploaded)
                             DeleteRecords(resultAttendace.Tables[0], cAppEnums.UploadingFileName.attendance);
                         Thread.Sleep(1000);
-                        GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(unchecked(1514242700 + 1745945518) ^ -1034685884) + flag.ToString());
+                        GlobalObjects.oLogWriterNew.WriteLogVerbose(Obfuscator.Strings.Decode(unchecked(1514242700 + 1745945518) ^ -1034685884) + bIsUploaded.ToString());
                     }
                     else
                     {
@@ -320,7 +320,7 @@ namespace MeldeRix.Engine
                 GlobalObjects.oLogWriterNew.LogException(Obfuscator.Strings.Decode(205127823 ^ 205223883), e);
             }
 
-            return flag;
+            return bIsUploaded;
         }
 
         /// <summary>
@@ -478,14 +478,14 @@ namespace MeldeRix.Engine
                     // Writes an automatic offline row (in/out value 2) that closes the old day and
                     // carries the seconds worked since the last login. The numeric reason code 17
                     // pairs with AutoMarkDateOffLine.
-                    oDbfConnection.InsertData(Obfuscator.Strings.Decode(-120319982 >> 1 ^ -60067109) + currentTimestamp + Obfuscator.Strings.Decode(~-1687469749 ^ 1687536978) + GlobalObjects.ToCustomDate(nextDay) + Obfuscator.Strings.Decode(~-524052413 ^ 524098636) + 2 + Obfuscator.Strings.Decode(-1712940512 << 6 ^ 2041050104) + cAppEnums.eLoginLogoutReason.AutoMarkDateOffLine + Obfuscator.Strings.Decode(1296756042 ^ 1296799418) + timeIn + Obfuscator.Strings.Decode(1750034396 >> 4 ^ 109365823) + PsychicId + Obfuscator.Strings.Decode(~-524052413 ^ 524049406) + 17 + Obfuscator.Strings.Decode(-537660067 ^ -537753251));
+                    oDbfConnection.InsertData(Obfuscator.Strings.Decode(-120319982 >> 1 ^ -60067109) + currentTimestamp + Obfuscator.Strings.Decode(~-1687469749 ^ 1687536978) + GlobalObjects.ToCustomDate(nextDay) + Obfuscator.Strings.Decode(~-524052413 ^ 524098636) + (int)cAppEnums.eAttendance.PhysicOut + Obfuscator.Strings.Decode(-1712940512 << 6 ^ 2041050104) + cAppEnums.eLoginLogoutReason.AutoMarkDateOffLine + Obfuscator.Strings.Decode(1296756042 ^ 1296799418) + timeIn + Obfuscator.Strings.Decode(1750034396 >> 4 ^ 109365823) + PsychicId + Obfuscator.Strings.Decode(~-524052413 ^ 524049406) + (int)cAppEnums.eLoginLogoutReason.AutoMarkDateOffLine + Obfuscator.Strings.Decode(-537660067 ^ -537753251));
                     // The reopening row carries zero seconds because no work time is counted for
                     // the gap across midnight.
                     timeIn = 0;
                     // Writes an automatic online row (in/out value 1) two minutes after the
                     // closing row. That places it on the next day, so the next pass of the loop
                     // reads a later punch date. The reason code 18 pairs with AutoMarkDateOnline.
-                    oDbfConnection.InsertData(Obfuscator.Strings.Decode(-564456875 ^ -564498861) + currentTimestamp + Obfuscator.Strings.Decode(unchecked(777153525 + -1472601838 ^ -695388447)) + GlobalObjects.ToCustomDate(nextDay.AddMinutes(2)) + Obfuscator.Strings.Decode(-2070364075 ^ -2070299739) + 1 + Obfuscator.Strings.Decode(unchecked(1851844616 + -2002833900 ^ -150901276)) + cAppEnums.eLoginLogoutReason.AutoMarkDateOnline + Obfuscator.Strings.Decode(530604171 ^ 530652027) + timeIn + Obfuscator.Strings.Decode(-497862424 ^ -497875798) + PsychicId + Obfuscator.Strings.Decode(-1550914354 ^ -1550921588) + 18 + Obfuscator.Strings.Decode(2006074575 ^ 2006137039));
+                    oDbfConnection.InsertData(Obfuscator.Strings.Decode(-564456875 ^ -564498861) + currentTimestamp + Obfuscator.Strings.Decode(unchecked(777153525 + -1472601838 ^ -695388447)) + GlobalObjects.ToCustomDate(nextDay.AddMinutes(2)) + Obfuscator.Strings.Decode(-2070364075 ^ -2070299739) + (int)cAppEnums.eAttendance.PhysicIn + Obfuscator.Strings.Decode(unchecked(1851844616 + -2002833900 ^ -150901276)) + cAppEnums.eLoginLogoutReason.AutoMarkDateOnline + Obfuscator.Strings.Decode(530604171 ^ 530652027) + timeIn + Obfuscator.Strings.Decode(-497862424 ^ -497875798) + PsychicId + Obfuscator.Strings.Decode(-1550914354 ^ -1550921588) + (int)cAppEnums.eLoginLogoutReason.AutoMarkDateOnline + Obfuscator.Strings.Decode(2006074575 ^ 2006137039));
                 }
                 // When the caller is checking out, the final offline row is written here. Its
                 // seconds are measured from the last punch to the server time. Because this path
@@ -493,7 +493,7 @@ namespace MeldeRix.Engine
                 if (cAppEnums.eAttendance.PhysicOut == oeAttendance)
                 {
                     timeIn = Math.Round(Convert.ToDateTime(ServerTime).Subtract(Convert.ToDateTime(punchingTime)).TotalSeconds, 0);
-                    oDbfConnection.InsertData(Obfuscator.Strings.Decode(360064357 ^ 360143203) + currentTimestamp + Obfuscator.Strings.Decode(1793289412 ^ 1793201954) + ServerTime + Obfuscator.Strings.Decode(-1286105283 ^ 316611136 ^ -1584793971) + 2 + Obfuscator.Strings.Decode(354389339 << 1 ^ 708731214) + oeLoginLogoutReason + Obfuscator.Strings.Decode(1296756042 ^ 1296799418) + timeIn + Obfuscator.Strings.Decode(347282683 ^ 347283641) + PsychicId + Obfuscator.Strings.Decode(-1502514251 ^ -1502523401) + (int)oeLoginLogoutReason + Obfuscator.Strings.Decode(653273422 ^ -437869575 ^ -1021839689));
+                    oDbfConnection.InsertData(Obfuscator.Strings.Decode(360064357 ^ 360143203) + currentTimestamp + Obfuscator.Strings.Decode(1793289412 ^ 1793201954) + ServerTime + Obfuscator.Strings.Decode(-1286105283 ^ 316611136 ^ -1584793971) + (int)cAppEnums.eAttendance.PhysicOut + Obfuscator.Strings.Decode(354389339 << 1 ^ 708731214) + oeLoginLogoutReason + Obfuscator.Strings.Decode(1296756042 ^ 1296799418) + timeIn + Obfuscator.Strings.Decode(347282683 ^ 347283641) + PsychicId + Obfuscator.Strings.Decode(-1502514251 ^ -1502523401) + (int)oeLoginLogoutReason + Obfuscator.Strings.Decode(653273422 ^ -437869575 ^ -1021839689));
                     // A null result tells InsertAttendance that the check-out row has already been
                     // written here.
                     result = null;
@@ -596,7 +596,7 @@ namespace MeldeRix.Engine
                                 DateTime ptime = Convert.ToDateTime(punchInTime);
                                 DateTime ltime = Convert.ToDateTime(resultDateChange.Tables[0].Rows[0][Obfuscator.Strings.Decode(~820503033 ^ -820419464)]);
                                 timeIn = Math.Round(ptime.Subtract(ltime).TotalSeconds, 0);
-                                result = oDbfConnection.InsertData(Obfuscator.Strings.Decode(-116918618 ^ -117011462) + currentTimestamp + Obfuscator.Strings.Decode(unchecked(-1390239969 + 1812180036) ^ 421998725) + punchInTime + Obfuscator.Strings.Decode(-1426139462 >> 4 ^ -89221477) + 2 + Obfuscator.Strings.Decode(1684323670 ^ 1684391598) + cAppEnums.eLoginLogoutReason.AutoMarkDateOffLine + Obfuscator.Strings.Decode(-1008542953 ^ -1008492313) + timeIn + Obfuscator.Strings.Decode(~475682130 ^ -475687185) + PsychicId + Obfuscator.Strings.Decode(1681207960 << 2 ^ -1865091550) + 17 + Obfuscator.Strings.Decode(1750034396 >> 4 ^ 109415037));
+                                result = oDbfConnection.InsertData(Obfuscator.Strings.Decode(-116918618 ^ -117011462) + currentTimestamp + Obfuscator.Strings.Decode(unchecked(-1390239969 + 1812180036) ^ 421998725) + punchInTime + Obfuscator.Strings.Decode(-1426139462 >> 4 ^ -89221477) + (int)cAppEnums.eAttendance.PhysicOut + Obfuscator.Strings.Decode(1684323670 ^ 1684391598) + cAppEnums.eLoginLogoutReason.AutoMarkDateOffLine + Obfuscator.Strings.Decode(-1008542953 ^ -1008492313) + timeIn + Obfuscator.Strings.Decode(~475682130 ^ -475687185) + PsychicId + Obfuscator.Strings.Decode(1681207960 << 2 ^ -1865091550) + (int)cAppEnums.eLoginLogoutReason.AutoMarkDateOffLine + Obfuscator.Strings.Decode(1750034396 >> 4 ^ 109415037));
                                 Thread.Sleep(1000);
                                 // The row inserted next starts a fresh interval, so it must not
                                 // reuse the seconds just stored.
