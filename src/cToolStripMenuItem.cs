@@ -193,67 +193,67 @@ public class cToolStripMenuItem : ToolStripMenuItem
                     e.Graphics.FillRectangle(new SolidBrush(oColorNormal), new Rectangle(ContentRectangle.Left, ContentRectangle.Top, ContentRectangle.Width, ContentRectangle.Height));
                 }
                 base.OnPaint(e);
-                Graphics graphics2 = e.Graphics;
+                Graphics graphics = e.Graphics;
                 if (Image == null && bIsDrawLine)
                 {
-                    graphics2.DrawLine(new Pen(oLineColor), new Point(ContentRectangle.Left, ContentRectangle.Bottom - 1), new Point(ContentRectangle.Right, ContentRectangle.Bottom - 1));
+                    graphics.DrawLine(new Pen(oLineColor), new Point(ContentRectangle.Left, ContentRectangle.Bottom - 1), new Point(ContentRectangle.Right, ContentRectangle.Bottom - 1));
                 }
                 // Hover state comes from the mouse handlers rather than the Selected property.
                 if (bMousehover)
                 {
                     e.Graphics.FillRectangle(new SolidBrush(oColorHover), new Rectangle(ContentRectangle.Left, ContentRectangle.Top, ContentRectangle.Width, ContentRectangle.Height));
                     // Label starts at left + 35, past the 30-pixel icon column.
-                    graphics2.DrawString(Text, Font, Brushes.Black, new Point(ContentRectangle.Left + 35, ContentRectangle.Top + 8));
+                    graphics.DrawString(Text, Font, Brushes.Black, new Point(ContentRectangle.Left + 35, ContentRectangle.Top + 8));
                     // Only the first two comparisons lower both sides; the later ones compare
                     // lowered text against mixed-case literals.
                     if (Text.ToLower() == "*Ace Enable".ToLower())
                     {
-                        graphics2.DrawString(sFontSting, GetFontFamiliy(), Brushes.Green, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
+                        graphics.DrawString(sFontSting, GetFontFamiliy(), Brushes.Green, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
                     }
                     else if (Text.ToLower() == "*Hide Icon".ToLower())
                     {
-                        graphics2.DrawString(sFontSting, GetFontFamiliy(), Brushes.Gray, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
+                        graphics.DrawString(sFontSting, GetFontFamiliy(), Brushes.Gray, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
                     }
                     else if (Text.ToLower() == "*Chat".ToLower())
                     {
-                        graphics2.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
+                        graphics.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
                     }
                     else if (Text.ToLower() == "ACE Start")
                     {
-                        graphics2.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
+                        graphics.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
                     }
                     else if (Text.ToLower() == "Logout")
                     {
-                        graphics2.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
+                        graphics.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
                     }
                     else if (Text.ToLower() == "Load Cart")
                     {
-                        graphics2.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
+                        graphics.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
                     }
                     else if (Text.ToLower() == "Clear Cart")
                     {
-                        graphics2.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
+                        graphics.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
                     }
                     else if (Text.ToLower() == "Sample IDs")
                     {
-                        graphics2.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
+                        graphics.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
                     }
                     else if (Text.ToLower() == "Get Price")
                     {
-                        graphics2.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
+                        graphics.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
                     }
                     else if (Text.ToLower().Contains("Ace Market"))
                     {
-                        graphics2.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
+                        graphics.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
                     }
                     else
                     {
                         // Every glyph other than the green and gray ones is drawn in hot pink.
-                        graphics2.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
+                        graphics.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
                     }
                     if (bIsDrawLine)
                     {
-                        graphics2.DrawLine(new Pen(oLineColor), new Point(ContentRectangle.Left, ContentRectangle.Bottom - 1), new Point(ContentRectangle.Right, ContentRectangle.Bottom - 1));
+                        graphics.DrawLine(new Pen(oLineColor), new Point(ContentRectangle.Left, ContentRectangle.Bottom - 1), new Point(ContentRectangle.Right, ContentRectangle.Bottom - 1));
                     }
                 }
                 else
@@ -263,23 +263,23 @@ public class cToolStripMenuItem : ToolStripMenuItem
                     e.Graphics.FillRectangle(new SolidBrush(oColorNormal), new Rectangle(ContentRectangle.Left, ContentRectangle.Top, ContentRectangle.Width, ContentRectangle.Height));
                     if (Text.ToLower().Contains("Ace Market"))
                     {
-                        graphics2.DrawString(Text, Font, Brushes.Black, new Point(ContentRectangle.Left + 35, ContentRectangle.Top + 8));
+                        graphics.DrawString(Text, Font, Brushes.Black, new Point(ContentRectangle.Left + 35, ContentRectangle.Top + 8));
                     }
                     else
                     {
-                        graphics2.DrawString(Text, Font, Brushes.Black, new Point(ContentRectangle.Left + 35, ContentRectangle.Top + 8));
+                        graphics.DrawString(Text, Font, Brushes.Black, new Point(ContentRectangle.Left + 35, ContentRectangle.Top + 8));
                     }
                     if (Text.ToLower() == "*Ace Enable".ToLower())
                     {
-                        graphics2.DrawString(sFontSting, GetFontFamiliy(), Brushes.Green, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
+                        graphics.DrawString(sFontSting, GetFontFamiliy(), Brushes.Green, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
                     }
                     else if (Text.ToLower() == "*Hide Icon".ToLower())
                     {
-                        graphics2.DrawString(sFontSting, GetFontFamiliy(), Brushes.Gray, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
+                        graphics.DrawString(sFontSting, GetFontFamiliy(), Brushes.Gray, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
                     }
                     else
                     {
-                        graphics2.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
+                        graphics.DrawString(sFontSting, GetFontFamiliy(), Brushes.HotPink, new Point(ContentRectangle.Left + 3, ContentRectangle.Top + 10));
                     }
                     if (bIsDrawLine)
                     {
