@@ -508,7 +508,7 @@ namespace MeldeRix.BaseClasses
 
 			public static int winValue;
 
-			public static void SetPostion(Window oWindow)
+			public static void RemoveSystemMenu(Window oWindow)
 			{
 				// WindowInteropHelper.Handle is IntPtr.Zero until the native window exists, so
 				// call this after SourceInitialized or Show. With a zero handle the style calls

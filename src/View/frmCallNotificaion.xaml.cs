@@ -44,7 +44,7 @@ namespace MeldeRix.View
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            cWindowsUtils.MoveToForeground.SetPostion(this);
+            cWindowsUtils.MoveToForeground.RemoveSystemMenu(this);
             GlobalObjects.PlaySound(cAppEnums.SoundFileName.CallNotify, false);
 
             dsTimer.Interval = TimeSpan.FromSeconds(1);

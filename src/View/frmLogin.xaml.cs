@@ -113,7 +113,7 @@ namespace MeldeRix.View
         {
             try
             {
-                BaseClasses.cWindowsUtils.MoveToForeground.SetPostion(this);
+                BaseClasses.cWindowsUtils.MoveToForeground.RemoveSystemMenu(this);
 
                 ImgShowHide.Source = new BitmapImage(new Uri("/Images/Show-Password-Icon.png", UriKind.Relative));
                 showPass = 0;

@@ -130,7 +130,7 @@ namespace MeldeRix.View
         {
             try
             {
-                cWindowsUtils.MoveToForeground.SetPostion(this);
+                cWindowsUtils.MoveToForeground.RemoveSystemMenu(this);
                 FillUserDetails(oCallUserDetails);
             }
             catch (Exception ex)

@@ -37,7 +37,7 @@ namespace MeldeRix.View
         {
             try
             {
-                cWindowsUtils.MoveToForeground.SetPostion(this);
+                cWindowsUtils.MoveToForeground.RemoveSystemMenu(this);
                 dsTimer.Interval = TimeSpan.FromSeconds(1);
                 dsTimer.Tick += dtTicker;
                 dsTimer.Start();

@@ -214,7 +214,7 @@ namespace MeldeRix.View
         {
             try
             {
-                cWindowsUtils.MoveToForeground.SetPostion(this);
+                cWindowsUtils.MoveToForeground.RemoveSystemMenu(this);
                 GlobalObjects.PlaySound(cAppEnums.SoundFileName.CallNotify, false);
 
                 TimerCallEnd = new Timer();
