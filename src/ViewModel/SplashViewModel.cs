@@ -22,7 +22,7 @@ namespace MeldeRix.ViewModel
     {
         private BackgroundWorker bgPerformTask;
         private Timer NetCheckTimer = new Timer();
-        private ExpertAppUpdate ddAppUpdates;
+        private ExpertAppUpdate oExpertAppUpdate;
         private int _shutDown = 0;
 
         public SplashViewModel()
@@ -306,8 +306,8 @@ namespace MeldeRix.ViewModel
                         GlobalObjects.oLogWriterNew.WriteLogVerbose($"{MethodBase.GetCurrentMethod().Name} - Going to open frmOnlineSettings");
 
                         // check for App Update
-                        ddAppUpdates = new ExpertAppUpdate();
-                        ddAppUpdates.CheckForUpdate(false);
+                        oExpertAppUpdate = new ExpertAppUpdate();
+                        oExpertAppUpdate.CheckForUpdate(false);
 
                         GlobalObjects.oLogWriterNew.WriteLogVerbose($"{MethodBase.GetCurrentMethod().Name} - Done");
                         GlobalObjects.IsExpertOfflineItself = false;
@@ -333,7 +333,7 @@ namespace MeldeRix.ViewModel
             }
             finally
             {
-                ddAppUpdates = null;
+                oExpertAppUpdate = null;
             }
 
         }

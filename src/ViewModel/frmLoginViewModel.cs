@@ -37,7 +37,7 @@ namespace MeldeRix.ViewModel
         private bool _IsCheckBoxRemember;
         private BackgroundWorker bgPerformTask;
         private SendExpertLogs oSendExpertLogs;
-        private ExpertAppUpdate ddAppUpdates;
+        private ExpertAppUpdate oExpertAppUpdate;
         private WindowState _curWindowState;
 
         /// <summary>
@@ -294,8 +294,8 @@ namespace MeldeRix.ViewModel
                             GlobalObjects.oLogWriterNew.WriteLogVerbose("");
                             CurWindowState = WindowState.Minimized;
                             GlobalObjects.oLogWriterNew.WriteLogVerbose("");
-                            ddAppUpdates = new ExpertAppUpdate();
-                            ddAppUpdates.CheckForUpdate(true);
+                            oExpertAppUpdate = new ExpertAppUpdate();
+                            oExpertAppUpdate.CheckForUpdate(true);
                             CurWindowState = WindowState.Normal;
                             GlobalObjects.oLogWriterNew.WriteLogVerbose("");
                         }
@@ -346,7 +346,7 @@ namespace MeldeRix.ViewModel
             finally
             {
                 oSendExpertLogs = null;
-                ddAppUpdates = null;
+                oExpertAppUpdate = null;
             }
         }
 
