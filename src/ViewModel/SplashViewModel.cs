@@ -23,7 +23,7 @@ namespace MeldeRix.ViewModel
         private BackgroundWorker bgPerformTask;
         private Timer NetCheckTimer = new Timer();
         private ExpertAppUpdate oExpertAppUpdate;
-        private int _shutDown = 0;
+        private int _nFailedConnectionChecks = 0;
 
         public SplashViewModel()
         {
@@ -98,7 +98,7 @@ namespace MeldeRix.ViewModel
             //CheckInternetAvailability
             if (isConnected())
             {
-                _shutDown = 0;
+                _nFailedConnectionChecks = 0;
                 NetCheckTimer.Enabled = false;
                 NetCheckTimer.Stop();
                 GlobalObjects.oLogWriterNew.WriteLogVerbose("Internet connection found");
@@ -111,8 +111,8 @@ namespace MeldeRix.ViewModel
             }
             else
             {
-                _shutDown = _shutDown + 1;
-                if (_shutDown == 1)
+                _nFailedConnectionChecks = _nFailedConnectionChecks + 1;
+                if (_nFailedConnectionChecks == 1)
                 {
                     cDialogNotifier.MessageDialog("No internet connection found!", Convert.ToInt32(eMessageType.Error), "Sorry", "No connection", 0, false, 20);
                 }
