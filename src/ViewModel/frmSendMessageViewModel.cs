@@ -115,7 +115,7 @@ namespace MeldeRix.ViewModel
 
         private void SendMessageClient(object oCommandParameter)
         {
-            string content1 = string.Empty;
+            string sContent = string.Empty;
             try
             {
 
@@ -123,13 +123,13 @@ namespace MeldeRix.ViewModel
                 GlobalObjects.oLogWriterNew.WriteLogVerbose(cLabelsArray.Col205, ClientName, psychicName);
                 string result = string.Empty;
                 GlobalObjects.oLogWriterNew.WriteLogVerbose(cLabelsArray.Col192, Message);
-                content1 = Message;
-                if (!string.IsNullOrEmpty(content1))
+                sContent = Message;
+                if (!string.IsNullOrEmpty(sContent))
                 {
                     // If stripping the Col377 pattern leaves nothing, the message is refused even
                     // though the original text was not empty.
-                    content1 = Regex.Replace(content1, cLabelsArray.Col377, "");
-                    if (string.IsNullOrEmpty(content1))
+                    sContent = Regex.Replace(sContent, cLabelsArray.Col377, "");
+                    if (string.IsNullOrEmpty(sContent))
                     {
                         cDialogNotifier.MessageDialog(cLabelsArray.Col376, cAppEnums.DialogIcon.Error, "", cLabelsArray.Col370, 0, false, 20);
                         return;
