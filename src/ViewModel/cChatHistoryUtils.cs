@@ -398,24 +398,24 @@ namespace MeldeRix.ViewModel
                         try
                         {
                             JArray arrJObject = JArray.Parse((item.Value).ToString());
-                            foreach (JObject item2 in arrJObject)
+                            foreach (JObject joMessage in arrJObject)
                             {
                                 // A message that fails to deserialize is logged and dropped, so
                                 // one bad entry does not lose the transcript.
                                 try
                                 {
-                                    cFullChatHistory oItem2 = JsonConvert.DeserializeObject<cFullChatHistory>(item2.ToString());
+                                    cFullChatHistory oMessage = JsonConvert.DeserializeObject<cFullChatHistory>(joMessage.ToString());
                                     // A message counts as the expert's only when its userId equals
                                     // the logged-in PsychicId, even if the CDN retry used a
                                     // different expert id.
-                                    oItem2.IsExpert = oItem2.userId == GlobalObjects.usr.PsychicId;
-                                    if (!oItem2.IsExpert)
+                                    oMessage.IsExpert = oMessage.userId == GlobalObjects.usr.PsychicId;
+                                    if (!oMessage.IsExpert)
                                     {
                                         // Customer messages take the name passed in by the caller
                                         // in place of any name in the JSON.
-                                        oItem2.name = sCustomerName;
+                                        oMessage.name = sCustomerName;
                                     }
-                                    oListFullChatHistories.Add(oItem2);
+                                    oListFullChatHistories.Add(oMessage);
                                 }
                                 catch (Exception ex)
                                 {
