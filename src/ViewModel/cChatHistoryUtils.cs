@@ -176,7 +176,7 @@ namespace MeldeRix.ViewModel
         {
             // Details stay enabled by default, and DeclineByExpert keeps them enabled even though
             // it has its own status text.
-            bool isTrue = true;
+            bool bIsEnable = true;
             try
             {
                 var nTransactionEndReason = (cAppEnums.eChatEndReason)nTType;
@@ -184,14 +184,14 @@ namespace MeldeRix.ViewModel
                     nTransactionEndReason == cAppEnums.eChatEndReason.CancelledByCustomer ||
                     nTransactionEndReason == cAppEnums.eChatEndReason.BeginTimeNotFound)
                 {
-                    isTrue = false;
+                    bIsEnable = false;
                 }
             }
             catch (Exception ex)
             {
                 GlobalObjects.oLogWriterNew.WriteLogVerbose("Exception:cChatHistoryUtils=>IsViewEnable", ex);
             }
-            return isTrue;
+            return bIsEnable;
         }
         public string GetChatEndReason(int nEndReason)
         {
