@@ -267,8 +267,8 @@ namespace MeldeRix.ViewModel
         /// <summary>
         /// Cancel button Click
         /// </summary>
-        /// <param name="Oobject"></param>
-        private void CancelButtonClick(object Oobject)
+        /// <param name="oCommandParameter"></param>
+        private void CancelButtonClick(object oCommandParameter)
         {
             cWindowsUtils.CloseWindow("frmSettings");
         }
