@@ -207,9 +207,9 @@ namespace MeldeRix.View
                         content = "test"
                     };
 
-                    String sPostData1 = new JavaScriptSerializer().Serialize(oMessageDetails);
+                    String sPostData = new JavaScriptSerializer().Serialize(oMessageDetails);
                     sUrlFunc = string.Format(cEnumHelper.TitleOf(cAppEnums.ApiMessageFunc.ChatReachout), nCallId);
-                    sResponse = GlobalObjects.oCallApi.PostRequest(sPostData1, sUrlFunc, cAppEnums.RequestType.POST, true);
+                    sResponse = GlobalObjects.oCallApi.PostRequest(sPostData, sUrlFunc, cAppEnums.RequestType.POST, true);
                 }
                 // JObject.Parse throws on an empty or non-JSON response. That path goes to the
                 // outer catch, which only logs, so the window stays open and no notification is
