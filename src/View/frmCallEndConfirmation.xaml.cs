@@ -32,17 +32,17 @@ namespace MeldeRix.View
             try
             {
                 string RequestUrl = String.Format(Engine.Utility.cEnumHelper.TitleOf(cAppEnums.ApiMessageFunc.CallEndForcefully), CallId);
-                string resgistration_Responce = GlobalObjects.oCallApi.PostRequest("", RequestUrl, cAppEnums.RequestType.GET, true);
-                JObject obj = JObject.Parse(resgistration_Responce);
-                if (obj != null)
+                string sResponse = GlobalObjects.oCallApi.PostRequest("", RequestUrl, cAppEnums.RequestType.GET, true);
+                JObject oResponse = JObject.Parse(sResponse);
+                if (oResponse != null)
                 {
-                    if (Convert.ToInt32(obj[Constants.keyCode]) == (int)System.Net.HttpStatusCode.Conflict)
+                    if (Convert.ToInt32(oResponse[Constants.keyCode]) == (int)System.Net.HttpStatusCode.Conflict)
                     {
                         IsResponceOK = false;
                     }
                 }
 
-                GlobalObjects.oLogWriterNew.WriteLogVerbose(string.Format("Call End Response {0}", resgistration_Responce));
+                GlobalObjects.oLogWriterNew.WriteLogVerbose(string.Format("Call End Response {0}", sResponse));
 
             }
             catch (Exception ex)
