@@ -450,8 +450,8 @@ namespace MeldeRix.View
             {
                 // The URL template takes the preference id and the chart language saved in the
                 // settings; Process.Start opens it with the default handler.
-                string strAdsUrl = string.Format(GlobalObjects.GetKundali_URL(), nPrefId, GlobalObjects.oKundaliLanguage);
-                System.Diagnostics.Process.Start(strAdsUrl);
+                string strKundaliUrl = string.Format(GlobalObjects.GetKundali_URL(), nPrefId, GlobalObjects.oKundaliLanguage);
+                System.Diagnostics.Process.Start(strKundaliUrl);
             }
             catch (Exception oEx)
             {
