@@ -279,7 +279,7 @@ namespace MeldeRix.ViewModel
                         }
                         else
                         {
-                            cDialogNotifier.MessageDialog("No Internet connection detected", 1, "Warning");
+                            cDialogNotifier.MessageDialog("No Internet connection detected", cAppEnums.DialogIcon.Error, "Warning");
                         }
                         break;
                     case cAppEnums.eShellTrayMenuType.Help:
@@ -301,7 +301,7 @@ namespace MeldeRix.ViewModel
                         }
                         else
                         {
-                            cDialogNotifier.MessageDialog("No Internet connection detected", 1, "Warning");
+                            cDialogNotifier.MessageDialog("No Internet connection detected", cAppEnums.DialogIcon.Error, "Warning");
                         }
                         break;
                     case cAppEnums.eShellTrayMenuType.Login:
@@ -435,7 +435,7 @@ namespace MeldeRix.ViewModel
             {
                 if (!cNativeWin32Calls.IsConnectionAvailable())
                 {
-                    cDialogNotifier.MessageDialog("No Internet connection detected", 1, "Warning");
+                    cDialogNotifier.MessageDialog("No Internet connection detected", cAppEnums.DialogIcon.Error, "Warning");
                     return;
                 }
 
@@ -520,10 +520,10 @@ namespace MeldeRix.ViewModel
                                                                                             cAppEnums.RequestType.POST));
                             if (Convert.ToInt32(joForceFullyCleanExpertStatus_resp["status"]) == 200)
                             {
-                                cDialogNotifier.MessageDialog("You may now login..!", 2);
+                                cDialogNotifier.MessageDialog("You may now login..!", cAppEnums.DialogIcon.Success);
                             }
                             else
-                                cDialogNotifier.MessageDialog("Oops..! Something went wrong. Please try again.", 1);
+                                cDialogNotifier.MessageDialog("Oops..! Something went wrong. Please try again.", cAppEnums.DialogIcon.Error);
                         }
                     }
                     catch (Exception ex)
@@ -580,13 +580,13 @@ namespace MeldeRix.ViewModel
                     try
                     {
                         if (Convert.ToInt32(jObject["status"]) == 400) //ask user to try after the time given.
-                            cDialogNotifier.MessageDialog("You have exceeded the maximum login attempts, please try after some time.", 1);
+                            cDialogNotifier.MessageDialog("You have exceeded the maximum login attempts, please try after some time.", cAppEnums.DialogIcon.Error);
                         else if (Convert.ToInt32(jObject["status"]) == 417)
                             FreeBusyExpert();
                         else if (Convert.ToInt32(jObject["status"]) == 406)   //Already Logged in
-                            cDialogNotifier.MessageDialog("Already Logged in. Please try to login After some time", 1);
+                            cDialogNotifier.MessageDialog("Already Logged in. Please try to login After some time", cAppEnums.DialogIcon.Error);
                         else
-                            cDialogNotifier.MessageDialog("Error contacting server for authentication!, Please try after sometime.", 1);
+                            cDialogNotifier.MessageDialog("Error contacting server for authentication!, Please try after sometime.", cAppEnums.DialogIcon.Error);
                     }
                     catch (Exception ex)
                     {
@@ -696,7 +696,7 @@ namespace MeldeRix.ViewModel
                 {
                     GlobalObjects.oShellTrayMenu.CreateShellTrayMenuItems(ref GlobalObjects.oNotifyIconShellTray, true);
                 });
-                cDialogNotifier.MessageDialog(" Welcome !", 2, "Welcome!");
+                cDialogNotifier.MessageDialog(" Welcome !", cAppEnums.DialogIcon.Success, "Welcome!");
                 cWindowsUtils.CloseWindow("frmLoginView");
                 GlobalObjects.IsExpertOfflineItself = false;
                 MemoryManagement.FlushMemory();

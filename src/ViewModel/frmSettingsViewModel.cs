@@ -253,7 +253,7 @@ namespace MeldeRix.ViewModel
                 // with an empty body.
                 GlobalObjects.oCallApi.PostRequest("", string.Format(cEnumHelper.TitleOf(cAppEnums.ApiChatFunc.EntertainCustomersAPI), ChatType), cAppEnums.RequestType.PUT, true);
                 cWindowsUtils.CloseWindow("frmSettings");
-                cDialogNotifier.MessageDialog("सेटिंग्स सेव कर दी गई हैं।", 2, "", "Information", 0, false, 20);
+                cDialogNotifier.MessageDialog("सेटिंग्स सेव कर दी गई हैं।", cAppEnums.DialogIcon.Success, "", "Information", 0, false, 20);
                 // The global chart language changes only after the window closes and the dialog is
                 // shown; an exception earlier skips it.
                 GlobalObjects.oKundaliLanguage = (cAppEnums.eGetKundaliLanguage)LangType;
