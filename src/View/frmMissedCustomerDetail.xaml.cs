@@ -1,5 +1,6 @@
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine.Base;
+using MeldeRix.Engine.Network;
 using MeldeRix.Engine.Utility;
 using MeldeRix.ViewModel;
 using Newtonsoft.Json.Linq;
@@ -220,7 +221,7 @@ namespace MeldeRix.View
                     // Success is judged from the "status" field in the JSON body, not from the
                     // HTTP result. A missing field converts to 0 and counts as a failure.
                     Int32 oRespCode = Convert.ToInt32(oResp["status"]);
-                    if (oRespCode == 200)
+                    if (oRespCode == (int)ResponseCode.Success)
                     {
 
                         ShowShellTrayNotification("Success! Astrologer has been notified", true);

@@ -1,5 +1,6 @@
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine.Base;
+using MeldeRix.Engine.Network;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -200,7 +201,7 @@ namespace MeldeRix.ViewModel
                 JObject jobj = JObject.Parse(ChatHistory);
                 if (jobj != null)
                 {
-                    if (Convert.ToInt32(jobj["responseCode"]) == 200)
+                    if (Convert.ToInt32(jobj["responseCode"]) == (int)ResponseCode.Success)
                     {
                         ChatHistoryRoot oChatHistoryRoot = JsonConvert.DeserializeObject<ChatHistoryRoot>(ChatHistory);
                         FillChatHistoryDetails(oChatHistoryRoot);

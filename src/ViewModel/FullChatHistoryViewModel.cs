@@ -2,6 +2,7 @@ using MeldeRix;
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
+using MeldeRix.Engine.Network;
 using MeldeRix.Engine.Utility;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
@@ -302,7 +303,7 @@ namespace MeldeRix.ViewModel
                 {
                     // Only status 200 counts as success. A 200 whose result is null is only
                     // logged, while other statuses also show an error dialog.
-                    if (Convert.ToInt32(jsonOBject["status"]) == 200)
+                    if (Convert.ToInt32(jsonOBject["status"]) == (int)ResponseCode.Success)
                     {
                         string str = Convert.ToString(jsonOBject["result"]);
                         // The whole response is deserialized again into ChatDetailRoot, not only

@@ -1,6 +1,7 @@
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
+using MeldeRix.Engine.Network;
 using MeldeRix.Engine.Utility;
 using MeldeRix.View;
 using Newtonsoft.Json;
@@ -293,7 +294,7 @@ namespace MeldeRix.ViewModel
                 {
                     // "code" is a field in the response body, not the HTTP status. A missing field
                     // converts to 0 and is logged as an error.
-                    if (Convert.ToInt32(oJObjResult["code"]) == 200)
+                    if (Convert.ToInt32(oJObjResult["code"]) == (int)ResponseCode.Success)
                     {
                         MissedCallRoot oMissedCallRoot = JsonConvert.DeserializeObject<MissedCallRoot>(strResultData);
                         FillMissedCallDetaisl(oMissedCallRoot, true);
@@ -317,7 +318,7 @@ namespace MeldeRix.ViewModel
                 JObject oJObjResultChat = JObject.Parse(strResultDataChat);
                 if (oJObjResultChat != null)
                 {
-                    if (Convert.ToInt32(oJObjResultChat["code"]) == 200)
+                    if (Convert.ToInt32(oJObjResultChat["code"]) == (int)ResponseCode.Success)
                     {
                         MissedCallRoot oMissedCallRoot = JsonConvert.DeserializeObject<MissedCallRoot>(strResultDataChat);
                         FillMissedCallDetaisl(oMissedCallRoot, false);
@@ -508,7 +509,7 @@ namespace MeldeRix.ViewModel
                     JObject oJObjResult = JObject.Parse(strResultData);
                     if (oJObjResult != null)
                     {
-                        if (Convert.ToInt32(oJObjResult["code"]) == 200)
+                        if (Convert.ToInt32(oJObjResult["code"]) == (int)ResponseCode.Success)
                         {
                             // Only the "data" member is deserialized into CallPrefrenceData, not
                             // the whole body.
@@ -551,7 +552,7 @@ namespace MeldeRix.ViewModel
                     JObject oJObjResult = JObject.Parse(strResultData);
                     if (oJObjResult != null)
                     {
-                        if (Convert.ToInt32(oJObjResult["code"]) == 200)
+                        if (Convert.ToInt32(oJObjResult["code"]) == (int)ResponseCode.Success)
                         {
                             CallPrefrenceData oCallPrefrenceData = JsonConvert.DeserializeObject<CallPrefrenceData>(Convert.ToString(oJObjResult["data"]));
                             cDialogNotifier.ShowMissedCallChatPopup(oSelectedlstResult.prefid, oSelectedlstResult.caluid,

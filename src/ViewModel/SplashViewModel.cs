@@ -3,6 +3,7 @@ namespace MeldeRix.ViewModel
     using MeldeRix.BaseClasses;
     using MeldeRix.Engine;
     using MeldeRix.Engine.Base;
+    using MeldeRix.Engine.Network;
     using MeldeRix.Engine.Utility;
     using MeldeRix.Models;
     using Newtonsoft.Json.Linq;
@@ -271,7 +272,7 @@ namespace MeldeRix.ViewModel
                     }
 
                     // Open App
-                    if (Convert.ToInt32(parsedResponse["status_code"]) == 200)
+                    if (Convert.ToInt32(parsedResponse["status_code"]) == (int)ResponseCode.Success)
                     {
                         if (GlobalObjects.usr == null)
                             GlobalObjects.usr = new UserDetails();

@@ -1,6 +1,7 @@
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
+using MeldeRix.Engine.Network;
 using MeldeRix.Models;
 using MeldeRix.Engine.Utility;
 using MeldeRix.ShellTray;
@@ -518,7 +519,7 @@ namespace MeldeRix.ViewModel
                             JObject joForceFullyCleanExpertStatus_resp = JObject.Parse(GlobalObjects.oCallApi.PostRequest(dForceFullyCleanExpertStatus_data,
                                                                                             cEnumHelper.TitleOf(cAppEnums.ApiAccountsFunc.ForceFullyCleanExpertStatus),
                                                                                             cAppEnums.RequestType.POST));
-                            if (Convert.ToInt32(joForceFullyCleanExpertStatus_resp["status"]) == 200)
+                            if (Convert.ToInt32(joForceFullyCleanExpertStatus_resp["status"]) == (int)ResponseCode.Success)
                             {
                                 cDialogNotifier.MessageDialog("You may now login..!", cAppEnums.DialogIcon.Success);
                             }
@@ -575,7 +576,7 @@ namespace MeldeRix.ViewModel
                 resp = GlobalObjects.oCallApi.PostRequest(ser, cEnumHelper.TitleOf(cAppEnums.ApiAccountsFunc.LoginAPI), cAppEnums.RequestType.POST);
                 if (string.IsNullOrEmpty(resp)) { cDialogNotifier.MessageDialog("Error while login, please try again in sometime or contact support", Convert.ToInt32(cAppEnums.eMessageType.Error)); return; }
                 JObject jObject = JObject.Parse(resp);
-                if (Convert.ToInt32(jObject["status"]) != 200) //check for logged in or not
+                if (Convert.ToInt32(jObject["status"]) != (int)ResponseCode.Success) //check for logged in or not
                 {
                     try
                     {
@@ -652,7 +653,7 @@ namespace MeldeRix.ViewModel
 
                 JObject getPsychicDetailsResp = JObject.Parse(GlobalObjects.oCallApi.GetRequest(String.Format(cEnumHelper.TitleOf(cAppEnums.ApiPsychidDetails.GetPsychidDetails)
                                                                                                            , GlobalObjects.usr.PsychicId), "", true));
-                if (Convert.ToInt32(getPsychicDetailsResp["status"]) == 200)
+                if (Convert.ToInt32(getPsychicDetailsResp["status"]) == (int)ResponseCode.Success)
                 {
                     GlobalObjects.usr.ChargePerMin = Convert.ToDouble(getPsychicDetailsResp["content"]["data"]["charging_pricing_strategy"]);
                 }

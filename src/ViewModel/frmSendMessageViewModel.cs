@@ -1,6 +1,7 @@
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
+using MeldeRix.Engine.Network;
 using MeldeRix.Engine.Utility;
 using Newtonsoft.Json.Linq;
 using System;
@@ -176,7 +177,7 @@ namespace MeldeRix.ViewModel
                     }
                     // Throws if the reply is not a JSON object, and the catch then logs it and shows
                     // the failure dialog; a missing statusCode converts to 0, which counts as failure.
-                    if (Convert.ToInt32(JObject.Parse(result)["statusCode"]) == 200)
+                    if (Convert.ToInt32(JObject.Parse(result)["statusCode"]) == (int)ResponseCode.Success)
                     {
                         // The window is closed before the success dialog is shown, so that dialog
                         // appears without the send window behind it.
