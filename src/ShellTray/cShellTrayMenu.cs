@@ -459,7 +459,7 @@ namespace MeldeRix.ShellTray
                 // Double-clicking the icon opens Options when GlobalObjects.usr.UserLogin equals
                 // 1, and Login for any other value. This needs GlobalObjects.usr to be set; if it
                 // is not, the exception is only logged.
-                if (GlobalObjects.usr.UserLogin == 1)
+                if (GlobalObjects.usr.UserLogin == (int)cAppEnums.Login.Online)
                 {
                     this.ShellTrayMenuEvent(cAppEnums.eShellTrayMenuType.Options);
                 }

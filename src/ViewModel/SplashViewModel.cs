@@ -369,7 +369,7 @@ namespace MeldeRix.ViewModel
                 if (File.Exists(GlobalObjects.GetUserDetailsFilePath()))
                 {
                     GlobalObjects.usr.PsychicId = 0;
-                    GlobalObjects.usr.UserLogin = 0;
+                    GlobalObjects.usr.UserLogin = (int)cAppEnums.Login.Offline;
                 }
             }
 

@@ -320,7 +320,7 @@ namespace MeldeRix.ViewModel
                     case cAppEnums.eShellTrayMenuType.Logout:
                         // The page bridge's logout: userLogOut raises expLogout, which FirebaseMethods
                         // handles (status, token, files, login window).
-                        GlobalObjects.usr.UserLogin = 0;
+                        GlobalObjects.usr.UserLogin = (int)cAppEnums.Login.Offline;
                         cDialogNotifier.ofrmChat?._scriptingHelper.userLogOut(true);
                         break;
                     case cAppEnums.eShellTrayMenuType.ChatHistory:
@@ -366,7 +366,7 @@ namespace MeldeRix.ViewModel
                     case cAppEnums.eStatus.Online:
                         GlobalObjects.IsExpertOfflineManualy = false;
                         GlobalObjects.IsOfflineMarkManualy = false;
-                        GlobalObjects.usr.UserLogin = 1;
+                        GlobalObjects.usr.UserLogin = (int)cAppEnums.Login.Online;
                         GlobalObjects.oCallApi.SetExpertStatusIn_DB(cAppEnums.OnlineStatus.Available);
                         GlobalObjects.oShellTrayMenu.ShellTrayIcon(cAppEnums.eIcon_image.Online);
                         cDialogNotifier.ofrmChat?._scriptingHelper.StatusOnlineInFB();
@@ -390,7 +390,7 @@ namespace MeldeRix.ViewModel
             {
                 GlobalObjects.IsExpertOfflineManualy = true;
                 GlobalObjects.IsOfflineMarkManualy = true;
-                GlobalObjects.usr.UserLogin = 0;
+                GlobalObjects.usr.UserLogin = (int)cAppEnums.Login.Offline;
                 GlobalObjects.oCallApi.SetExpertStatusIn_DB(cAppEnums.OnlineStatus.Unavailable);
                 GlobalObjects.oShellTrayMenu.ShellTrayIcon(cAppEnums.eIcon_image.Offline);
                 cDialogNotifier.ofrmChat?._scriptingHelper.MakeForcefullyOffline();
@@ -594,7 +594,7 @@ namespace MeldeRix.ViewModel
                         GlobalObjects.oLogWriterNew.LogException("", ex);
                     }
 
-                    GlobalObjects.usr.UserLogin = 0;
+                    GlobalObjects.usr.UserLogin = (int)cAppEnums.Login.Offline;
                     return;
                 }
                 else if (dummyExpertsList.Contains(Convert.ToString(jObject["content"]["userDet"]["displayName"])))
@@ -620,7 +620,7 @@ namespace MeldeRix.ViewModel
                 GlobalObjects.oLogWriterNew.WriteLogVerbose("res userrole: {" + userRoleType.ToString() + "}");
                 if (!userRoleType)
                 {
-                    GlobalObjects.usr.UserLogin = 0;
+                    GlobalObjects.usr.UserLogin = (int)cAppEnums.Login.Offline;
                     cWindowsUtils.CloseWindow("frmLoginView");
                     cDialogNotifier.MessageDialog("You are not authorize to use Seer app.", Convert.ToInt32(cAppEnums.eMessageType.Error));
 
@@ -629,7 +629,7 @@ namespace MeldeRix.ViewModel
 
                 if (isUserBlocked)
                 {
-                    GlobalObjects.usr.UserLogin = 0;
+                    GlobalObjects.usr.UserLogin = (int)cAppEnums.Login.Offline;
                     cWindowsUtils.CloseWindow("frmLoginView");
                     cDialogNotifier.MessageDialog("Identified account irregularities, kindly contact support for login access.", Convert.ToInt32(cAppEnums.eMessageType.Error));
                     return;
