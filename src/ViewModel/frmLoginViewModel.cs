@@ -560,7 +560,7 @@ namespace MeldeRix.ViewModel
                     {
                         identificationType = 2,
                         identification = cNativeWin32Calls.GetMACAddress().GetCrcInt64().ToString(),
-                        platform = 4,
+                        platform = (int)cAppEnums.Platform.Windows,
                         brand = "DESKTOP",
                         model = "DESKTOP",
 
