@@ -334,7 +334,7 @@ namespace MeldeRix.ViewModel
                        ChatRating = oChatHistoryUtils.GetChatRating(oChatDetailRoot.result.rate);
                        // A ustpe of 1 gets one colour and every other value gets the other, so a
                        // new chat type falls under the second colour.
-                       ChatTypeColor = (oChatDetailRoot.result.ustpe == 1) ? "#FF00B0F0" : "#FF92D050";
+                       ChatTypeColor = (oChatDetailRoot.result.ustpe == (int)cAppEnums.eUserSessionType.Free) ? "#FF00B0F0" : "#FF92D050";
                    });
 
                             isHistoryFound = true;
