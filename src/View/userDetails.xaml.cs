@@ -45,7 +45,7 @@ namespace MeldeRix.View
                 // Convert.ToInt32 throws on non-numeric input, which aborts the rest of the
                 // constructor into the catch block.
                 oCallUserDetails.Gender = GetGenderStringName(Convert.ToInt32(oCallPrefrenceData.gdr));
-                oCallUserDetails.MaritalStatus = Convert.ToInt32(oCallPrefrenceData.ms) == 1 ? "Married" : "Single";
+                oCallUserDetails.MaritalStatus = Convert.ToInt32(oCallPrefrenceData.ms) == (int)cAppEnums.MaritalStatusType.Married ? "Married" : "Single";
                 long nUnixTimeStamp = 0;
                 // A dob that is not a whole number leaves the date empty instead of throwing; the
                 // value is read as Unix time and shown as day/month/year.
