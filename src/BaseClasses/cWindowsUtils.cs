@@ -388,7 +388,6 @@ namespace MeldeRix.BaseClasses
 				                   	// there as soon as the window appears, including after
 				                   	// HideMainApplication.
 				                   	App.oMainWindowReference.ShowInTaskbar = true;
-				                   	var control = App.oMainWindowReference.DataContext;
 
 				                   	App.oMainWindowReference.Show();
 

@@ -305,7 +305,6 @@ namespace MeldeRix.ViewModel
                     // logged, while other statuses also show an error dialog.
                     if (Convert.ToInt32(jsonOBject["status"]) == (int)ResponseCode.Success)
                     {
-                        string str = Convert.ToString(jsonOBject["result"]);
                         // The whole response is deserialized again into ChatDetailRoot, not only
                         // "result"; the typed object is what fills the fields below.
                         var oChatDetailRoot = JsonConvert.DeserializeObject<ChatDetailRoot>(response);
