@@ -388,7 +388,6 @@ namespace MeldeRix.BaseClasses
 				                   	// there as soon as the window appears, including after
 				                   	// HideMainApplication.
 				                   	App.oMainWindowReference.ShowInTaskbar = true;
-				                   	var control = App.oMainWindowReference.DataContext;
 
 				                   	App.oMainWindowReference.Show();
 
@@ -508,7 +507,7 @@ namespace MeldeRix.BaseClasses
 
 			public static int winValue;
 
-			public static void SetPostion(Window oWindow)
+			public static void RemoveSystemMenu(Window oWindow)
 			{
 				// WindowInteropHelper.Handle is IntPtr.Zero until the native window exists, so
 				// call this after SourceInitialized or Show. With a zero handle the style calls

@@ -1,5 +1,6 @@
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine.Base;
+using MeldeRix.Engine.Network;
 using MeldeRix.Engine.Utility;
 using MeldeRix.ViewModel;
 using Newtonsoft.Json.Linq;
@@ -130,7 +131,7 @@ namespace MeldeRix.View
         {
             try
             {
-                cWindowsUtils.MoveToForeground.SetPostion(this);
+                cWindowsUtils.MoveToForeground.RemoveSystemMenu(this);
                 FillUserDetails(oCallUserDetails);
             }
             catch (Exception ex)
@@ -207,9 +208,9 @@ namespace MeldeRix.View
                         content = "test"
                     };
 
-                    String sPostData1 = new JavaScriptSerializer().Serialize(oMessageDetails);
+                    String sPostData = new JavaScriptSerializer().Serialize(oMessageDetails);
                     sUrlFunc = string.Format(cEnumHelper.TitleOf(cAppEnums.ApiMessageFunc.ChatReachout), nCallId);
-                    sResponse = GlobalObjects.oCallApi.PostRequest(sPostData1, sUrlFunc, cAppEnums.RequestType.POST, true);
+                    sResponse = GlobalObjects.oCallApi.PostRequest(sPostData, sUrlFunc, cAppEnums.RequestType.POST, true);
                 }
                 // JObject.Parse throws on an empty or non-JSON response. That path goes to the
                 // outer catch, which only logs, so the window stays open and no notification is
@@ -220,7 +221,7 @@ namespace MeldeRix.View
                     // Success is judged from the "status" field in the JSON body, not from the
                     // HTTP result. A missing field converts to 0 and counts as a failure.
                     Int32 oRespCode = Convert.ToInt32(oResp["status"]);
-                    if (oRespCode == 200)
+                    if (oRespCode == (int)ResponseCode.Success)
                     {
 
                         ShowShellTrayNotification("Success! Astrologer has been notified", true);

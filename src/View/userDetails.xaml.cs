@@ -45,7 +45,7 @@ namespace MeldeRix.View
                 // Convert.ToInt32 throws on non-numeric input, which aborts the rest of the
                 // constructor into the catch block.
                 oCallUserDetails.Gender = GetGenderStringName(Convert.ToInt32(oCallPrefrenceData.gdr));
-                oCallUserDetails.MaritalStatus = Convert.ToInt32(oCallPrefrenceData.ms) == 1 ? "Married" : "Single";
+                oCallUserDetails.MaritalStatus = Convert.ToInt32(oCallPrefrenceData.ms) == (int)cAppEnums.MaritalStatusType.Married ? "Married" : "Single";
                 long nUnixTimeStamp = 0;
                 // A dob that is not a whole number leaves the date empty instead of throwing; the
                 // value is read as Unix time and shown as day/month/year.
@@ -214,7 +214,7 @@ namespace MeldeRix.View
         {
             try
             {
-                cWindowsUtils.MoveToForeground.SetPostion(this);
+                cWindowsUtils.MoveToForeground.RemoveSystemMenu(this);
                 GlobalObjects.PlaySound(cAppEnums.SoundFileName.CallNotify, false);
 
                 TimerCallEnd = new Timer();
@@ -450,8 +450,8 @@ namespace MeldeRix.View
             {
                 // The URL template takes the preference id and the chart language saved in the
                 // settings; Process.Start opens it with the default handler.
-                string strAdsUrl = string.Format(GlobalObjects.GetKundali_URL(), nPrefId, GlobalObjects.oKundaliLanguage);
-                System.Diagnostics.Process.Start(strAdsUrl);
+                string strKundaliUrl = string.Format(GlobalObjects.GetKundali_URL(), nPrefId, GlobalObjects.oKundaliLanguage);
+                System.Diagnostics.Process.Start(strKundaliUrl);
             }
             catch (Exception oEx)
             {

@@ -2,6 +2,7 @@ using MeldeRix;
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
+using MeldeRix.Engine.Network;
 using MeldeRix.Engine.Utility;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
@@ -302,9 +303,8 @@ namespace MeldeRix.ViewModel
                 {
                     // Only status 200 counts as success. A 200 whose result is null is only
                     // logged, while other statuses also show an error dialog.
-                    if (Convert.ToInt32(jsonOBject["status"]) == 200)
+                    if (Convert.ToInt32(jsonOBject["status"]) == (int)ResponseCode.Success)
                     {
-                        string str = Convert.ToString(jsonOBject["result"]);
                         // The whole response is deserialized again into ChatDetailRoot, not only
                         // "result"; the typed object is what fills the fields below.
                         var oChatDetailRoot = JsonConvert.DeserializeObject<ChatDetailRoot>(response);
@@ -333,7 +333,7 @@ namespace MeldeRix.ViewModel
                        ChatRating = oChatHistoryUtils.GetChatRating(oChatDetailRoot.result.rate);
                        // A ustpe of 1 gets one colour and every other value gets the other, so a
                        // new chat type falls under the second colour.
-                       ChatTypeColor = (oChatDetailRoot.result.ustpe == 1) ? "#FF00B0F0" : "#FF92D050";
+                       ChatTypeColor = (oChatDetailRoot.result.ustpe == (int)cAppEnums.eUserSessionType.Free) ? "#FF00B0F0" : "#FF92D050";
                    });
 
                             isHistoryFound = true;

@@ -3,6 +3,7 @@ namespace MeldeRix.ViewModel
     using MeldeRix.BaseClasses;
     using MeldeRix.Engine;
     using MeldeRix.Engine.Base;
+    using MeldeRix.Engine.Network;
     using MeldeRix.Engine.Utility;
     using MeldeRix.Models;
     using Newtonsoft.Json.Linq;
@@ -22,8 +23,8 @@ namespace MeldeRix.ViewModel
     {
         private BackgroundWorker bgPerformTask;
         private Timer NetCheckTimer = new Timer();
-        private ExpertAppUpdate ddAppUpdates;
-        private int _shutDown = 0;
+        private ExpertAppUpdate oExpertAppUpdate;
+        private int _nFailedConnectionChecks = 0;
 
         public SplashViewModel()
         {
@@ -98,7 +99,7 @@ namespace MeldeRix.ViewModel
             //CheckInternetAvailability
             if (isConnected())
             {
-                _shutDown = 0;
+                _nFailedConnectionChecks = 0;
                 NetCheckTimer.Enabled = false;
                 NetCheckTimer.Stop();
                 GlobalObjects.oLogWriterNew.WriteLogVerbose("Internet connection found");
@@ -111,8 +112,8 @@ namespace MeldeRix.ViewModel
             }
             else
             {
-                _shutDown = _shutDown + 1;
-                if (_shutDown == 1)
+                _nFailedConnectionChecks = _nFailedConnectionChecks + 1;
+                if (_nFailedConnectionChecks == 1)
                 {
                     cDialogNotifier.MessageDialog("No internet connection found!", Convert.ToInt32(eMessageType.Error), "Sorry", "No connection", 0, false, 20);
                 }
@@ -271,7 +272,7 @@ namespace MeldeRix.ViewModel
                     }
 
                     // Open App
-                    if (Convert.ToInt32(parsedResponse["status_code"]) == 200)
+                    if (Convert.ToInt32(parsedResponse["status_code"]) == (int)ResponseCode.Success)
                     {
                         if (GlobalObjects.usr == null)
                             GlobalObjects.usr = new UserDetails();
@@ -306,8 +307,8 @@ namespace MeldeRix.ViewModel
                         GlobalObjects.oLogWriterNew.WriteLogVerbose($"{MethodBase.GetCurrentMethod().Name} - Going to open frmOnlineSettings");
 
                         // check for App Update
-                        ddAppUpdates = new ExpertAppUpdate();
-                        ddAppUpdates.CheckForUpdate(false);
+                        oExpertAppUpdate = new ExpertAppUpdate();
+                        oExpertAppUpdate.CheckForUpdate(false);
 
                         GlobalObjects.oLogWriterNew.WriteLogVerbose($"{MethodBase.GetCurrentMethod().Name} - Done");
                         GlobalObjects.IsExpertOfflineItself = false;
@@ -333,7 +334,7 @@ namespace MeldeRix.ViewModel
             }
             finally
             {
-                ddAppUpdates = null;
+                oExpertAppUpdate = null;
             }
 
         }
@@ -368,7 +369,7 @@ namespace MeldeRix.ViewModel
                 if (File.Exists(GlobalObjects.GetUserDetailsFilePath()))
                 {
                     GlobalObjects.usr.PsychicId = 0;
-                    GlobalObjects.usr.UserLogin = 0;
+                    GlobalObjects.usr.UserLogin = (int)cAppEnums.Login.Offline;
                 }
             }
 

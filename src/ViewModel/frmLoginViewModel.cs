@@ -1,6 +1,7 @@
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
+using MeldeRix.Engine.Network;
 using MeldeRix.Models;
 using MeldeRix.Engine.Utility;
 using MeldeRix.ShellTray;
@@ -37,7 +38,7 @@ namespace MeldeRix.ViewModel
         private bool _IsCheckBoxRemember;
         private BackgroundWorker bgPerformTask;
         private SendExpertLogs oSendExpertLogs;
-        private ExpertAppUpdate ddAppUpdates;
+        private ExpertAppUpdate oExpertAppUpdate;
         private WindowState _curWindowState;
 
         /// <summary>
@@ -279,7 +280,7 @@ namespace MeldeRix.ViewModel
                         }
                         else
                         {
-                            cDialogNotifier.MessageDialog("No Internet connection detected", 1, "Warning");
+                            cDialogNotifier.MessageDialog("No Internet connection detected", cAppEnums.DialogIcon.Error, "Warning");
                         }
                         break;
                     case cAppEnums.eShellTrayMenuType.Help:
@@ -294,14 +295,14 @@ namespace MeldeRix.ViewModel
                             GlobalObjects.oLogWriterNew.WriteLogVerbose("");
                             CurWindowState = WindowState.Minimized;
                             GlobalObjects.oLogWriterNew.WriteLogVerbose("");
-                            ddAppUpdates = new ExpertAppUpdate();
-                            ddAppUpdates.CheckForUpdate(true);
+                            oExpertAppUpdate = new ExpertAppUpdate();
+                            oExpertAppUpdate.CheckForUpdate(true);
                             CurWindowState = WindowState.Normal;
                             GlobalObjects.oLogWriterNew.WriteLogVerbose("");
                         }
                         else
                         {
-                            cDialogNotifier.MessageDialog("No Internet connection detected", 1, "Warning");
+                            cDialogNotifier.MessageDialog("No Internet connection detected", cAppEnums.DialogIcon.Error, "Warning");
                         }
                         break;
                     case cAppEnums.eShellTrayMenuType.Login:
@@ -319,7 +320,7 @@ namespace MeldeRix.ViewModel
                     case cAppEnums.eShellTrayMenuType.Logout:
                         // The page bridge's logout: userLogOut raises expLogout, which FirebaseMethods
                         // handles (status, token, files, login window).
-                        GlobalObjects.usr.UserLogin = 0;
+                        GlobalObjects.usr.UserLogin = (int)cAppEnums.Login.Offline;
                         cDialogNotifier.ofrmChat?._scriptingHelper.userLogOut(true);
                         break;
                     case cAppEnums.eShellTrayMenuType.ChatHistory:
@@ -346,7 +347,7 @@ namespace MeldeRix.ViewModel
             finally
             {
                 oSendExpertLogs = null;
-                ddAppUpdates = null;
+                oExpertAppUpdate = null;
             }
         }
 
@@ -365,7 +366,7 @@ namespace MeldeRix.ViewModel
                     case cAppEnums.eStatus.Online:
                         GlobalObjects.IsExpertOfflineManualy = false;
                         GlobalObjects.IsOfflineMarkManualy = false;
-                        GlobalObjects.usr.UserLogin = 1;
+                        GlobalObjects.usr.UserLogin = (int)cAppEnums.Login.Online;
                         GlobalObjects.oCallApi.SetExpertStatusIn_DB(cAppEnums.OnlineStatus.Available);
                         GlobalObjects.oShellTrayMenu.ShellTrayIcon(cAppEnums.eIcon_image.Online);
                         cDialogNotifier.ofrmChat?._scriptingHelper.StatusOnlineInFB();
@@ -389,7 +390,7 @@ namespace MeldeRix.ViewModel
             {
                 GlobalObjects.IsExpertOfflineManualy = true;
                 GlobalObjects.IsOfflineMarkManualy = true;
-                GlobalObjects.usr.UserLogin = 0;
+                GlobalObjects.usr.UserLogin = (int)cAppEnums.Login.Offline;
                 GlobalObjects.oCallApi.SetExpertStatusIn_DB(cAppEnums.OnlineStatus.Unavailable);
                 GlobalObjects.oShellTrayMenu.ShellTrayIcon(cAppEnums.eIcon_image.Offline);
                 cDialogNotifier.ofrmChat?._scriptingHelper.MakeForcefullyOffline();
@@ -435,7 +436,7 @@ namespace MeldeRix.ViewModel
             {
                 if (!cNativeWin32Calls.IsConnectionAvailable())
                 {
-                    cDialogNotifier.MessageDialog("No Internet connection detected", 1, "Warning");
+                    cDialogNotifier.MessageDialog("No Internet connection detected", cAppEnums.DialogIcon.Error, "Warning");
                     return;
                 }
 
@@ -518,12 +519,12 @@ namespace MeldeRix.ViewModel
                             JObject joForceFullyCleanExpertStatus_resp = JObject.Parse(GlobalObjects.oCallApi.PostRequest(dForceFullyCleanExpertStatus_data,
                                                                                             cEnumHelper.TitleOf(cAppEnums.ApiAccountsFunc.ForceFullyCleanExpertStatus),
                                                                                             cAppEnums.RequestType.POST));
-                            if (Convert.ToInt32(joForceFullyCleanExpertStatus_resp["status"]) == 200)
+                            if (Convert.ToInt32(joForceFullyCleanExpertStatus_resp["status"]) == (int)ResponseCode.Success)
                             {
-                                cDialogNotifier.MessageDialog("You may now login..!", 2);
+                                cDialogNotifier.MessageDialog("You may now login..!", cAppEnums.DialogIcon.Success);
                             }
                             else
-                                cDialogNotifier.MessageDialog("Oops..! Something went wrong. Please try again.", 1);
+                                cDialogNotifier.MessageDialog("Oops..! Something went wrong. Please try again.", cAppEnums.DialogIcon.Error);
                         }
                     }
                     catch (Exception ex)
@@ -559,7 +560,7 @@ namespace MeldeRix.ViewModel
                     {
                         identificationType = 2,
                         identification = cNativeWin32Calls.GetMACAddress().GetCrcInt64().ToString(),
-                        platform = 4,
+                        platform = (int)cAppEnums.Platform.Windows,
                         brand = "DESKTOP",
                         model = "DESKTOP",
 
@@ -575,25 +576,25 @@ namespace MeldeRix.ViewModel
                 resp = GlobalObjects.oCallApi.PostRequest(ser, cEnumHelper.TitleOf(cAppEnums.ApiAccountsFunc.LoginAPI), cAppEnums.RequestType.POST);
                 if (string.IsNullOrEmpty(resp)) { cDialogNotifier.MessageDialog("Error while login, please try again in sometime or contact support", Convert.ToInt32(cAppEnums.eMessageType.Error)); return; }
                 JObject jObject = JObject.Parse(resp);
-                if (Convert.ToInt32(jObject["status"]) != 200) //check for logged in or not
+                if (Convert.ToInt32(jObject["status"]) != (int)ResponseCode.Success) //check for logged in or not
                 {
                     try
                     {
                         if (Convert.ToInt32(jObject["status"]) == 400) //ask user to try after the time given.
-                            cDialogNotifier.MessageDialog("You have exceeded the maximum login attempts, please try after some time.", 1);
+                            cDialogNotifier.MessageDialog("You have exceeded the maximum login attempts, please try after some time.", cAppEnums.DialogIcon.Error);
                         else if (Convert.ToInt32(jObject["status"]) == 417)
                             FreeBusyExpert();
                         else if (Convert.ToInt32(jObject["status"]) == 406)   //Already Logged in
-                            cDialogNotifier.MessageDialog("Already Logged in. Please try to login After some time", 1);
+                            cDialogNotifier.MessageDialog("Already Logged in. Please try to login After some time", cAppEnums.DialogIcon.Error);
                         else
-                            cDialogNotifier.MessageDialog("Error contacting server for authentication!, Please try after sometime.", 1);
+                            cDialogNotifier.MessageDialog("Error contacting server for authentication!, Please try after sometime.", cAppEnums.DialogIcon.Error);
                     }
                     catch (Exception ex)
                     {
                         GlobalObjects.oLogWriterNew.LogException("", ex);
                     }
 
-                    GlobalObjects.usr.UserLogin = 0;
+                    GlobalObjects.usr.UserLogin = (int)cAppEnums.Login.Offline;
                     return;
                 }
                 else if (dummyExpertsList.Contains(Convert.ToString(jObject["content"]["userDet"]["displayName"])))
@@ -619,7 +620,7 @@ namespace MeldeRix.ViewModel
                 GlobalObjects.oLogWriterNew.WriteLogVerbose("res userrole: {" + userRoleType.ToString() + "}");
                 if (!userRoleType)
                 {
-                    GlobalObjects.usr.UserLogin = 0;
+                    GlobalObjects.usr.UserLogin = (int)cAppEnums.Login.Offline;
                     cWindowsUtils.CloseWindow("frmLoginView");
                     cDialogNotifier.MessageDialog("You are not authorize to use Seer app.", Convert.ToInt32(cAppEnums.eMessageType.Error));
 
@@ -628,7 +629,7 @@ namespace MeldeRix.ViewModel
 
                 if (isUserBlocked)
                 {
-                    GlobalObjects.usr.UserLogin = 0;
+                    GlobalObjects.usr.UserLogin = (int)cAppEnums.Login.Offline;
                     cWindowsUtils.CloseWindow("frmLoginView");
                     cDialogNotifier.MessageDialog("Identified account irregularities, kindly contact support for login access.", Convert.ToInt32(cAppEnums.eMessageType.Error));
                     return;
@@ -652,7 +653,7 @@ namespace MeldeRix.ViewModel
 
                 JObject getPsychicDetailsResp = JObject.Parse(GlobalObjects.oCallApi.GetRequest(String.Format(cEnumHelper.TitleOf(cAppEnums.ApiPsychidDetails.GetPsychidDetails)
                                                                                                            , GlobalObjects.usr.PsychicId), "", true));
-                if (Convert.ToInt32(getPsychicDetailsResp["status"]) == 200)
+                if (Convert.ToInt32(getPsychicDetailsResp["status"]) == (int)ResponseCode.Success)
                 {
                     GlobalObjects.usr.ChargePerMin = Convert.ToDouble(getPsychicDetailsResp["content"]["data"]["charging_pricing_strategy"]);
                 }
@@ -696,7 +697,7 @@ namespace MeldeRix.ViewModel
                 {
                     GlobalObjects.oShellTrayMenu.CreateShellTrayMenuItems(ref GlobalObjects.oNotifyIconShellTray, true);
                 });
-                cDialogNotifier.MessageDialog(" Welcome !", 2, "Welcome!");
+                cDialogNotifier.MessageDialog(" Welcome !", cAppEnums.DialogIcon.Success, "Welcome!");
                 cWindowsUtils.CloseWindow("frmLoginView");
                 GlobalObjects.IsExpertOfflineItself = false;
                 MemoryManagement.FlushMemory();

@@ -1,6 +1,7 @@
 using MeldeRix.BaseClasses;
 using MeldeRix.Engine;
 using MeldeRix.Engine.Base;
+using MeldeRix.Engine.Network;
 using MeldeRix.Engine.Utility;
 using Newtonsoft.Json.Linq;
 using System;
@@ -115,7 +116,7 @@ namespace MeldeRix.ViewModel
 
         private void SendMessageClient(object oCommandParameter)
         {
-            string content1 = string.Empty;
+            string sContent = string.Empty;
             try
             {
 
@@ -123,13 +124,13 @@ namespace MeldeRix.ViewModel
                 GlobalObjects.oLogWriterNew.WriteLogVerbose(cLabelsArray.Col205, ClientName, psychicName);
                 string result = string.Empty;
                 GlobalObjects.oLogWriterNew.WriteLogVerbose(cLabelsArray.Col192, Message);
-                content1 = Message;
-                if (!string.IsNullOrEmpty(content1))
+                sContent = Message;
+                if (!string.IsNullOrEmpty(sContent))
                 {
                     // If stripping the Col377 pattern leaves nothing, the message is refused even
                     // though the original text was not empty.
-                    content1 = Regex.Replace(content1, cLabelsArray.Col377, "");
-                    if (string.IsNullOrEmpty(content1))
+                    sContent = Regex.Replace(sContent, cLabelsArray.Col377, "");
+                    if (string.IsNullOrEmpty(sContent))
                     {
                         cDialogNotifier.MessageDialog(cLabelsArray.Col376, cAppEnums.DialogIcon.Error, "", cLabelsArray.Col370, 0, false, 20);
                         return;
@@ -176,7 +177,7 @@ namespace MeldeRix.ViewModel
                     }
                     // Throws if the reply is not a JSON object, and the catch then logs it and shows
                     // the failure dialog; a missing statusCode converts to 0, which counts as failure.
-                    if (Convert.ToInt32(JObject.Parse(result)["statusCode"]) == 200)
+                    if (Convert.ToInt32(JObject.Parse(result)["statusCode"]) == (int)ResponseCode.Success)
                     {
                         // The window is closed before the success dialog is shown, so that dialog
                         // appears without the send window behind it.
