@@ -102,7 +102,7 @@ namespace MeldeRix.Engine
                 // this fires about every 18 ticks. Because the counter is not advanced on ticks
                 // that return early, Busy, downloading or manual-away time does not count toward
                 // the 18.
-                if ((Int32)_TimerCheckFB_Status.Seconds == 18 && GlobalObjects.usr.InternetGone == 0)
+                if (_TimerCheckFB_Status.Seconds == 18 && GlobalObjects.usr.InternetGone == 0)
                 {
                     oChatTimeEnd.Invoke();
                     GlobalObjects.oLogWriterNew.WriteLogVerbose("Ticker: Expert Status Inside = " + GlobalObjects.oExpertStatus + "    Login = " + GlobalObjects.usr.UserLogin);
