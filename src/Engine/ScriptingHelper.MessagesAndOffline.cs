@@ -73,21 +73,21 @@ namespace MeldeRix.Engine
         {
             try
             {
-                int num = Convert.ToInt32(GlobalObjects.usr.FromClientId);
-                int psychicId;
+                int nFromClientId = Convert.ToInt32(GlobalObjects.usr.FromClientId);
+                int nSenderId;
                 try
                 {
-                    psychicId = Convert.ToInt32(senderId);
+                    nSenderId = Convert.ToInt32(senderId);
                 }
                 catch
                 {
                     // If senderId cannot be converted, the message is treated as coming from the
                     // current client, so it still counts as a client message.
-                    psychicId = num;
+                    nSenderId = nFromClientId;
                 }
                 // Messages whose sender is the expert's own PsychicId are ignored; only messages
                 // from the other party close the invite window and update the received time.
-                if (psychicId != GlobalObjects.usr.PsychicId)
+                if (nSenderId != GlobalObjects.usr.PsychicId)
                 {
                     cWindowsUtils.CloseSpecificWindow(cAppEnums.eWindowNameNotification.frmInvite.ToString());
                     GlobalObjects.oLogWriterNew.WriteLogVerbose("Message Receiver:" + Convert.ToString(senderId) + ";Psy:");
@@ -120,14 +120,14 @@ namespace MeldeRix.Engine
             int result;
             try
             {
-                string text = Convert.ToString(((dynamic)jObject)["data"]["endReason"]);
-                if (string.IsNullOrEmpty(text))
+                string sEndReason = Convert.ToString(((dynamic)jObject)["data"]["endReason"]);
+                if (string.IsNullOrEmpty(sEndReason))
                 {
                     result = 0;
                 }
                 else
                 {
-                    result = Convert.ToInt32(text);
+                    result = Convert.ToInt32(sEndReason);
                 }
             }
             catch (Exception ex)
@@ -223,11 +223,11 @@ namespace MeldeRix.Engine
                     content = "Online/Offline Status Have been changed by Psychic from Website"
                 };
                 JavaScriptSerializer javaScriptSerializer = new JavaScriptSerializer();
-                string text = javaScriptSerializer.Serialize(messageDetails);
-                GlobalObjects.oLogWriterNew.WriteLogVerbose("Requestfor Client=>" + text + "&Psychic =>" + cAppEnums.operationtype.Chat + "&Type RoomId=>" + GlobalObjects.usr.InviteId);
+                string sMessageJson = javaScriptSerializer.Serialize(messageDetails);
+                GlobalObjects.oLogWriterNew.WriteLogVerbose("Requestfor Client=>" + sMessageJson + "&Psychic =>" + cAppEnums.operationtype.Chat + "&Type RoomId=>" + GlobalObjects.usr.InviteId);
                 // The endpoint template is filled with the operation type first and the room id
                 // second; swapping the arguments would post to the wrong path.
-                JObject jObject = JObject.Parse(GlobalObjects.oCallApi.PostRequest(text, string.Format(cEnumHelper.TitleOf(cAppEnums.ApiMessageFunc.MessageSendWithType), (int)cAppEnums.operationtype.Chat, GlobalObjects.usr.InviteId), cAppEnums.RequestType.POST, true));
+                JObject jObject = JObject.Parse(GlobalObjects.oCallApi.PostRequest(sMessageJson, string.Format(cEnumHelper.TitleOf(cAppEnums.ApiMessageFunc.MessageSendWithType), (int)cAppEnums.operationtype.Chat, GlobalObjects.usr.InviteId), cAppEnums.RequestType.POST, true));
                 if (jObject != null)
                 {
                     if (Convert.ToInt32(((dynamic)jObject)["code"]) == 200)
