@@ -122,14 +122,14 @@ namespace MeldeRix.Engine
             try
             {
                 //Call Api to update expert status as Online in database
-                JObject NewGuid_Response = JObject.Parse(GlobalObjects.oCallApi.SetExpertStatusIn_DB(OnlineStatus.Available));
+                JObject oStatusResponse = JObject.Parse(GlobalObjects.oCallApi.SetExpertStatusIn_DB(OnlineStatus.Available));
                 //Null check for safety
 
-                if (NewGuid_Response != null)
+                if (oStatusResponse != null)
                 {
                     // A 401 from the status call closes the main window instead of announcing
                     // online.
-                    if (Convert.ToInt32(NewGuid_Response["status"]) == 401)
+                    if (Convert.ToInt32(oStatusResponse["status"]) == 401)
                     {
                         cUIThread.UIThread(Application.Current.Dispatcher, delegate
                         {
