@@ -81,9 +81,9 @@ namespace MeldeRix.Engine
 
                     #endregion
                 }
-                catch (Exception ex5)
+                catch (Exception ex)
                 {
-                    GlobalObjects.oLogWriterNew.LogException("CallNotification", ex5);
+                    GlobalObjects.oLogWriterNew.LogException("CallNotification", ex);
                 }
 
                 // This runs only when a handler is assigned, and it receives the same busy flag.
