@@ -154,7 +154,6 @@ namespace MeldeRix.Engine
 
         private void bgPerformTask_DoWork(object sender, DoWorkEventArgs e)
         {
-            DateTime RequestTime = DateTime.UtcNow;
             GlobalObjects.oLogWriterNew.WriteLogVerbose("bgPerformTask_DoWork");
             // The popup is a UI element, so it is created on the WPF dispatcher thread and not on
             // the worker thread.
