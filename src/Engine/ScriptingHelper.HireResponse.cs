@@ -24,7 +24,7 @@ namespace MeldeRix.Engine
                 GlobalObjects.oLogWriterNew.WriteLogVerbose(GetType().Name + Reflection.GetCurrentMethod());
                 // The user is told they are not authorised before the login flag is reset and the
                 // session is logged out. The icon shows offline last.
-                cDialogNotifier.MessageDialog(cCloudConstants.msgNotAutorized, 1, "", "", 0, false, 20);
+                cDialogNotifier.MessageDialog(cCloudConstants.msgNotAutorized, (int)cAppEnums.eMessageType.Error, "", "", 0, false, 20);
                 GlobalObjects.usr.UserLogin = 0;
                 LogoutInFB();
                 changeIcon((cAppEnums.eIcon_image.Offline));
@@ -161,7 +161,7 @@ namespace MeldeRix.Engine
                 Response response = new Response()
                 {
                     isAccepted = result,
-                    platform = 4,
+                    platform = (int)cAppEnums.Platform.Windows,
                     showDetails = false
                 };
                 JavaScriptSerializer jObj = new JavaScriptSerializer();
@@ -198,7 +198,7 @@ namespace MeldeRix.Engine
                         // An end reason of 12 counts as the user cancelling the invite. The method
                         // returns before the customer details are read and before the chat flag is
                         // set.
-                        if (GetEndReason(jObject) == 12)
+                        if (GetEndReason(jObject) == (int)cAppEnums.eChatEndReason.CancelledByCustomer)
                         {
                             GlobalObjects._oInviteStatus = cAppEnums.eInviteNotifierResult.IsCanceledByUser;
                             GlobalObjects.oLogWriterNew.WriteLogVerbose(GetType().Name + Reflection.GetCurrentMethod());
