@@ -84,19 +84,19 @@ namespace MeldeRix.Engine
         /// </summary>
         private bool CheckConnectionWithRetry(int retry)
         {
-            bool flag;
+            bool bConnected;
             try
             {
                 // The connection is checked once before any retry. The total wait is at most retry
                 // seconds, and a retry of 0 means a single check.
-                flag = cNativeWin32Calls.IsConnectionAvailable();
-                if (!flag)
+                bConnected = cNativeWin32Calls.IsConnectionAvailable();
+                if (!bConnected)
                 {
                     for (int i = 0; i < retry; i++)
                     {
                         Thread.Sleep(1000);
-                        flag = cNativeWin32Calls.IsConnectionAvailable();
-                        if (flag)
+                        bConnected = cNativeWin32Calls.IsConnectionAvailable();
+                        if (bConnected)
                         {
                             break;
                         }
@@ -106,10 +106,10 @@ namespace MeldeRix.Engine
             catch (Exception ee)
             {
                 // Any exception during the check counts as no connection.
-                flag = false;
+                bConnected = false;
                 GlobalObjects.oLogWriterNew.LogException(GetType().Name + Reflection.GetCurrentMethod(), ee);
             }
-            return flag;
+            return bConnected;
         }
 
         #region -> Expert chat <-
@@ -164,8 +164,8 @@ namespace MeldeRix.Engine
                     platform = (int)cAppEnums.Platform.Windows,
                     showDetails = false
                 };
-                JavaScriptSerializer jObj = new JavaScriptSerializer();
-                string jsonStr = jObj.Serialize(response);
+                JavaScriptSerializer javaScriptSerializer = new JavaScriptSerializer();
+                string jsonStr = javaScriptSerializer.Serialize(response);
                 Api_result = GlobalObjects.oCallApi.PostRequest(jsonStr, string.Format(cEnumHelper.TitleOf(cAppEnums.ApiChatFunc.response), roomId), cAppEnums.RequestType.POST, true);
                 GlobalObjects.oLogWriterNew.WriteFirebaseLogVerbose(String.Format("Api_result: {0} ", Api_result));
                 // If the accept or reject post gets no response, the chat is ended straight away,
@@ -217,10 +217,10 @@ namespace MeldeRix.Engine
                         GlobalObjects.usr.ClientBalance = Convert.ToDouble(jObject["$clientdatadetailsname$"]["$balancename$"]["$amountname$"]);
                         // An empty nickname keeps the name already stored for the invite.
                         GlobalObjects.usr.ClNameInvite = Convert.ToString(jObject["$clientdatadetailsname$"]["$nickname$"]) != "" ? Convert.ToString(jObject["$clientdatadetailsname$"]["$nickname$"]) : GlobalObjects.usr.ClNameInvite;
-                        JToken jT = jObject["$datadetailsname$"]["$platformname$"];
+                        JToken platformToken = jObject["$datadetailsname$"]["$platformname$"];
                         // A missing platform token becomes platform 0 instead of failing the
                         // conversion.
-                        GlobalObjects.oPlatform = (cAppEnums.Platform)(jT != null ? Convert.ToInt32(jT) : 0);
+                        GlobalObjects.oPlatform = (cAppEnums.Platform)(platformToken != null ? Convert.ToInt32(platformToken) : 0);
                         GlobalObjects.usr.ForexRate = Convert.ToDouble(jObject["$clientdatadetailsname$"]["$currencyratename$"]);
                         GlobalObjects.usr.ForexRateCurrencyId = Convert.ToInt32(jObject["$datadetailsname$"]["$currencyid$"]);
                         GlobalObjects.usr.UserCurrencyId = Convert.ToInt32(jObject["$clientdatadetailsname$"]["$currencyid$"]);
