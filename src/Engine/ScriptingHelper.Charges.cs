@@ -27,7 +27,6 @@ namespace MeldeRix.Engine
 	{
 		public object chargesExtste(int minutes)
 		{
-			object endChargesExtste = null;
 			try
 			{
 				// Tells the page to confirm the extension for the current room.
@@ -38,15 +37,13 @@ namespace MeldeRix.Engine
 			{
 				GlobalObjects.oLogWriterNew.LogException("chargesExtste :::: ", x);
 			}
-			return endChargesExtste;
+			return null;
 		}
 
 		public object Click2CallStatus(bool status)
 		{
-			object endClick2CallStatus = null;
 			try
 			{
-				bool ClientStatus = status;
 				// Runs on the UI thread because it creates and shows a WPF window.
 				CommonSet.I().ExecuteCustomMethodOnUi(() =>
 				{
@@ -55,7 +52,7 @@ namespace MeldeRix.Engine
 						// Reset first so the check below depends only on status and ChatFlag; a
 						// repeated true call still reaches the frmEnd guard.
 						GlobalObjects.usr.IsClientWentOffline = false;
-						if (ClientStatus && GlobalObjects.usr.IsClientWentOffline == false && GlobalObjects.usr.ChatFlag == 1)
+						if (status && GlobalObjects.usr.IsClientWentOffline == false && GlobalObjects.usr.ChatFlag == 1)
 						{
 							GlobalObjects.oLogWriterNew.WriteLogVerbose("Psychic_LeaveRoom_Browser_System");
 							GlobalObjects.usr.IsClientWentOffline = true;
@@ -82,12 +79,10 @@ namespace MeldeRix.Engine
 			{
 				GlobalObjects.oLogWriterNew.LogException("GetSpiritualAreas :: Click2CallStatus ::: ", x);
 			}
-			return endClick2CallStatus;
+			return null;
 		}
 		public object EndChat(int chatStatus)
 		{
-			object endEndChat = null;
-
 			try
 			{
 				GlobalObjects.oLogWriterNew.WriteLogVerbose("End Chat Psychic called ::" + chatStatus);
@@ -102,7 +97,7 @@ namespace MeldeRix.Engine
 			{
 				GlobalObjects.oLogWriterNew.LogException("End Chat Psychic :: EndChat ::: ", x);
 			}
-			return endEndChat;
+			return null;
 		}
 
 		public object start_transcation(double charges)
