@@ -141,7 +141,7 @@ namespace MeldeRix.Engine
 				}
 				catch (Exception x)
 				{
-					GlobalObjects.oLogWriterNew.LogException("Start_transcation :: " + System.Convert.ToDouble(charges), x);
+					GlobalObjects.oLogWriterNew.LogException("Start_transcation :: " + charges, x);
 				}
 			}
 			return null;
