@@ -107,16 +107,16 @@ namespace MeldeRix.Engine
 				GlobalObjects.IsTranscationProcess = true;
 				try
 				{
-					double defualt = GlobalObjects.usr.ForexRate * charges;
+					double convertedCharge = GlobalObjects.usr.ForexRate * charges;
 					if (1 == GlobalObjects.usr.ForexRateCurrencyId)
 					{
 						// For currency id 1 the balance sent to the page is rounded up to a whole
 						// unit, e.g. 2.1 becomes 3.
-						defualt = Math.Ceiling(GlobalObjects.usr.ForexRate * charges);
+						convertedCharge = Math.Ceiling(GlobalObjects.usr.ForexRate * charges);
 					}
 					// The balance is written with a point, whatever the machine's culture, so a
 					// fraction stays one script argument.
-					CefSharp.WebBrowserExtensions.ExecuteScriptAsyncWhenPageLoaded(_browser, "updateClClientBalanceLowBalance(" + GlobalObjects.usr.roomId + "," + Convert.ToString(defualt, System.Globalization.CultureInfo.InvariantCulture) + ")", true);
+					CefSharp.WebBrowserExtensions.ExecuteScriptAsyncWhenPageLoaded(_browser, "updateClClientBalanceLowBalance(" + GlobalObjects.usr.roomId + "," + Convert.ToString(convertedCharge, System.Globalization.CultureInfo.InvariantCulture) + ")", true);
 
 
 					updateChargeAPI(GlobalObjects.usr.roomId, charges);
@@ -129,8 +129,8 @@ namespace MeldeRix.Engine
 					// culture-formatted decimal part if one ever appears.
 					if (Paid_time_new.Contains("."))
 					{
-						string[] words1 = Paid_time_new.Split('.');
-						GlobalObjects.usr.PaidTime = words1[0];
+						string[] paidTimeParts = Paid_time_new.Split('.');
+						GlobalObjects.usr.PaidTime = paidTimeParts[0];
 					}
 					else
 					{
