@@ -81,9 +81,9 @@ namespace MeldeRix.Engine
 
                     #endregion
                 }
-                catch (Exception ex5)
+                catch (Exception ex)
                 {
-                    GlobalObjects.oLogWriterNew.LogException("CallNotification", ex5);
+                    GlobalObjects.oLogWriterNew.LogException("CallNotification", ex);
                 }
 
                 // This runs only when a handler is assigned, and it receives the same busy flag.
@@ -154,7 +154,6 @@ namespace MeldeRix.Engine
 
         private void bgPerformTask_DoWork(object sender, DoWorkEventArgs e)
         {
-            DateTime RequestTime = DateTime.UtcNow;
             GlobalObjects.oLogWriterNew.WriteLogVerbose("bgPerformTask_DoWork");
             // The popup is a UI element, so it is created on the WPF dispatcher thread and not on
             // the worker thread.

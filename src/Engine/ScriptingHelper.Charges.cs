@@ -27,7 +27,6 @@ namespace MeldeRix.Engine
 	{
 		public object chargesExtste(int minutes)
 		{
-			object endChargesExtste = null;
 			try
 			{
 				// Tells the page to confirm the extension for the current room.
@@ -38,15 +37,13 @@ namespace MeldeRix.Engine
 			{
 				GlobalObjects.oLogWriterNew.LogException("chargesExtste :::: ", x);
 			}
-			return endChargesExtste;
+			return null;
 		}
 
 		public object Click2CallStatus(bool status)
 		{
-			object endClick2CallStatus = null;
 			try
 			{
-				bool ClientStatus = status;
 				// Runs on the UI thread because it creates and shows a WPF window.
 				CommonSet.I().ExecuteCustomMethodOnUi(() =>
 				{
@@ -55,7 +52,7 @@ namespace MeldeRix.Engine
 						// Reset first so the check below depends only on status and ChatFlag; a
 						// repeated true call still reaches the frmEnd guard.
 						GlobalObjects.usr.IsClientWentOffline = false;
-						if (ClientStatus && GlobalObjects.usr.IsClientWentOffline == false && GlobalObjects.usr.ChatFlag == 1)
+						if (status && GlobalObjects.usr.IsClientWentOffline == false && GlobalObjects.usr.ChatFlag == 1)
 						{
 							GlobalObjects.oLogWriterNew.WriteLogVerbose("Psychic_LeaveRoom_Browser_System");
 							GlobalObjects.usr.IsClientWentOffline = true;
@@ -82,12 +79,10 @@ namespace MeldeRix.Engine
 			{
 				GlobalObjects.oLogWriterNew.LogException("GetSpiritualAreas :: Click2CallStatus ::: ", x);
 			}
-			return endClick2CallStatus;
+			return null;
 		}
 		public object EndChat(int chatStatus)
 		{
-			object endEndChat = null;
-
 			try
 			{
 				GlobalObjects.oLogWriterNew.WriteLogVerbose("End Chat Psychic called ::" + chatStatus);
@@ -102,7 +97,7 @@ namespace MeldeRix.Engine
 			{
 				GlobalObjects.oLogWriterNew.LogException("End Chat Psychic :: EndChat ::: ", x);
 			}
-			return endEndChat;
+			return null;
 		}
 
 		public object start_transcation(double charges)
@@ -112,16 +107,16 @@ namespace MeldeRix.Engine
 				GlobalObjects.IsTranscationProcess = true;
 				try
 				{
-					double defualt = GlobalObjects.usr.ForexRate * charges;
+					double convertedCharge = GlobalObjects.usr.ForexRate * charges;
 					if (1 == GlobalObjects.usr.ForexRateCurrencyId)
 					{
 						// For currency id 1 the balance sent to the page is rounded up to a whole
 						// unit, e.g. 2.1 becomes 3.
-						defualt = Math.Ceiling(GlobalObjects.usr.ForexRate * charges);
+						convertedCharge = Math.Ceiling(GlobalObjects.usr.ForexRate * charges);
 					}
 					// The balance is written with a point, whatever the machine's culture, so a
 					// fraction stays one script argument.
-					CefSharp.WebBrowserExtensions.ExecuteScriptAsyncWhenPageLoaded(_browser, "updateClClientBalanceLowBalance(" + GlobalObjects.usr.roomId + "," + Convert.ToString(defualt, System.Globalization.CultureInfo.InvariantCulture) + ")", true);
+					CefSharp.WebBrowserExtensions.ExecuteScriptAsyncWhenPageLoaded(_browser, "updateClClientBalanceLowBalance(" + GlobalObjects.usr.roomId + "," + Convert.ToString(convertedCharge, System.Globalization.CultureInfo.InvariantCulture) + ")", true);
 
 
 					updateChargeAPI(GlobalObjects.usr.roomId, charges);
@@ -134,8 +129,8 @@ namespace MeldeRix.Engine
 					// culture-formatted decimal part if one ever appears.
 					if (Paid_time_new.Contains("."))
 					{
-						string[] words1 = Paid_time_new.Split('.');
-						GlobalObjects.usr.PaidTime = words1[0];
+						string[] paidTimeParts = Paid_time_new.Split('.');
+						GlobalObjects.usr.PaidTime = paidTimeParts[0];
 					}
 					else
 					{
@@ -146,7 +141,7 @@ namespace MeldeRix.Engine
 				}
 				catch (Exception x)
 				{
-					GlobalObjects.oLogWriterNew.LogException("Start_transcation :: " + System.Convert.ToDouble(charges), x);
+					GlobalObjects.oLogWriterNew.LogException("Start_transcation :: " + charges, x);
 				}
 			}
 			return null;
